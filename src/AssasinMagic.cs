@@ -1,0 +1,154 @@
+using System;
+using System.Json;
+using System.Collections.Generic;
+using UnityEngine;
+using AssemblyCSharp;
+
+/// <summary>
+/// Hides the caster, then strikes each target in turn with poison and resisted magic damage.
+/// Afterwards it reappears and ends the caster's turn.
+/// </summary>
+public class AssasinMagic : MonoBehaviour
+{
+    private const int _attack_time = 300;
+
+    private const int _comebaack_time = 550;
+
+    private const int _show_time = 200;
+
+    public int damage;
+
+    private int wait_time;
+
+    private List<Unit> _targets;
+
+    private int index;
+
+    public Vector3 oldpos;
+
+    public Unit unit;
+
+    private int _wait_time2;
+
+    private int _wait_time3;
+
+    private bool _wait_hide;
+
+    private bool _wait_show;
+
+    void Start()
+    {
+        this._wait_hide = false;
+
+        this._wait_time2 = _comebaack_time;
+        this._wait_time3 = _show_time;
+        this._wait_show = false;
+    }
+
+    public void setTargets(List<Unit> t)
+    {
+        this._targets = t;
+        this.index = 0;
+        // Each hit waits between 300 and 400 ms. setTargets must be called before the first
+        // Update.
+        this.wait_time = _attack_time + (int)(UnityEngine.Random.value * 100);
+    }
+
+    public void go()
+    {
+        GameObject effect = Mainn.shared.addGameObject("Models/effects/eff_hide");
+        effect.transform.localPosition = this.unit.avatar.transform.localPosition;
+
+        oldpos = this.unit.avatar.anim.transform.localPosition;
+        // Moves the model far off the field to hide it. oldpos puts it back afterwards.
+        this.unit.avatar.anim.transform.localPosition = new Vector3(-500, 0, -500);
+    }
+
+    void Update()
+    {
+        // After the last hit it waits 550 ms, then spawns the reappear effect slightly above
+        // oldpos. It waits another 200 ms before restoring the model and removing itself.
+        if (this._wait_hide)
+        {
+            this._wait_time2 = this._wait_time2 - Mainn.delta;
+            if (this._wait_time2 <= 0)
+            {
+                GameObject effect = Mainn.shared.addGameObject("Models/effects/eff_hide");
+                SpawnScript spawnscript = effect.GetComponentInChildren(typeof(SpawnScript)) as SpawnScript;
+                spawnscript.sound = "steam_disapp";
+                Vector3 v = this.oldpos;
+                v.y = v.y + 0.25f;
+                effect.transform.localPosition = v;
+
+                this._wait_show = true;
+                this._wait_hide = false;
+            }
+
+            return;
+        }
+
+        if (this._wait_show)
+        {
+            this._wait_time3 = this._wait_time3 - Mainn.delta;
+            if (this._wait_time3 < 0)
+            {
+                this._wait_show = false;
+                this.unit.avatar.anim.transform.localPosition = this.oldpos;
+                this.unit.endTurn();
+                Mainn.shared.removeGameObject(this.gameObject);
+
+                return;
+            }
+        }
+
+        this.wait_time = this.wait_time - Mainn.delta;
+        if (this.wait_time < 0)
+        {
+            this.wait_time = _attack_time + (int)(UnityEngine.Random.value * 100);
+
+            if (this.index < this._targets.Count)
+            {
+                Unit target = this._targets[this.index];
+
+                GameObject effect = Mainn.shared.addGameObject("Models/effects/hit_shadowattack");
+                Vector3 pos = target.avatar.transform.localPosition;
+                pos.y = 0.3f;
+                effect.transform.localPosition = pos;
+
+                AssemblyCSharp.SoundManager.playSound3D((string)((JsonValue)this.unit.jsondata)["s_mhit"], pos);
+
+                // Every target must be an Enemy.
+                Enemy target1 = target as Enemy;
+                target1.onPoison = true;
+                GameObject effect1 = Mainn.shared.addGameObject("models/effects/eff_poison");
+                target1.poisonEffect = effect1;
+                target1.avatar.addChild(effect1);
+
+                // Magic resistance is subtracted and floored at zero. Damage 50 against mresist 60
+                // deals 0.
+                int dmg = this.damage - target1.mresist < 0 ? 0 : this.damage - target1.mresist;
+
+                // The kill check reads health before addDamage applies the hit.
+                if (dmg >= target1.health)
+                {
+                    this.unit.turnKills += 1;
+
+                    if (this.unit.sacrifice > 0)
+                    {
+                        this.unit.addHealth(this.unit.sacrifice);
+                    }
+                }
+
+                target.addDamage(dmg);
+            }
+
+            // An empty target list goes straight to the hiding phase after the first wait.
+            this.index++;
+
+            if (this.index >= this._targets.Count)
+            {
+                this._wait_hide = true;
+            }
+        }
+    }
+}

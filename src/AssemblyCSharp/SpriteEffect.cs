@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace AssemblyCSharp {
+	public class SpriteEffect:AnimEffect {
+		public int time;
+		public AnimatedTextureExtendedUV textureFrames;
+		public delegate void MethodContainer(object sender);
+		public event MethodContainer onClick;
+		public SpriteEffect () {
+			
+		}
+		public override void init (string anim_patch){
+			anim = new AnimationObject ();
+			anim.init (anim_patch);
+			textureFrames = anim.anim.GetComponentInChildren(typeof(AnimatedTextureExtendedUV)) as AnimatedTextureExtendedUV;
+			// Only logs the path when the animation has no AnimatedTextureExtendedUV child.
+			if (textureFrames == null) {
+				Loger.shared.addString(anim_patch);
+			}
+			time = 0;
+		}
+		/// <summary>
+		/// The effect removes itself once its texture animation stops; time only accumulates.
+		/// </summary>
+		public override void update(int delta){
+			time += delta;
+			if (textureFrames.stop){
+				Battle.shared.removeEffect(this);
+			}
+		}
+	}
+}
