@@ -12,6 +12,7 @@ using UnityStandardAssets.ImageEffects;
 public class Mainn: MonoBehaviour {
 
 	public const string socialNetwork = "VK";
+	public static string PLATFORM = Application.platform.ToString();
 	public const int PORT = 3342;
 	private bool _in_vk;
 

@@ -10,6 +10,8 @@ namespace AssemblyCSharp
 	/// </summary>
 	public class BaseWindow : BaseGUiContainer
 	{
+		public enum Types { PARTY = 0, INVENTORY, SHOP, SKILL, BONUS, FREE_STAR, BATTLE_BAG, QUEST }
+		protected ImageSprite _sprite;
 		public delegate void OpenWindowHandler(BaseWindow sender, EventArgs e);
 		public event OpenWindowHandler OnOpenWindow;
 		

@@ -144,6 +144,9 @@ namespace AssemblyCSharp
 		
 		public static int lifes_count = 5;
 		
+		public const string VK = "VK";
+		public static string socId = Mainn.socialNetwork;
+		
 		public static string servFolder
 		{
 			get

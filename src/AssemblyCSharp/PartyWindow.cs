@@ -627,7 +627,7 @@ namespace AssemblyCSharp
 			}
 			
 			// DeadCount is attached only while this window is closed; open detaches it again.
-			this.GUIManager.root.addChild(DeadCount.shared, false);
+			GUIManager.root.addChild(DeadCount.shared, false);
 			WindowTutorial.shared.windowClose((int)BaseWindow.Types.PARTY);
 		}
 		
@@ -662,7 +662,7 @@ namespace AssemblyCSharp
 				_notOpened = false;
 				onFirstOpen();
 			}
-			this.GUIManager.root.removeChild(DeadCount.shared);
+			GUIManager.root.removeChild(DeadCount.shared);
 			MusicManager.unpause();
 			MusicManager.playCastleMusic ("1st_05");
 			if (QuestInfo.shared.visible)

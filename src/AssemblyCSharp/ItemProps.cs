@@ -1,0 +1,7 @@
+namespace AssemblyCSharp
+{
+	// Element type of Config.inv_items.
+	public class ItemProps
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace AssemblyCSharp
+{
+	// Element type of Config.mobs.
+	public class PropMob
+	{
+	}
+}
