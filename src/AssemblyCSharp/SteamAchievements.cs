@@ -110,6 +110,7 @@ namespace AssemblyCSharp
 			}
 			
 			if(_storeStats) {
+				_storeStats = !SteamUserStats.StoreStats();
 			}
 		}
 		
@@ -197,7 +198,7 @@ namespace AssemblyCSharp
 		public static SteamAchievements shared {
 			get {
 				if(_instance == null){
-					_instance = new SteamAchievements();
+					_instance = new GameObject("SteamAchievements").AddComponent<SteamAchievements>();
 				}
 				return _instance;
 			}

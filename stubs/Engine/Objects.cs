@@ -59,6 +59,7 @@ namespace UnityEngine
 			copy.name = src.name + "(Clone)";
 			copy.limbo = false;
 			PlayerLoop.roots.Add(copy);
+			PlayerLoop.Changed();
 			if (place != null) place(copy.transform);
 			PlayerLoop.Refresh(copy);
 			return map[original];
@@ -91,7 +92,7 @@ namespace UnityEngine
 
 		static Dictionary<Type, List<FieldInfo>> refFields = new Dictionary<Type, List<FieldInfo>>();
 
-		// Fields pointing into the copied tree are re-pointed into the copy, as Unity does.
+		// Fields pointing into the copied tree are re-pointed into the copy, as Unity does; arrays and lists are copied.
 		static void Remap(Component c, Dictionary<Object, Object> map)
 		{
 			List<FieldInfo> fields;
@@ -99,7 +100,7 @@ namespace UnityEngine
 				fields = new List<FieldInfo>();
 				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (typeof(Object).IsAssignableFrom(f.FieldType) || (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())))
+						if (typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsArray || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
 							fields.Add(f);
 				refFields[c.GetType()] = fields;
 			}
@@ -107,10 +108,10 @@ namespace UnityEngine
 				object v = f.GetValue(c);
 				Object o = v as Object, n;
 				if (o != null && map.TryGetValue(o, out n)) f.SetValue(c, n);
-				else if (v is Array) {
-					var a = (Array)((Array)v).Clone();
-					for (int i = 0; i < a.Length; i++)
-						if (a.GetValue(i) is Object && map.TryGetValue((Object)a.GetValue(i), out n)) a.SetValue(n, i);
+				else if (v is IList && !(c is Transform)) {
+					var a = v is Array ? (IList)((Array)v).Clone() : (IList)Activator.CreateInstance(v.GetType(), v);
+					for (int i = 0; i < a.Count; i++)
+						if (a[i] is Object && map.TryGetValue((Object)a[i], out n)) a[i] = n;
 					f.SetValue(c, a);
 				}
 			}
@@ -129,6 +130,7 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components) : this(name, false)
 		{
 			PlayerLoop.roots.Add(this);
+			PlayerLoop.Changed();
 			foreach (Type t in components) AddComponent(t);
 		}
 		internal GameObject(string name, bool limbo)
@@ -185,6 +187,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			comps.Add(c);
+			PlayerLoop.Changed();
 			if (c is MonoBehaviour) ((Behaviour)c).Sync(Live);
 			return c;
 		}
@@ -346,6 +349,7 @@ namespace UnityEngine
 			if (_parent != null) _parent.children.Remove(this); else PlayerLoop.roots.Remove(gameObject);
 			_parent = p;
 			if (p != null) p.children.Add(this); else PlayerLoop.roots.Add(gameObject);
+			PlayerLoop.Changed();
 			if (worldPositionStays) {
 				position = pos;
 				rotation = rot;
@@ -359,6 +363,7 @@ namespace UnityEngine
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetSiblingIndex(int index)
 		{
+			PlayerLoop.Changed();
 			List<Transform> s = Siblings;
 			if (s == null) { List<GameObject> r = PlayerLoop.roots; r.Remove(gameObject); r.Insert(Math.Max(0, Math.Min(index, r.Count)), gameObject); return; }
 			s.Remove(this);

@@ -11,17 +11,38 @@ namespace UnityEngine
 		internal static List<Object> pendingDestroy = new List<Object>();
 		static Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-		// Every scene object, depth first in hierarchy order (optionally roots only).
+		static List<GameObject> all;
+		static List<Camera> cameras;
+
+		// Called when objects, children or components change; the lists below are rebuilt on demand.
+		internal static void Changed() { all = null; cameras = null; }
+
+		// Every scene object, depth first in hierarchy order (optionally roots only). Callers must not modify it.
 		internal static List<GameObject> AllObjects(bool rootsOnly)
 		{
+			if (rootsOnly) return new List<GameObject>(roots);
+			if (all != null) return all;
 			var l = new List<GameObject>();
-			foreach (GameObject g in roots.ToArray()) if (rootsOnly) l.Add(g); else Walk(g.transform, l);
-			return l;
+			foreach (GameObject g in roots) Walk(g.transform, l);
+			return all = l;
+		}
+
+		internal static List<Camera> Cameras
+		{
+			get
+			{
+				if (cameras == null) {
+					cameras = new List<Camera>();
+					foreach (GameObject g in AllObjects(false))
+						foreach (Component c in g.comps) if (c is Camera) cameras.Add((Camera)c);
+				}
+				return cameras;
+			}
 		}
 		static void Walk(Transform t, List<GameObject> l)
 		{
 			l.Add(t.gameObject);
-			foreach (Transform c in t.children.ToArray()) Walk(c, l);
+			foreach (Transform c in t.children) Walk(c, l);
 		}
 
 		static List<Component> LiveComponents()
@@ -40,26 +61,29 @@ namespace UnityEngine
 			foreach (Transform t in g.transform.children.ToArray()) Refresh(t.gameObject);
 		}
 
-		static MethodInfo Find(Type type, string name)
+		static MethodInfo Find(Type type, string name, int args)
 		{
 			Dictionary<string, MethodInfo> d;
 			if (!methods.TryGetValue(type, out d)) methods[type] = d = new Dictionary<string, MethodInfo>();
 			MethodInfo m;
-			if (d.TryGetValue(name, out m)) return m;
+			if (d.TryGetValue(name + args, out m)) return m;
 			for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition) { m = mi; break; }
-			return d[name] = m;
+					if (mi.Name == name && mi.GetParameters().Length == args && !mi.IsGenericMethodDefinition) { m = mi; break; }
+			return d[name + args] = m;
 		}
 
-		internal static bool Call(Component c, string name, object arg = null)
+		internal static bool Call(Component c, string name, object arg = null, bool withArg = false)
 		{
-			MethodInfo m = Find(c.GetType(), name);
+			MethodInfo m = withArg ? Find(c.GetType(), name, 1) : null;
+			if (m == null) m = Find(c.GetType(), name, 0);
 			if (m == null) return false;
 			try {
 				m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
 			} catch (TargetInvocationException e) {
 				Debug.Exception(e.InnerException ?? e);
+			} catch (ArgumentException e) {
+				Debug.Exception(e);
 			}
 			return true;
 		}
@@ -67,7 +91,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			List<Component> all = LiveComponents();
 			List<MonoBehaviour> mb = all.FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c);
 			foreach (MonoBehaviour b in mb)
@@ -87,6 +110,7 @@ namespace UnityEngine
 
 		static void DestroyPending()
 		{
+			if (pendingDestroy.Count == 0) return;
 			Object[] list = pendingDestroy.ToArray();
 			pendingDestroy.Clear();
 			foreach (Object o in list) {
@@ -103,6 +127,7 @@ namespace UnityEngine
 					if (c.go != null) c.go.comps.Remove(c);
 				} else o.destroyed = true;
 			}
+			Changed();
 		}
 
 		static void Kill(GameObject g)
@@ -124,7 +149,7 @@ namespace UnityEngine
 		public static void Broadcast(string method, object arg)
 		{
 			foreach (Component c in LiveComponents())
-				if (c is MonoBehaviour && ((MonoBehaviour)c).live) Call(c, method, arg);
+				if (c is MonoBehaviour && ((MonoBehaviour)c).live) Call(c, method, arg, true);
 		}
 
 		public static void SendMessage(string objectName, string method, object arg)
@@ -133,7 +158,7 @@ namespace UnityEngine
 			bool any = false;
 			if (g != null)
 				foreach (Component c in g.comps.ToArray())
-					if (c is MonoBehaviour) any |= Call(c, method, arg);
+					if (c is MonoBehaviour) any |= Call(c, method, arg, true);
 			if (!any) Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
 	}
@@ -144,7 +169,6 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float deltaTime { get { return frameStep * timeScale; } }
 		public static float time { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 
 	public struct Touch

@@ -20,8 +20,7 @@ namespace UnityEngine
 			get
 			{
 				var l = new System.Collections.Generic.List<Camera>();
-				foreach (GameObject g in PlayerLoop.AllObjects(false))
-					if (g.Live) foreach (Component c in g.comps) if (c is Camera && ((Camera)c).enabled) l.Add((Camera)c);
+				foreach (Camera c in PlayerLoop.Cameras) if (c.enabled && c.go.Live) l.Add(c);
 				return l.ToArray();
 			}
 		}
@@ -45,7 +44,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public float intensity = 1f;
-		public Color color = Color.white;
 	}
 
 	public class Renderer : Component
@@ -66,7 +64,7 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
+	public class SpriteRenderer : Renderer { public Sprite sprite; }
 	public class TrailRenderer : Renderer { public float time = 5f; }
 
 	public class Shader : Object { }
@@ -75,16 +73,15 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Shader shader;
-		public Texture mainTexture;
 		System.Collections.Generic.Dictionary<string, Vector2> offsets = new System.Collections.Generic.Dictionary<string, Vector2>();
 
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
-			name = source.name; color = source.color; shader = source.shader; mainTexture = source.mainTexture;
+			name = source.name; color = source.color; shader = source.shader;
 			offsets = new System.Collections.Generic.Dictionary<string, Vector2>(source.offsets);
 		}
-		public void SetTexture(string propertyName, Texture texture) { if (propertyName == "_MainTex") mainTexture = texture; }
+		public void SetTexture(string propertyName, Texture texture) { }
 		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; offsets.TryGetValue(propertyName, out v); return v; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { }
@@ -109,12 +106,11 @@ namespace UnityEngine
 		public Rect rect { get; internal set; }
 		public Rect textureRect { get { return rect; } }
 		public Vector4 border { get; internal set; }
-		public Vector2 pivot { get; internal set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+			return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
 		}
 	}
 
@@ -130,7 +126,6 @@ namespace UnityEngine
 
 	public class LightmapData
 	{
-		public Texture2D lightmapColor, lightmapDir;
 	}
 
 	public class GUITexture : Behaviour

@@ -104,6 +104,8 @@ namespace UnityEngine
 				stack.Add(g);
 				if (colon >= 0) AddComponents(g, line.Substring(colon + 1), file);
 			}
+			foreach (Action<GameObject> a in links) a(root);
+			links.Clear();
 			return root;
 		}
 
@@ -146,12 +148,16 @@ namespace UnityEngine
 			t = engine.GetType("UnityEngine." + n) ?? engine.GetType("UnityEngine.UI." + n);
 			if (t == null)
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-					foreach (Type x in a.GetTypes())
-						if (x.Name == n && typeof(Component).IsAssignableFrom(x)) { t = x; break; }
+					Type[] all;
+					try { all = a.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types; }
+					foreach (Type x in all)
+						if (x != null && x.Name == n && typeof(Component).IsAssignableFrom(x)) { t = x; break; }
 					if (t != null) break;
 				}
 			return types[n] = t;
 		}
+
+		static List<Action<GameObject>> links = new List<Action<GameObject>>();
 
 		static void Set(Component c, string key, string value, string file)
 		{
@@ -164,6 +170,11 @@ namespace UnityEngine
 			if (t == typeof(string)) v = value;
 			else if (t == typeof(bool)) v = value == "true";
 			else if (t.IsEnum) v = Enum.Parse(t, value);
+			else if (value.StartsWith("@")) {
+				// "@child/path": an object of this prefab, linked once the whole prefab is read.
+				links.Add(r => { GameObject o = r.transform.Find(value.Substring(1)).gameObject; object x = t == typeof(GameObject) ? o : (object)o.GetComponent(t); if (f != null) f.SetValue(c, x); else p.SetValue(c, x); });
+				return;
+			}
 			else if (typeof(Object).IsAssignableFrom(t)) v = Load(value, t);
 			else if (t == typeof(Vector2)) v = new Vector2(n[0], n[1]);
 			else if (t == typeof(Vector3)) v = new Vector3(n[0], n[1], n[2]);

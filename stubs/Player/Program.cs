@@ -80,7 +80,7 @@ public static class Program
 		cam.AddComponent<FlyCamera>();
 		foreach (string name in new[] { "ortocam", "3dguicam", "GlowCam" })
 		{
-			new GameObject(name).AddComponent<Camera>().enabled = false;
+			new GameObject(name).AddComponent<Camera>();
 		}
 		GameObject vert = new GameObject("vert_cam");
 		vert.AddComponent<Camera>();
