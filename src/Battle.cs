@@ -1164,7 +1164,9 @@ public class Battle
 		Loger.shared.addString("GAME: ==========round ends totally======================================================");
 		
 		bfToLog();
-		createSaveJson();
+		// A lost round keeps the snapshot of the round before, which the undo rune loads.
+		if(!_isGameOver)
+			createSaveJson();
 		
 		if(_isGameOver)
 		{
@@ -3247,6 +3249,7 @@ public class Battle
 		{
 			enemies.RemoveAt(0);
 		}
+		troops.Clear();
 		
 		JsonArray tmp=json["troops"] as JsonArray;
 		for (int i = 0; i < tmp.Count; i++)

@@ -204,20 +204,18 @@ public class Net : MonoBehaviour
 	public void StartNet(){
 		_connected = false;
 
-        IPHostEntry ipHostInfo = null;
-        ipHostInfo = Dns.GetHostEntry("game.example");
-
-        IPAddress ipAddress = ipHostInfo.AddressList[0];
-        IPEndPoint remoteEP = new IPEndPoint(ipAddress,3342);
+        // The server's host and port come from GAME_SERVER_HOST and GAME_SERVER_PORT (README).
+        IPAddress ipAddress = Dns.GetHostAddresses(Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "127.0.0.1")[0];
+        IPEndPoint remoteEP = new IPEndPoint(ipAddress,int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "3342"));
 
         socket = new Socket(remoteEP.AddressFamily,
             SocketType.Stream, ProtocolType.Tcp);
 
         socket.NoDelay = true;
-        // Non-blocking mode makes Connect return at once, and the result is checked in Update.
+        // ConnectAsync returns at once, and the result is checked in Update.
         socket.Blocking = false;
 
-        socket.Connect("203.0.113.10", 3342);
+        socket.ConnectAsync(remoteEP);
     }
 
 	public void onConnect(){
@@ -553,10 +551,12 @@ public class Net : MonoBehaviour
         }
 
         // A dropped connection stops the battle and shows the lost-connection image in the middle
-        // of the screen, once.
-        if (_connected && !socket.Connected)
+        // of the screen, once. Nothing is sent, so Connected stays true after the server closes:
+        // a socket readable with nothing to read counts as dropped too, and is closed.
+        if (_connected && (!socket.Connected || socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0))
         {
             _connected = false;
+            socket.Close();
 
             Battle.shared.gamestop = true;
             ImageSprite sp = ImageSpriteStack.getImageSprite("lostconnection");

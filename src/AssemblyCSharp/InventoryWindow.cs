@@ -328,6 +328,7 @@ namespace AssemblyCSharp
 
         public void onBackBtn(object sender)
         {
+            Mainn.net.send_json();
             close();
         }
 

@@ -77,7 +77,8 @@ namespace AssemblyCSharp
 		}
 
 		/// <summary>
-		/// Catalogue fields are not written. A save holds only the id and run state.
+		/// Catalogue fields are not written. A save holds the id, the run state and the period,
+		/// which fromJSON would otherwise reset.
 		/// </summary>
 		public JsonObject toJSON()
 		{
@@ -88,6 +89,7 @@ namespace AssemblyCSharp
 			js.Add("startDay",startDay);
 			js.Add("finishDay",finishDay);
 			js.Add("period_start",periodStart);
+			js.Add("period",period);
 
 			return js;
 		}

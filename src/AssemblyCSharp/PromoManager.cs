@@ -235,14 +235,15 @@ namespace AssemblyCSharp
 		}
 
 		/// <summary>
-		/// Starts catalogue promos scheduled for exactly this session, then restarts periodic ones.
+		/// Starts catalogue promos scheduled for exactly this session and not yet finished, then
+		/// restarts periodic ones.
 		/// A promo with periodStart 3 and period 2 restarts at session 5 or later.
 		/// </summary>
 		public void newSession(int session)
 		{
 			for(int i=0;i<promos.Count;i++)
 			{
-				if(promos[i].session == session)
+				if(promos[i].session == session && !finishedPromos.Exists(p => p.id == promos[i].id))
 				{
 					addPromo(promos[i].id);
 				}
@@ -315,7 +316,7 @@ namespace AssemblyCSharp
 
 		/// <summary>
 		/// Each saved id must exist in the catalogue, or getPromo returns null and fromJSON throws.
-		/// After both lists are loaded, the window buttons are rebuilt.
+		/// After the three lists are loaded, the window buttons are rebuilt.
 		/// </summary>
 		public void fromJSON(JsonObject json)
 		{
@@ -344,6 +345,14 @@ namespace AssemblyCSharp
 				var promo = getPromo(id);
 				promo.fromJSON(jpromo);
 				finishedPromos.Add(promo);
+			}
+			periodPromos.Clear();
+			var arr3 = json ["p_promos"] as JsonArray;
+			for(int i=0; i<arr3.Count;i++)
+			{
+				var promo = getPromo((int)arr3[i]["id"]);
+				promo.fromJSON(arr3[i] as JsonObject);
+				periodPromos.Add(promo);
 			}
 
 			this.refreshPromos();

@@ -131,6 +131,10 @@ namespace UnityEngine
 					c = (Component)Activator.CreateInstance(t, true);
 					c.go = g;
 					g.comps.Add(c);
+					// Unity's serializer leaves no public list of a script null.
+					foreach (FieldInfo lf in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
+						if (lf.FieldType.IsGenericType && lf.FieldType.GetGenericTypeDefinition() == typeof(List<>) && lf.GetValue(c) == null)
+							lf.SetValue(c, Activator.CreateInstance(lf.FieldType));
 				}
 				if (args != null)
 					foreach (string kv in args.Split(';')) {

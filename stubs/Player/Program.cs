@@ -51,6 +51,11 @@ public static class Program
 			case "screen":
 				ScreenDump.Print(Console.Out);
 				break;
+			case "send":
+				string[] om = rest.Split(new[] { ' ' }, 3);
+				PlayerLoop.SendMessage(om[0], om[1], om.Length > 2 ? om[2] : null);
+				PlayerLoop.Frame();
+				break;
 			case "quit":
 				Application.Quit();
 				break;
@@ -77,7 +82,7 @@ public static class Program
 		cam.transform.rotation = Quaternion.Euler(38f, 0f, 0f);
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
-		cam.AddComponent<FlyCamera>();
+		cam.AddComponent<FlyCamera>().enabled = false; // a debug tool, off until the X key
 		foreach (string name in new[] { "ortocam", "3dguicam", "GlowCam" })
 		{
 			new GameObject(name).AddComponent<Camera>();

@@ -1,0 +1,389 @@
+using System.Diagnostics;
+using System.Json;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using AssemblyCSharp;
+
+// The windows between battles, each job played through the player on a slot save written as
+// server.cs and Net.send_json write it; then the rules they rest on, called directly.
+public class WindowTests : IDisposable
+{
+	readonly string dir = Directory.CreateTempSubdirectory("win").FullName;
+
+	public WindowTests() => Strings.language = "english";
+
+	public void Dispose() => Directory.Delete(dir, true);
+
+	const string User = """{"mifril":500,"kills":0,"level":0,"maxLevel":5,"difficult":0,"ups":0,"buys":1111,"troops":[0,1,2,3],"time":0,"quality":0,"mifril_total":500,"session":3,"last_bonus":0}""";
+	const string Json = """{"quests":{"a_quests":[],"c_quests":[49]},"inventory":{"items":[]},"bag":{"slots":2,"items":[]},"shop":{"items":[]},"promos":{"s_promos":[],"f_promos":[],"p_promos":[]},"user":{"tutor":0,"session":3,"difficult":0,"maxLevel":5,"stars":0,"starsTotal":0,"starsCanBuy":0,"skills":0,"updated":4,"ratingTotal":0,"openDifficult":0,"completedDifficult":0},"wintutor":{"finished":[true,true,true,true,true,true,true],"complete":[1,0,-1,-1,-1,-1,-1]}}""";
+
+	// Writes slot 1; each change is "user.key=value" or "json.a.b=value" (values in JSON).
+	void Slot(params string[] changes)
+	{
+		var files = new Dictionary<string, JsonObject> { ["user"] = (JsonObject)JsonValue.Parse(User), ["json"] = (JsonObject)JsonValue.Parse(Json) };
+		foreach (string c in changes)
+		{
+			string[] kv = c.Split('=', 2), path = kv[0].Split('.');
+			JsonValue o = files[path[0]];
+			for (int i = 1; i < path.Length - 1; i++) o = o[path[i]];
+			o[path[^1]] = JsonValue.Parse(kv[1]);
+		}
+		Directory.CreateDirectory(Path.Combine(dir, "Saves"));
+		foreach (var f in files) File.WriteAllText(Path.Combine(dir, "Saves", f.Key + "1.txt"), f.Value.ToString());
+	}
+
+	JsonValue Saved(string file) => JsonValue.Parse(File.ReadAllText(Path.Combine(dir, "Saves", file + "1.txt")));
+
+	static string Items(JsonValue list) => string.Join(",", ((JsonArray)list["items"]).Select(i => $"{i["type"]}x{i["count"]}").Order());
+
+	// The player run as a child process, fed one command at a time; Click finds its target on a fresh screen.
+	sealed class Player : IDisposable
+	{
+		readonly Process p;
+		public string Screen = "", Out = "";
+
+		public Player(string data)
+		{
+			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+			{
+				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+				WorkingDirectory = AppContext.BaseDirectory,
+			};
+			psi.Environment["GAME_DATA_PATH"] = data;
+			p = Process.Start(psi);
+			p.ErrorDataReceived += (s, e) => { };
+			p.BeginErrorReadLine();
+		}
+
+		public string Do(string commands)
+		{
+			p.StandardInput.WriteLine(commands + "\nwait 0");
+			var o = new System.Text.StringBuilder();
+			for (string l; ;)
+			{
+				var t = p.StandardOutput.ReadLineAsync();
+				Assert.True(t.Wait(60000), "the player did not answer");
+				if ((l = t.Result) == null || l == "> wait 0") break;
+				o.AppendLine(l);
+			}
+			Out += o;
+			return o.ToString();
+		}
+
+		public string Look() => Screen = Do("screen");
+
+		public static List<(string Name, float X, float Y, float W, float H)> Find(string screen, string name) =>
+			Regex.Matches(screen, @"^(?:image (\S+)|text ""(.*)"") at (-?[\d.]+),(-?[\d.]+) ([\d.]+)x([\d.]+)", RegexOptions.Multiline)
+				.Select(m => (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, float.Parse(m.Groups[3].Value), float.Parse(m.Groups[4].Value), float.Parse(m.Groups[5].Value), float.Parse(m.Groups[6].Value)))
+				.Where(r => r.Item1 == name || name.EndsWith("*") && r.Item1.StartsWith(name.TrimEnd('*'))).ToList();
+
+		public bool Sees(string name) => Find(Look(), name).Count > 0;
+
+		public void Click(string name, int nth = 0)
+		{
+			var r = Find(Look(), name);
+			Assert.True(r.Count > nth, name + " is not on screen:\n" + Screen);
+			Do($"click {r[nth].X + r[nth].W / 2} {r[nth].Y + r[nth].H / 2}");
+		}
+
+		// Item, hero and buy buttons take two clicks: the first selects, the second confirms.
+		public void Twice(string name, int nth = 0) { Click(name, nth); Click(name, nth); }
+
+		public Player Load()
+		{
+			Do("wait 1");
+			Click("PLAY");
+			Do("wait 0.3");
+			Click("save_btn_*");
+			Do("wait 1");
+			return this;
+		}
+
+		public void Dispose()
+		{
+			try { p.StandardInput.WriteLine("quit"); p.StandardInput.Close(); } catch (IOException) { }
+			if (!p.WaitForExit(20000)) p.Kill();
+			p.Dispose();
+		}
+	}
+
+	Player Play() => new Player(dir).Load();
+
+	[Fact]
+	public void PartyStartsOnlyWithFourHeroesAndQuest49Done()
+	{
+		Slot("json.quests={\"a_quests\":[{\"id\":49,\"start\":1,\"completed\":true,\"fresh\":false}],\"c_quests\":[]}");
+		using var pl = Play();
+		foreach (string h in new[] { "t_pikeman", "t_nun", "t_huntress", "t_warlock" }) pl.Click(h);
+		Assert.True(pl.Sees("start_btn_3"));
+		pl.Click("quest_btn");
+		pl.Click("TAKE REWARD");
+		foreach (string h in new[] { "t_pikeman", "t_nun", "t_huntress" }) pl.Click(h);
+		Assert.True(pl.Sees("start_btn_3"));
+		pl.Click("t_warlock");
+		Assert.False(pl.Sees("start_btn_3"));
+		pl.Click("PLAY");
+		Assert.True(pl.Sees("WAREHOUSE"));
+		pl.Click("PLAY");
+		pl.Do("wait 4");
+		foreach (string u in new[] { "pikeman", "nun", "huntress", "warlock" }) Assert.Contains($"object {u}_troop tag=troop", pl.Look());
+	}
+
+	[Fact]
+	public void HeroesAreBoughtAndUpgradedWithMifrilAsTheUnitsConfigPrices()
+	{
+		Slot("user.buys=111", "user.mifril=450");
+		using (var pl = Play())
+		{
+			pl.Twice("Buy for 550");
+			pl.Twice("Buy for 250");
+			Assert.True(pl.Sees("en4"));
+			pl.Do("wait 5");
+			Assert.False(pl.Sees("en4"));
+			pl.Twice("Upgrade for 200");
+			Assert.True(pl.Sees("en101"));
+		}
+		var u = Saved("user");
+		Assert.Equal((0, 10111, 1), ((int)u["mifril"], (int)u["buys"], (int)u["ups"]));
+		using var again = Play();
+		Assert.True(again.Sees("t_dwarf") && again.Sees("t_assassin_nb") && !again.Sees("Buy for 250"));
+	}
+
+	[Fact]
+	public void ItemsMoveBetweenStorageAndBagWithinItsSlotsAndTheBattleBagShowsThem()
+	{
+		Slot("json.inventory={\"items\":[{\"type\":2,\"count\":2},{\"type\":0,\"count\":1},{\"type\":6,\"count\":1}]}");
+		using (var pl = Play())
+		{
+			pl.Click("inventory_btn");
+			foreach (string i in new[] { "hp20", "dmg5", "gold100", "dmg5" }) pl.Twice(i);
+			pl.Click("BACK");
+		}
+		var j = Saved("json");
+		Assert.Equal(("0x1,2x1,6x1", "2x1"), (Items(j["inventory"]), Items(j["bag"])));
+		using var again = Play();
+		foreach (string h in new[] { "t_pikeman", "t_nun", "t_huntress", "t_warlock" }) again.Click(h);
+		again.Click("PLAY");
+		again.Click("PLAY");
+		again.Do("wait 4");
+		var bag = Player.Find(again.Look(), "bag").Single();
+		var icon = Player.Find(again.Screen, "hp20").Single();
+		Assert.InRange(icon.X, bag.X, bag.X + bag.W);
+	}
+
+	[Fact]
+	public void AQuestRewardPaysAndOpensItsFollowUpQuestsShopItemsAndPromos()
+	{
+		Slot("json.quests={\"a_quests\":[{\"id\":49,\"start\":1,\"completed\":true,\"fresh\":false},{\"id\":3,\"start\":2,\"completed\":true,\"fresh\":false}],\"c_quests\":[1]}");
+		using (var pl = Play())
+		{
+			pl.Click("quest_btn");
+			Assert.True(pl.Sees("A New Party"));
+			pl.Click("TAKE REWARD");
+			pl.Click("quest_btn");
+			Assert.True(pl.Sees("Clear 5 levels."));
+			pl.Click("TAKE REWARD");
+			pl.Click("BACK");
+			Assert.True(pl.Sees("700") && pl.Sees("en_promo_runes_btn"));
+		}
+		var j = Saved("json");
+		Assert.Equal("1,49,3", string.Join(",", ((JsonArray)j["quests"]["c_quests"]).Select(v => (int)v)));
+		Assert.Equal("2,21,22", string.Join(",", ((JsonArray)j["quests"]["a_quests"]).Select(q => (int)q["id"]).Order()));
+		Assert.Equal(("1,3", "2x1", 1, 700), (string.Join(",", ((JsonArray)j["shop"]["items"]).Select(v => (int)v)), Items(j["inventory"]), (int)j["user"]["stars"], (int)Saved("user")["mifril"]));
+		using var again = Play();
+		Assert.True(again.Sees("en_promo_runes_btn"));
+		again.Click("quest_btn");
+		Assert.True(again.Sees("Into the Mountains"));
+	}
+
+	[Fact]
+	public void SkillsCostStarsAndAResetGivesThemBackAndTrimsTheBag()
+	{
+		Slot("json.user.stars=3", "json.inventory={\"items\":[{\"type\":2,\"count\":1},{\"type\":0,\"count\":1},{\"type\":6,\"count\":1}]}");
+		using (var pl = Play())
+		{
+			pl.Click("skill_btn");
+			pl.Click("skill_bag1");
+			pl.Click("LEARN");
+			Assert.Equal("text \"2\"", Regex.Match(pl.Look(), @"image star_count.*\n(text ""\d+"")").Groups[1].Value);
+			pl.Click("BACK");
+			pl.Click("inventory_btn");
+			foreach (string i in new[] { "hp20", "dmg5", "gold100" }) pl.Twice(i);
+			pl.Click("BACK");
+			Assert.Equal(3, ((JsonArray)Saved("json")["bag"]["items"]).Count);
+			pl.Click("skill_btn");
+			pl.Click("RESET SKILLS");
+			pl.Click("BACK");
+		}
+		var j = Saved("json");
+		Assert.Equal((3, 0, 2, "0x1,2x1", "6x1"), ((int)j["user"]["stars"], (int)j["user"]["skills"], (int)j["bag"]["slots"], Items(j["bag"]), Items(j["inventory"])));
+		using var again = Play();
+		again.Click("skill_btn");
+		Assert.Equal("text \"3\"", Regex.Match(again.Look(), @"image star_count.*\n(text ""\d+"")").Groups[1].Value);
+	}
+
+	[Fact]
+	public void ShopSellsForMifrilAndSendsRealMoneyOrdersToThePageOnly()
+	{
+		Slot("user.mifril=100", "json.shop={\"items\":[0,2]}");
+		using (var pl = Play())
+		{
+			pl.Click("shop_btn");
+			pl.Click("dmg5");
+			pl.Click("Buy for 20");
+			pl.Click("hp20");
+			pl.Click("Buy for 2");
+			Assert.Contains("[page] order(10)", pl.Out);
+			pl.Click("BACK");
+		}
+		Assert.Equal((80, "0x1"), ((int)Saved("user")["mifril"], Items(Saved("json")["inventory"])));
+		using var again = Play();
+		again.Click("shop_btn");
+		again.Do("wait 0.1");
+		Assert.True(again.Sees("80") && again.Sees("x1"));
+	}
+
+	[Fact]
+	public void APromoTakesItsPriceGivesItsWholeRewardAndItsButtonGoes()
+	{
+		long now = DateTime.Now.Ticks;
+		Slot("user.session=4", "json.user.session=4", $"json.promos={{\"s_promos\":[{{\"id\":2,\"startTime\":{now},\"finishTime\":0,\"startDay\":0,\"finishDay\":0,\"period_start\":0,\"period\":5}}],\"f_promos\":[],\"p_promos\":[]}}");
+		using (var pl = Play())
+		{
+			foreach (string p in new[] { "en_promo_hero_btn", "en_promo_runes_btn" })
+			{
+				pl.Click(p);
+				pl.Click("BUY");
+				Assert.False(pl.Sees(p));
+			}
+		}
+		using (var again = Play())
+		{
+			Assert.True(again.Sees("250") && !again.Sees("promo_btn_bg_0"));
+			again.Click("quest_btn");
+			again.Click("BACK");
+		}
+		var j = Saved("json");
+		Assert.Equal((3, "10x1,11x1,1x2,3x2"), ((int)j["user"]["stars"], Items(j["inventory"])));
+		Assert.Equal("1|2", (int)j["promos"]["f_promos"][0]["id"] + "|" + (int)j["promos"]["p_promos"][0]["id"]);
+	}
+
+	[Fact]
+	public void MenuSettingsAreSavedToTheSlotAndItsOtherButtonsWork()
+	{
+		Slot();
+		using (var pl = Play())
+		{
+			pl.Click("gear");
+			foreach (var (t, n) in new[] { ("Low", 0), ("High", 1), ("Off", 0) }) pl.Click(t, n);
+			pl.Click("btn_sound_0");
+			Assert.True(pl.Sees("btn_sound_1"));
+			pl.Click("BACK TO GAME");
+			Assert.Equal("{\"bubble\": false, \"quality\": 2, \"speed\": 2}", File.ReadAllText(Path.Combine(dir, "Saves", "settings1.txt")).Trim());
+			pl.Click("gear");
+			pl.Click("btn_help_0");
+			Assert.True(pl.Sees("en_help_window_0"));
+		}
+		using var again = Play();
+		again.Click("gear");
+		var s = again.Look();
+		foreach (var (t, n) in new[] { ("Low", 0), ("High", 1), ("Off", 0) })
+		{
+			var r = Player.Find(s, t)[n];
+			Assert.Contains(Player.Find(s, "start_btn_1"), b => b.X <= r.X && r.X <= b.X + b.W && b.Y <= r.Y && r.Y <= b.Y + b.H);
+		}
+		again.Click("EXIT");
+		again.Click("Yes");
+		Assert.True(again.Sees("LANGUAGE"));
+	}
+
+	static JsonValue Conf(string name) => JsonValue.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "configs", name + ".json")));
+
+	[Theory]
+	[InlineData(111, 0, 0, true, 0)]
+	[InlineData(111, 0, 3, false, 3)]
+	[InlineData(10111, 1, 0, true, 101)]
+	[InlineData(1001, 2000, 3, true, 32)]
+	public void MasksHoldADigitPerSlotForOwnedAndUpgradeLevel(int buys, int ups, int slot, bool owned, int type)
+	{
+		GameDataCeeper.you.buyMask = buys;
+		GameDataCeeper.you.upMask = ups;
+		var party = (PartyWindow)RuntimeHelpers.GetUninitializedObject(typeof(PartyWindow));
+		Assert.Equal((owned, type), (party.isBuyed(slot), party.getCurUpgrade(slot)));
+		Assert.Contains(((JsonArray)Conf("units")["troops"]), t => (int)t["type"] == type);
+	}
+
+	[Theory]
+	[InlineData(2, true, "80|2x1|")]
+	[InlineData(2, false, "100||[page] order(10)")]
+	[InlineData(11, false, "100||[page] order(48)")]
+	public void ShopPricesComeFromTheItemsConfigAndMoneyOnlyOrders(int type, bool mifril, string expected)
+	{
+		GameDataCeeper.items = (JsonArray)Conf("items");
+		GameDataCeeper.you.mifril = 100;
+		GameDataCeeper.you.inventory.clear();
+		var o = new StringWriter();
+		var was = Console.Out;
+		Console.SetOut(o);
+		try { Shop.shared.buyItem(new Item(GameDataCeeper.getItem(type)), mifril); }
+		finally { Console.SetOut(was); }
+		Assert.Equal(expected, $"{GameDataCeeper.you.mifril}|{Items(GameDataCeeper.you.inventory.toJSON())}|{o.ToString().Trim()}");
+	}
+
+	[Fact]
+	public void ASkillLevelCostsItsLevelInStarsNeedsTheOneBelowAndResetRefundsAll()
+	{
+		var skills = (JsonArray)Conf("skills");
+		for (int i = 0; i < skills.Count; i++) SkillShop.shared.skills[i] = new Skill((Skill.Types)(int)skills[i]["type"], "", "", (int)skills[i]["level"]);
+		var you = GameDataCeeper.you;
+		(you.stars, you.skills) = (3, 0);
+		SkillShop.shared.refreshSkills();
+		Assert.Equal((true, false), (SkillShop.shared.skills[12].enabled, SkillShop.shared.skills[13].enabled));
+		SkillShop.shared.knowSkill(12);
+		SkillShop.shared.knowSkill(13);
+		Assert.Equal((0, 4, 2, 0), (you.stars, you.bag.slots, you.getSkillLevel(Skill.Types.bag), you.getSkillLevel(Skill.Types.gold)));
+		SkillShop.shared.resetSkills();
+		Assert.Equal((3, 0, 0), (you.stars, you.skills, you.getSkillLevel(Skill.Types.bag)));
+	}
+
+	[Fact]
+	public void QuestChainsLeadOnlyToQuestsAndPromosThatExist()
+	{
+		var quests = (JsonArray)Conf("quests");
+		var promos = ((JsonArray)Conf("actions")).Select(p => (int)p["id"]);
+		foreach (JsonValue q in quests)
+		{
+			Assert.Subset(quests.Select(x => (int)x["id"]).ToHashSet(), ((JsonArray)q["next"]).Select(n => (int)n).ToHashSet());
+			Assert.Subset(promos.ToHashSet(), ((JsonArray)q["promos"]).Select(n => (int)n).ToHashSet());
+		}
+	}
+
+	[Theory]
+	[InlineData("inventory", """{"items":[{"count":2,"type":2},{"count":1,"type":11}]}""")]
+	[InlineData("bag", """{"items":[{"count":1,"type":2},{"count":1,"type":9}],"slots":3}""")]
+	[InlineData("shop", """{"items":[0,2,11]}""")]
+	[InlineData("user", """{"completedDifficult":1,"difficult":1,"maxLevel":7,"openDifficult":1,"ratingTotal":0,"session":5,"skills":24,"stars":2,"starsCanBuy":0,"starsTotal":5,"tutor":3,"updated":4}""")]
+	[InlineData("promo", """{"finishDay":0,"finishTime":0,"id":2,"period":5,"period_start":3,"startDay":0,"startTime":5}""")]
+	[InlineData("quests", """{"a_quests":[{"completed":false,"fresh":false,"id":2,"start":1}],"c_quests":[49,1]}""")]
+	public void SavedPartsReadBackAsWritten(string part, string json)
+	{
+		GameDataCeeper.items = (JsonArray)Conf("items");
+		var j = (JsonObject)JsonValue.Parse(json);
+		JsonObject back;
+		switch (part)
+		{
+			case "inventory": var inv = new Inventory(); inv.fromJSON(j); back = inv.toJSON(); break;
+			case "bag": var bag = new Bag(2); bag.fromJSON(j); back = bag.toJSON(); break;
+			case "shop": Shop.shared.fromJSON(j); back = Shop.shared.toJSON(); break;
+			case "user": var you = new PlayerData(); you.fromJSON(j); back = you.toJSON(); break;
+			case "promo": var promo = new Promo((JsonObject)((JsonArray)Conf("actions"))[1]); promo.fromJSON(j); back = promo.toJSON(); break;
+			default:
+				QuestManager.shared.quests = ((JsonArray)Conf("quests")).Select(q => new Quest((JsonObject)q)).ToList();
+				QuestManager.shared.fromJSON(j);
+				back = QuestManager.shared.toJSON();
+				QuestManager.shared.clear();
+				break;
+		}
+		Assert.Equal(j.ToString(), back.ToString());
+	}
+}
