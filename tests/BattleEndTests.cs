@@ -1,7 +1,6 @@
-using System.Diagnostics;
-using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
+using static OnScreen;
+using static Play;
 
 // Issue 4 jobs 5-9 (game over, win and endless, difficulty, resume, help, cheats, debug keys) and
 // issue 7 (Steam achievements), played through the player from a saved slot.
@@ -11,91 +10,28 @@ public class BattleEndTests : IDisposable
 
 	public void Dispose() => play.Dispose();
 
-	// The player as a child process, driven one batch of commands at a time.
-	sealed class Game : IDisposable
-	{
-		readonly Process p;
-
-		public Game(Play play)
-		{
-			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
-			{
-				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
-				WorkingDirectory = AppContext.BaseDirectory,
-			};
-			psi.Environment["GAME_DATA_PATH"] = play.DataPath;
-			p = Process.Start(psi);
-			p.BeginErrorReadLine();
-		}
-
-		// Runs the commands and returns what they printed.
-		public string Do(string script)
-		{
-			p.StandardInput.Write(script.TrimEnd('\n') + "\nwait 0\n");
-			p.StandardInput.Flush();
-			var o = new StringBuilder();
-			string line;
-			while ((line = p.StandardOutput.ReadLine()) != "> wait 0")
-			{
-				Assert.NotNull(line);
-				o.AppendLine(line);
-			}
-			return o.ToString();
-		}
-
-		public void Dispose()
-		{
-			p.StandardInput.Write("quit\n");
-			p.StandardInput.Close();
-			p.StandardOutput.ReadToEnd();
-			p.WaitForExit(60000);
-		}
-	}
-
 	static string Cheat(string c) => $"key F10\ntype orel {c}\nkey Return\n";
 
-	// A click at the centre of the first printed line that starts with `what`.
-	static string Click(string screen, string what)
-	{
-		Match m = Regex.Match(screen, "^" + Regex.Escape(what) + @".* at (\d+),(\d+)(?: (\d+)x(\d+))?$", RegexOptions.Multiline);
-		Assert.True(m.Success, what + " is not on screen:\n" + screen);
-		int N(int i) => m.Groups[i].Success ? int.Parse(m.Groups[i].Value) : 0;
-		return $"click {N(1) + N(3) / 2} {N(2) + N(4) / 2}\n";
-	}
-
 	static string Objects(string screen) => string.Join("\n", screen.Split('\n').Where(l => l.StartsWith("object ")));
-
-	static Dictionary<string, object> Unit(int id, int x, int y)
-	{
-		var u = new Dictionary<string, object> { ["id"] = id, ["x"] = x, ["y"] = y, ["life"] = 30, ["max_health"] = 30, ["a_points"] = 5, ["preItemAttack"] = 5, ["preItemHealth"] = 30, ["poisonTurn"] = -1 };
-		foreach (string k in "rage curHealthItemLength curDamageItemLength curBigHealthItemLength curBigDamageItemLength curHeroItemLength cloneCountOfShields".Split(' ')) u[k] = 0;
-		foreach (string k in "onRage inRage onPoison inStun onDamageItem onHealthItem onBigDamageItem onBigHealthItem onHeroItem inMobsCast".Split(' ')) u[k] = false;
-		return u;
-	}
-
-	string Save(string name) => File.ReadAllText(Path.Combine(play.Saves, name + ".txt"));
-
-	void Write(string name, object o) => File.WriteAllText(Path.Combine(play.Saves, name + ".txt"), o as string ?? JsonSerializer.Serialize(o));
 
 	// Slot 1 after the tutorial (session 1, heroes 0-3, quest 49 done), as Server.saveUser and Net.send_json
 	// write it, and the battle snapshot of a fight at `level` (Battle.createSaveJson) that the start resumes.
 	void Slot(int level, bool saved = true, params int[] enemies)
 	{
-		Directory.CreateDirectory(play.Saves);
-		Write("language", "english");
-		Write("user1", new { mifril = 100, kills = 0, level = 0, maxLevel = 0, difficult = 0, ups = 0, buys = 1111, troops = new[] { 0, 1, 2, 3 }, time = 0, quality = 0, mifril_total = 100, session = 1, last_bonus = 0 });
-		Write("json1", new
+		play.Save("language", "english");
+		play.Save("user1", new { mifril = 100, kills = 0, level = 0, maxLevel = 0, difficult = 0, ups = 0, buys = 1111, troops = new[] { 0, 1, 2, 3 }, time = 0, quality = 0, mifril_total = 100, session = 1, last_bonus = 0 });
+		play.Save("json1", new
 		{
 			quests = new { a_quests = new int[0], c_quests = new[] { 49 } }, inventory = new { items = new int[0] }, bag = new { slots = 2, items = new int[0] }, shop = new { items = new int[0] },
 			user = new { tutor = 5, session = 1, difficult = 0, maxLevel = 0, stars = 0, starsTotal = 0, starsCanBuy = 0, skills = 0, updated = 0, ratingTotal = 0, openDifficult = 0, completedDifficult = 0 },
 			wintutor = new { finished = Enumerable.Repeat(true, 7), complete = new int[7] },
 		});
-		Write("battledata", new
+		play.Save("battledata", new
 		{
 			saved, curid = 1, level, turn = 2, not_added_count = 3, deadsForLevelUp = 9, deadCount = 1, kills = 7, sessionKills = 7, difficalt = 0,
 			bossIsHere = false, _boss_cast = false, _enemyCreating = false, _enemyTime = 0, inTurn = false,
-			troops = new[] { Unit(0, 0, 1), Unit(1, 1, 1), Unit(2, 2, 1), Unit(3, 1, 0) },
-			enemyes = (enemies.Length > 0 ? enemies : new[] { 0 }).Select((e, i) => Unit(e, i, 4)),
+			troops = new[] { Unit(0, 0, 1, 30, 5), Unit(1, 1, 1, 30, 5), Unit(2, 2, 1, 30, 5), Unit(3, 1, 0, 30, 5) },
+			enemyes = (enemies.Length > 0 ? enemies : new[] { 0 }).Select((e, i) => Unit(e, i, 4, 30, 5)),
 		});
 	}
 
@@ -109,16 +45,16 @@ public class BattleEndTests : IDisposable
 		string s = g.Do("wait 2\nscreen");
 		if (surrender)
 		{
-			s = g.Do(Click(s, "image gear") + "wait 1\nscreen");
-			s = g.Do(Click(s, "text \"SURRENDER\"") + "wait 1\nscreen");
-			g.Do(Click(s, "text \"Yes\""));
+			s = g.Do(Click(s, "gear") + "wait 1\nscreen");
+			s = g.Do(Click(s, "SURRENDER") + "wait 1\nscreen");
+			g.Do(Click(s, "Yes"));
 		}
 		else g.Do(Cheat("kill"));
 		s = g.Do("wait 3\nscreen");
 		Assert.Contains("text \"GAME OVER\"", s);
 		Assert.Matches("text \"2\" at[^\n]*\ntext \"7\" at[^\n]*\ntext \"\\+20\" at[^\n]*\ntext \"00:0\\d\"", s);
-		Assert.Contains("\"mifril\": 120", Save("user1"));
-		s = g.Do(Click(s, "text \"CONTINUE\"") + "wait 7\nscreen");
+		Assert.Contains("\"mifril\": 120", play.Saved("user1"));
+		s = g.Do(Click(s, "CONTINUE") + "wait 7\nscreen");
 		Assert.Contains("text \"CHOOSE YOUR TEAM\"", s);
 		Assert.Contains("text \"120\"", s);
 	}
@@ -133,10 +69,10 @@ public class BattleEndTests : IDisposable
 		string s = g.Do("wait 2\n" + Cheat("win") + "wait 1\nscreen");
 		Assert.Contains("YOU WON!\" at", s);
 		Assert.Contains("text \"+150\"", s);
-		Assert.Contains("\"mifril\": 250", Save("user1"));
-		s = g.Do(Click(s, "text \"GOOD JOB!\"") + "wait 6\nscreen");
+		Assert.Contains("\"mifril\": 250", play.Saved("user1"));
+		s = g.Do(Click(s, "GOOD JOB!") + "wait 6\nscreen");
 		Assert.Contains("survival mode?", s);
-		s = g.Do(Click(s, $"text \"{answer}\"") + "wait 8\nscreen");
+		s = g.Do(Click(s, answer) + "wait 8\nscreen");
 		Assert.Equal(answer == "Yes", s.Contains("tag=enemy"));
 		Assert.Equal(answer == "No", s.Contains("text \"CHOOSE YOUR TEAM\""));
 	}
@@ -147,14 +83,14 @@ public class BattleEndTests : IDisposable
 		Slot(10);
 		using var g = new Game(play);
 		string s = g.Do("wait 2\n" + Cheat("win") + "wait 1\nscreen");
-		s = g.Do(Click(s, "text \"GOOD JOB!\"") + "wait 6\nscreen");
-		s = g.Do(Click(s, "text \"No\"") + "wait 8\nscreen");
-		foreach (string hero in new[] { "pikeman", "nun", "huntress", "warlock" }) g.Do(Click(s, "image t_" + hero));
-		s = g.Do(Click(s, "text \"PLAY\"") + "wait 1\nscreen");
-		s = g.Do(Click(s, "text \"NIGHTMARE\"") + "wait 1\nscreen");
-		Assert.Contains("\"difficult\": 1", Save("json1"));
-		s = g.Do(Click(s, "text \"PLAY\"") + "wait 5\n" + Cheat("win") + "wait 4\nscreen");
-		s = g.Do(Click(s, "text \"DONE\"") + "wait 1\nscreen");
+		s = g.Do(Click(s, "GOOD JOB!") + "wait 6\nscreen");
+		s = g.Do(Click(s, "No") + "wait 8\nscreen");
+		foreach (string hero in new[] { "pikeman", "nun", "huntress", "warlock" }) g.Do(Click(s, "t_" + hero));
+		s = g.Do(Click(s, "PLAY") + "wait 1\nscreen");
+		s = g.Do(Click(s, "NIGHTMARE") + "wait 1\nscreen");
+		Assert.Contains("\"difficult\": 1", play.Saved("json1"));
+		s = g.Do(Click(s, "PLAY") + "wait 5\n" + Cheat("win") + "wait 4\nscreen");
+		s = g.Do(Click(s, "DONE") + "wait 1\nscreen");
 		Assert.Contains("text \"NIGHTMARE\"", s);
 	}
 
@@ -166,10 +102,10 @@ public class BattleEndTests : IDisposable
 		using (var g = new Game(play))
 		{
 			s = g.Do("wait 2\nscreen");
-			s = g.Do(Click(s, "object pikeman_troop") + Click(s, "object nun_troop") + "wait 12\nscreen");
+			s = g.Do(Click(s, "pikeman_troop") + Click(s, "nun_troop") + "wait 12\nscreen");
 			g.Do("pause");
 		}
-		Assert.Contains("\"turn\": 3", Save("battledata"));
+		Assert.Contains("\"turn\": 3", play.Saved("battledata"));
 		Assert.Equal(Objects(s), Objects(play.Run("wait 2\nscreen\nquit\n")));
 		Assert.Contains("tag=enemy", s);
 	}
@@ -181,7 +117,7 @@ public class BattleEndTests : IDisposable
 	{
 		Slot(3, saved);
 		Assert.Equal(saved, play.Run("wait 1\nscreen\nquit\n").Contains("tag=enemy"));
-		Assert.Matches("\"saved\": ?false", Save("battledata"));
+		Assert.Matches("\"saved\": ?false", play.Saved("battledata"));
 		Assert.DoesNotContain("tag=enemy", play.Run("wait 1\nscreen\nquit\n"));
 	}
 
@@ -191,16 +127,16 @@ public class BattleEndTests : IDisposable
 		Slot(3);
 		using var g = new Game(play);
 		string s = g.Do("wait 2\nscreen");
-		s = g.Do(Click(s, "image gear") + "wait 1\nscreen");
-		s = g.Do(Click(s, "image btn_help_0") + "wait 1\nscreen");
+		s = g.Do(Click(s, "gear") + "wait 1\nscreen");
+		s = g.Do(Click(s, "btn_help_0") + "wait 1\nscreen");
 		Assert.Contains("image en_help_window_0", s);
 		Assert.DoesNotContain("image dead_bg", s);
-		s = g.Do(Click(s, "text \"NEXT\"") + "screen");
+		s = g.Do(Click(s, "NEXT") + "screen");
 		Assert.Contains("image en_help_window_3", s);
-		s = g.Do(Click(s, "text \"BACK\"") + "screen");
+		s = g.Do(Click(s, "BACK") + "screen");
 		Assert.Contains("image en_help_window_1", s);
-		s = g.Do(Click(s, "text \"NEXT\"") + "screen");
-		s = g.Do(Click(s, "text \"FIGHT!\"") + "screen");
+		s = g.Do(Click(s, "NEXT") + "screen");
+		s = g.Do(Click(s, "FIGHT!") + "screen");
 		Assert.DoesNotContain("help_window", s);
 		Assert.Contains("image dead_bg", s);
 	}

@@ -1,7 +1,6 @@
-using System.Diagnostics;
-using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
+using static OnScreen;
+using static Play;
 
 // Issue 4 jobs 1-4 (tutorial, a battle turn, bag items, level complete) played through the player,
 // then the battle rules they rest on. Battles start from a saved slot or a saved battle snapshot.
@@ -11,63 +10,7 @@ public class BattleTests : IDisposable
 
 	public void Dispose() => play.Dispose();
 
-	sealed class Game : IDisposable
-	{
-		readonly Process p;
-
-		public Game(string dataPath)
-		{
-			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
-			{
-				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
-				WorkingDirectory = AppContext.BaseDirectory,
-			};
-			psi.Environment["GAME_DATA_PATH"] = dataPath;
-			p = Process.Start(psi);
-			p.BeginErrorReadLine();
-		}
-
-		// Runs the commands, then prints the screen and returns it.
-		public string Screen(string commands = "")
-		{
-			p.StandardInput.Write(commands + "\nscreen\nwait 0\n");
-			p.StandardInput.Flush();
-			var o = new StringBuilder();
-			string line;
-			while ((line = p.StandardOutput.ReadLine()) != "> wait 0")
-			{
-				Assert.NotNull(line);
-				o.AppendLine(line);
-			}
-			string s = o.ToString();
-			return s.Substring(s.LastIndexOf("> screen\n") + 9);
-		}
-
-		public void Dispose()
-		{
-			p.StandardInput.Write("quit\n");
-			p.StandardInput.Close();
-			p.StandardOutput.ReadToEnd();
-			p.WaitForExit(60000);
-		}
-	}
-
-	// The centre of the first printed line that starts with `what`.
-	static (int X, int Y) At(string screen, string what)
-	{
-		Match m = Regex.Match(screen, "^" + Regex.Escape(what) + @".* at (-?\d+),(-?\d+)(?: (\d+)x(\d+))?\r?$", RegexOptions.Multiline);
-		Assert.True(m.Success, what + " is not on screen:\n" + screen);
-		int N(int i) => m.Groups[i].Success ? int.Parse(m.Groups[i].Value) : 0;
-		return (N(1) + N(3) / 2, N(2) + N(4) / 2);
-	}
-
-	static string Click(string screen, string what)
-	{
-		var (x, y) = At(screen, what);
-		return $"click {x} {y}\n";
-	}
-
-	static string Swap(string screen, string a, string b) => Click(screen, "object " + a) + Click(screen, "object " + b);
+	static string Swap(string screen, string a, string b) => Click(screen, a) + Click(screen, b);
 
 	static string Units(string screen, string kind) => string.Join("\n", screen.Split('\n').Where(l => l.StartsWith("object ") && l.Contains(kind)));
 
@@ -80,8 +23,8 @@ public class BattleTests : IDisposable
 	static (int Health, int Attack) Stat(Game g, string unit)
 	{
 		string s = g.Screen();
-		string bar = g.Screen(Click(s, "object " + unit));
-		if (unit.EndsWith("_troop")) g.Screen(Click(s, "object " + unit));
+		string bar = g.Screen(Click(s, unit));
+		if (unit.EndsWith("_troop")) g.Screen(Click(s, unit));
 		Match m = Regex.Match(bar, @"image stat_bg[^\n]*\ntext ""(-?\d+)""[^\n]*\ntext ""(-?\d+)""");
 		Assert.True(m.Success, "no stat bar for " + unit + ":\n" + bar);
 		return (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value));
@@ -90,22 +33,13 @@ public class BattleTests : IDisposable
 	// Slot 1 after the tutorial (session 1, heroes 0-3 bought, quest 49 done), as Server.saveUser and Net.send_json write it.
 	void Slot(params int[] bag)
 	{
-		Directory.CreateDirectory(play.Saves);
-		File.WriteAllText(Path.Combine(play.Saves, "user1.txt"), "{\"buys\": 1111, \"difficult\": 0, \"kills\": 6, \"last_bonus\": 1, \"level\": 0, \"maxLevel\": 0, \"mifril\": 0, \"mifril_total\": 0, \"quality\": 0, \"session\": 0, \"time\": 66, \"troops\": [1, 3, 2, 0], \"ups\": 0}");
+		play.Save("user1", "{\"buys\": 1111, \"difficult\": 0, \"kills\": 6, \"last_bonus\": 1, \"level\": 0, \"maxLevel\": 0, \"mifril\": 0, \"mifril_total\": 0, \"quality\": 0, \"session\": 0, \"time\": 66, \"troops\": [1, 3, 2, 0], \"ups\": 0}");
 		string items = string.Join(", ", bag.Select(t => $"{{\"count\": 1, \"type\": {t}}}"));
-		File.WriteAllText(Path.Combine(play.Saves, "json1.txt"), "{\"action\": {\"every_day_bonus\": {\"day\": 0, \"finished\": 0, \"started\": 0}, \"free_star\": {\"cicle\": 0, \"finished\": 0, \"get_day\": 0, \"started\": 0}}, "
+		play.Save("json1", "{\"action\": {\"every_day_bonus\": {\"day\": 0, \"finished\": 0, \"started\": 0}, \"free_star\": {\"cicle\": 0, \"finished\": 0, \"get_day\": 0, \"started\": 0}}, "
 			+ $"\"bag\": {{\"items\": [{items}], \"slots\": {Math.Max(2, bag.Length)}}}, \"battlebag\": {{\"dead\": false, \"shop\": false, \"start\": false}}, \"inventory\": {{\"items\": []}}, "
 			+ "\"promos\": {\"f_promos\": [], \"p_promos\": [], \"s_promos\": []}, \"quests\": {\"a_quests\": [], \"c_quests\": [49]}, \"shop\": {\"items\": []}, "
 			+ "\"user\": {\"completedDifficult\": -1, \"difficult\": 0, \"maxLevel\": 0, \"openDifficult\": 0, \"ratingTotal\": 0, \"session\": 1, \"skills\": 0, \"stars\": 0, \"starsCanBuy\": 0, \"starsTotal\": 0, \"tutor\": 0, \"updated\": 4}, "
 			+ "\"wintutor\": {\"complete\": [0, 0, -1, -1, -1, -1, -1], \"finished\": [false, true, false, false, false, false, false]}}");
-	}
-
-	static Dictionary<string, object> Unit(int id, int x, int y, int life, int attack)
-	{
-		var u = new Dictionary<string, object> { ["id"] = id, ["x"] = x, ["y"] = y, ["life"] = life, ["max_health"] = life, ["a_points"] = attack, ["preItemAttack"] = attack, ["preItemHealth"] = life, ["poisonTurn"] = -1 };
-		foreach (string k in "rage curHealthItemLength curDamageItemLength curBigHealthItemLength curBigDamageItemLength curHeroItemLength cloneCountOfShields".Split(' ')) u[k] = 0;
-		foreach (string k in "onRage inRage onPoison inStun onDamageItem onHealthItem onBigDamageItem onBigHealthItem onHeroItem inMobsCast".Split(' ')) u[k] = false;
-		return u;
 	}
 
 	// The four heroes where a new run puts them (warlock behind), with their config health and attack.
@@ -120,20 +54,20 @@ public class BattleTests : IDisposable
 		var b = new Dictionary<string, object> { ["saved"] = true, ["curid"] = 1, ["level"] = 1, ["turn"] = 1, ["not_added_count"] = 4, ["deadsForLevelUp"] = 5, ["deadCount"] = kills,
 			["bossIsHere"] = false, ["_boss_cast"] = false, ["_enemyCreating"] = false, ["_enemyTime"] = 0, ["inTurn"] = false, ["difficalt"] = 0, ["kills"] = kills, ["sessionKills"] = kills,
 			["troops"] = Party.Values.Select(h => Unit(h.Id, h.X, h.Y, h.Health, h.Attack)).ToArray(), ["enemyes"] = goblins };
-		File.WriteAllText(Path.Combine(play.Saves, "battledata.txt"), JsonSerializer.Serialize(b));
+		play.Save("battledata", b);
 	}
 
 	// Start, slot 1, the party (all four heroes), the warehouse, and level 1 until its first enemies stand.
 	static string Begin(Game g)
 	{
 		string s = g.Screen("wait 1");
-		s = g.Screen(Click(s, "text \"PLAY\"") + "wait 1");
-		s = g.Screen(Click(s, "image save_btn") + "wait 3");
+		s = g.Screen(Click(s, "PLAY") + "wait 1");
+		s = g.Screen(Click(s, "save_btn*") + "wait 3");
 		foreach (Match m in Regex.Matches(s, @"^image troop_btn_0 at (\d+),(\d+) (\d+)x(\d+)", RegexOptions.Multiline))
 			g.Screen($"click {int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[3].Value) / 2} {int.Parse(m.Groups[2].Value) + int.Parse(m.Groups[4].Value) / 2}");
 		s = g.Screen("wait 0.5");
-		s = g.Screen(Click(s, "text \"PLAY\"") + "wait 1");
-		s = g.Screen(Click(s, "text \"PLAY\"") + "wait 3");
+		s = g.Screen(Click(s, "PLAY") + "wait 1");
+		s = g.Screen(Click(s, "PLAY") + "wait 3");
 		for (int i = 0; i < 8 && !s.Contains("_enemy"); i++) s = g.Screen("wait 1");
 		return s;
 	}
@@ -141,10 +75,10 @@ public class BattleTests : IDisposable
 	[Fact]
 	public void ANewSlotPlaysTheTutorialLevelToItsEndThenThePartyWindowOpens()
 	{
-		using var g = new Game(play.DataPath);
+		using var g = new Game(play);
 		string s = g.Screen("wait 1");
-		s = g.Screen(Click(s, "text \"PLAY\"") + "wait 1");
-		s = g.Screen(Click(s, "image bigbtn1") + "wait 8");
+		s = g.Screen(Click(s, "PLAY") + "wait 1");
+		s = g.Screen(Click(s, "bigbtn1*") + "wait 8");
 		Assert.Contains("image arrow", s);
 		s = g.Screen(Swap(s, "pikeman_troop", "warlock_troop") + "wait 8");
 		Assert.Contains("image arrow", s);
@@ -159,30 +93,30 @@ public class BattleTests : IDisposable
 	public void SwappingTwoHeroesStartsATurnInWhichBothSidesFight()
 	{
 		Slot();
-		using var g = new Game(play.DataPath);
+		using var g = new Game(play);
 		string s = Begin(g);
-		var (front, back) = (At(s, "object pikeman_troop"), At(s, "object warlock_troop"));
+		var (front, back) = (At(s, "pikeman_troop"), At(s, "warlock_troop"));
 		string enemies = Units(s, "_enemy");
 		s = g.Screen(Swap(s, "warlock_troop", "pikeman_troop") + "wait 8");
-		Assert.Equal(back, At(s, "object pikeman_troop"));
-		Assert.Equal(front, At(s, "object warlock_troop"));
+		Assert.Equal(back, At(s, "pikeman_troop"));
+		Assert.Equal(front, At(s, "warlock_troop"));
 		Assert.NotEqual(enemies, Units(s, "_enemy"));
 		for (int turn = 0; turn < 4 && KillsLeft(s) == "5"; turn++)
 			s = g.Screen(Swap(s, "nun_troop", "huntress_troop") + "wait 8");
 		Assert.True(int.Parse(KillsLeft(s)) < 5, s);
 		Match enemy = Regex.Match(s, @"^object (\w+)_enemy", RegexOptions.Multiline);
-		Assert.Matches("(?i)text \"" + enemy.Groups[1].Value + "\"", g.Screen(Click(s, enemy.Value)));
+		Assert.Matches("(?i)text \"" + enemy.Groups[1].Value + "\"", g.Screen(Click(s, enemy.Groups[1].Value + "_enemy")));
 	}
 
 	[Fact]
 	public void APotionFromTheBagRaisesTheAttackOfTheHeroItIsGivenTo()
 	{
 		Slot(0);
-		using var g = new Game(play.DataPath);
+		using var g = new Game(play);
 		string s = Begin(g);
 		int attack = Stat(g, "pikeman_troop").Attack;
-		s = g.Screen(Click(s, "image dmg5") + "wait 0.3");
-		s = g.Screen(Click(s, "image t_pikeman") + "wait 1");
+		s = g.Screen(Click(s, "dmg5") + "wait 0.3");
+		s = g.Screen(Click(s, "t_pikeman") + "wait 1");
 		Assert.DoesNotContain("image dmg5", s);
 		Assert.Equal(attack + 5, Stat(g, "pikeman_troop").Attack);
 	}
@@ -196,7 +130,7 @@ public class BattleTests : IDisposable
 	{
 		Slot(9, 10, 11);
 		Snapshot(2, Unit(0, 0, 3, 500, 100), Unit(0, 1, 3, 500, 100), Unit(0, 2, 3, 500, 100));
-		using var g = new Game(play.DataPath);
+		using var g = new Game(play);
 		string s = g.Screen("wait 3");
 		s = g.Screen(Swap(s, "nun_troop", "huntress_troop") + "wait 8");
 		string before = Units(s, "_troop");
@@ -208,8 +142,8 @@ public class BattleTests : IDisposable
 			Assert.Contains("GAME OVER", g.Screen("wait 12"));
 			return;
 		}
-		s = g.Screen(Click(s, "image " + rune) + "wait 0.3");
-		s = g.Screen(Click(s, "image " + rune) + "wait 18");
+		s = g.Screen(Click(s, rune) + "wait 0.3");
+		s = g.Screen(Click(s, rune) + "wait 18");
 		Assert.DoesNotContain("GAME OVER", s);
 		Assert.DoesNotContain("image gow", s);
 		foreach (string hero in new[] { "pikeman_troop", "nun_troop", "huntress_troop" })
@@ -223,24 +157,24 @@ public class BattleTests : IDisposable
 	{
 		Slot(6);
 		Snapshot(4, Unit(0, 0, 2, 1, 1));
-		using var g = new Game(play.DataPath);
+		using var g = new Game(play);
 		string s = g.Screen("wait 3");
 		s = g.Screen(Swap(s, "nun_troop", "huntress_troop") + "wait 2");
 		for (int i = 0; i < 6 && !s.Contains("LEVEL COMPLETED"); i++) s = g.Screen("wait 0.5");
 		Assert.Contains("LEVEL COMPLETED", s);
 		s = g.Screen("wait 3");
 		int gold = int.Parse(Number(s, "text \"UPGRADE YOUR HEROES\""));
-		s = g.Screen(Click(s, "image gold100") + "wait 0.3");
-		s = g.Screen(Click(s, "image gold100") + "wait 0.3");
+		s = g.Screen(Click(s, "gold100") + "wait 0.3");
+		s = g.Screen(Click(s, "gold100") + "wait 0.3");
 		Assert.Equal(gold + 200, int.Parse(Number(s, "text \"UPGRADE YOUR HEROES\"")));
 		// An offer: the hero's picture, what it raises, by how much, and its Buy button.
 		Match offer = Regex.Match(s, @"image t_(\w+) at[^\n]*\nimage up_(attack|health) at[^\n]*\ntext ""\+(\d+)""[^\n]*\n[^\n]*\n(text ""Buy"" at[^\n]*)\ntext ""for (\d+)""");
 		Assert.True(offer.Success, s);
 		string hero = offer.Groups[1].Value + "_troop";
 		int size = int.Parse(offer.Groups[3].Value), cost = int.Parse(offer.Groups[5].Value);
-		s = g.Screen(Click(offer.Groups[4].Value, "text \"Buy\"") + "wait 0.3");
+		s = g.Screen(Click(offer.Groups[4].Value, "Buy") + "wait 0.3");
 		Assert.Equal(gold + 200 - cost, int.Parse(Number(s, "text \"UPGRADE YOUR HEROES\"")));
-		s = g.Screen(Click(s, "text \"DONE\"") + "wait 0.5");
+		s = g.Screen(Click(s, "DONE") + "wait 0.5");
 		bool patch = false;
 		for (int i = 0; i < 6; i++, s = g.Screen("wait 0.1")) patch |= s.Contains("mapbg") && s.Contains("image map_patch");
 		Assert.True(patch, s);
@@ -263,7 +197,7 @@ public class BattleTests : IDisposable
 	{
 		Slot();
 		Snapshot(2, Unit(0, 0, 2, life, 1));
-		using var g = new Game(play.DataPath);
+		using var g = new Game(play);
 		string s = g.Screen("wait 3");
 		string goblin = Units(s, "_enemy");
 		s = g.Screen(Swap(s, "nun_troop", "huntress_troop") + "wait 8");

@@ -1,18 +1,18 @@
-using System.Diagnostics;
 using System.Json;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using AssemblyCSharp;
+using static OnScreen;
 
 // The windows between battles, each job played through the player on a slot save written as
 // server.cs and Net.send_json write it; then the rules they rest on, called directly.
 public class WindowTests : IDisposable
 {
-	readonly string dir = Directory.CreateTempSubdirectory("win").FullName;
+	readonly Play play = new Play();
 
 	public WindowTests() => Strings.language = "english";
 
-	public void Dispose() => Directory.Delete(dir, true);
+	public void Dispose() => play.Dispose();
 
 	const string User = """{"mifril":500,"kills":0,"level":0,"maxLevel":5,"difficult":0,"ups":0,"buys":1111,"troops":[0,1,2,3],"time":0,"quality":0,"mifril_total":500,"session":3,"last_bonus":0}""";
 	const string Json = """{"quests":{"a_quests":[],"c_quests":[49]},"inventory":{"items":[]},"bag":{"slots":2,"items":[]},"shop":{"items":[]},"promos":{"s_promos":[],"f_promos":[],"p_promos":[]},"user":{"tutor":0,"session":3,"difficult":0,"maxLevel":5,"stars":0,"starsTotal":0,"starsCanBuy":0,"skills":0,"updated":4,"ratingTotal":0,"openDifficult":0,"completedDifficult":0},"wintutor":{"finished":[true,true,true,true,true,true,true],"complete":[1,0,-1,-1,-1,-1,-1]}}""";
@@ -28,86 +28,14 @@ public class WindowTests : IDisposable
 			for (int i = 1; i < path.Length - 1; i++) o = o[path[i]];
 			o[path[^1]] = JsonValue.Parse(kv[1]);
 		}
-		Directory.CreateDirectory(Path.Combine(dir, "Saves"));
-		foreach (var f in files) File.WriteAllText(Path.Combine(dir, "Saves", f.Key + "1.txt"), f.Value.ToString());
+		foreach (var f in files) play.Save(f.Key + "1", f.Value.ToString());
 	}
 
-	JsonValue Saved(string file) => JsonValue.Parse(File.ReadAllText(Path.Combine(dir, "Saves", file + "1.txt")));
+	JsonValue Saved(string file) => JsonValue.Parse(play.Saved(file + "1"));
 
 	static string Items(JsonValue list) => string.Join(",", ((JsonArray)list["items"]).Select(i => $"{i["type"]}x{i["count"]}").Order());
 
-	// The player run as a child process, fed one command at a time; Click finds its target on a fresh screen.
-	sealed class Player : IDisposable
-	{
-		readonly Process p;
-		public string Screen = "", Out = "";
-
-		public Player(string data)
-		{
-			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
-			{
-				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
-				WorkingDirectory = AppContext.BaseDirectory,
-			};
-			psi.Environment["GAME_DATA_PATH"] = data;
-			p = Process.Start(psi);
-			p.ErrorDataReceived += (s, e) => { };
-			p.BeginErrorReadLine();
-		}
-
-		public string Do(string commands)
-		{
-			p.StandardInput.WriteLine(commands + "\nwait 0");
-			var o = new System.Text.StringBuilder();
-			for (string l; ;)
-			{
-				var t = p.StandardOutput.ReadLineAsync();
-				Assert.True(t.Wait(60000), "the player did not answer");
-				if ((l = t.Result) == null || l == "> wait 0") break;
-				o.AppendLine(l);
-			}
-			Out += o;
-			return o.ToString();
-		}
-
-		public string Look() => Screen = Do("screen");
-
-		public static List<(string Name, float X, float Y, float W, float H)> Find(string screen, string name) =>
-			Regex.Matches(screen, @"^(?:image (\S+)|text ""(.*)"") at (-?[\d.]+),(-?[\d.]+) ([\d.]+)x([\d.]+)", RegexOptions.Multiline)
-				.Select(m => (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, float.Parse(m.Groups[3].Value), float.Parse(m.Groups[4].Value), float.Parse(m.Groups[5].Value), float.Parse(m.Groups[6].Value)))
-				.Where(r => r.Item1 == name || name.EndsWith("*") && r.Item1.StartsWith(name.TrimEnd('*'))).ToList();
-
-		public bool Sees(string name) => Find(Look(), name).Count > 0;
-
-		public void Click(string name, int nth = 0)
-		{
-			var r = Find(Look(), name);
-			Assert.True(r.Count > nth, name + " is not on screen:\n" + Screen);
-			Do($"click {r[nth].X + r[nth].W / 2} {r[nth].Y + r[nth].H / 2}");
-		}
-
-		// Item, hero and buy buttons take two clicks: the first selects, the second confirms.
-		public void Twice(string name, int nth = 0) { Click(name, nth); Click(name, nth); }
-
-		public Player Load()
-		{
-			Do("wait 1");
-			Click("PLAY");
-			Do("wait 0.3");
-			Click("save_btn_*");
-			Do("wait 1");
-			return this;
-		}
-
-		public void Dispose()
-		{
-			try { p.StandardInput.WriteLine("quit"); p.StandardInput.Close(); } catch (IOException) { }
-			if (!p.WaitForExit(20000)) p.Kill();
-			p.Dispose();
-		}
-	}
-
-	Player Play() => new Player(dir).Load();
+	Game Play() => new Game(play).Load();
 
 	[Fact]
 	public void PartyStartsOnlyWithFourHeroesAndQuest49Done()
@@ -126,7 +54,7 @@ public class WindowTests : IDisposable
 		Assert.True(pl.Sees("WAREHOUSE"));
 		pl.Click("PLAY");
 		pl.Do("wait 4");
-		foreach (string u in new[] { "pikeman", "nun", "huntress", "warlock" }) Assert.Contains($"object {u}_troop tag=troop", pl.Look());
+		foreach (string u in new[] { "pikeman", "nun", "huntress", "warlock" }) Assert.Contains($"object {u}_troop tag=troop", pl.Screen());
 	}
 
 	[Fact]
@@ -166,8 +94,9 @@ public class WindowTests : IDisposable
 		again.Click("PLAY");
 		again.Click("PLAY");
 		again.Do("wait 4");
-		var bag = Player.Find(again.Look(), "bag").Single();
-		var icon = Player.Find(again.Screen, "hp20").Single();
+		string s = again.Screen();
+		var bag = Find(s, "bag").Single();
+		var icon = Find(s, "hp20").Single();
 		Assert.InRange(icon.X, bag.X, bag.X + bag.W);
 	}
 
@@ -205,7 +134,7 @@ public class WindowTests : IDisposable
 			pl.Click("skill_btn");
 			pl.Click("skill_bag1");
 			pl.Click("LEARN");
-			Assert.Equal("text \"2\"", Regex.Match(pl.Look(), @"image star_count.*\n(text ""\d+"")").Groups[1].Value);
+			Assert.Equal("text \"2\"", Regex.Match(pl.Screen(), @"image star_count.*\n(text ""\d+"")").Groups[1].Value);
 			pl.Click("BACK");
 			pl.Click("inventory_btn");
 			foreach (string i in new[] { "hp20", "dmg5", "gold100" }) pl.Twice(i);
@@ -219,7 +148,7 @@ public class WindowTests : IDisposable
 		Assert.Equal((3, 0, 2, "0x1,2x1", "6x1"), ((int)j["user"]["stars"], (int)j["user"]["skills"], (int)j["bag"]["slots"], Items(j["bag"]), Items(j["inventory"])));
 		using var again = Play();
 		again.Click("skill_btn");
-		Assert.Equal("text \"3\"", Regex.Match(again.Look(), @"image star_count.*\n(text ""\d+"")").Groups[1].Value);
+		Assert.Equal("text \"3\"", Regex.Match(again.Screen(), @"image star_count.*\n(text ""\d+"")").Groups[1].Value);
 	}
 
 	[Fact]
@@ -279,18 +208,18 @@ public class WindowTests : IDisposable
 			pl.Click("btn_sound_0");
 			Assert.True(pl.Sees("btn_sound_1"));
 			pl.Click("BACK TO GAME");
-			Assert.Equal("{\"bubble\": false, \"quality\": 2, \"speed\": 2}", File.ReadAllText(Path.Combine(dir, "Saves", "settings1.txt")).Trim());
+			Assert.Equal("{\"bubble\": false, \"quality\": 2, \"speed\": 2}", play.Saved("settings1").Trim());
 			pl.Click("gear");
 			pl.Click("btn_help_0");
 			Assert.True(pl.Sees("en_help_window_0"));
 		}
 		using var again = Play();
 		again.Click("gear");
-		var s = again.Look();
+		var s = again.Screen();
 		foreach (var (t, n) in new[] { ("Low", 0), ("High", 1), ("Off", 0) })
 		{
-			var r = Player.Find(s, t)[n];
-			Assert.Contains(Player.Find(s, "start_btn_1"), b => b.X <= r.X && r.X <= b.X + b.W && b.Y <= r.Y && r.Y <= b.Y + b.H);
+			var r = Find(s, t)[n];
+			Assert.Contains(Find(s, "start_btn_1"), b => b.X <= r.X && r.X <= b.X + b.W && b.Y <= r.Y && r.Y <= b.Y + b.H);
 		}
 		again.Click("EXIT");
 		again.Click("Yes");
@@ -385,5 +314,26 @@ public class WindowTests : IDisposable
 				break;
 		}
 		Assert.Equal(j.ToString(), back.ToString());
+	}
+}
+
+// A user's steps at the windows, each on a fresh screen: Click finds its target there.
+file static class WindowSteps
+{
+	public static bool Sees(this Game player, string name) => Find(player.Screen(), name).Count > 0;
+
+	public static void Click(this Game player, string name, int nth = 0) => player.Do(OnScreen.Click(player.Screen(), name, nth));
+
+	// Item, hero and buy buttons take two clicks: the first selects, the second confirms.
+	public static void Twice(this Game player, string name, int nth = 0) { player.Click(name, nth); player.Click(name, nth); }
+
+	public static Game Load(this Game player)
+	{
+		player.Do("wait 1");
+		player.Click("PLAY");
+		player.Do("wait 0.3");
+		player.Click("save_btn_*");
+		player.Do("wait 1");
+		return player;
 	}
 }
