@@ -106,13 +106,7 @@ public class OnlineTests
 
 		public Child(string dll, params (string, string)[] env)
 		{
-			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, dll))
-			{
-				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
-				WorkingDirectory = AppContext.BaseDirectory,
-			};
-			foreach (var (k, v) in env) psi.Environment[k] = v;
-			p = Process.Start(psi);
+			p = Play.Launch(dll, env);
 			p.OutputDataReceived += (_, e) => { lock (output) output.AppendLine(e.Data); };
 			p.ErrorDataReceived += (_, e) => { lock (output) output.AppendLine(e.Data); };
 			p.BeginOutputReadLine();

@@ -28,17 +28,20 @@ public sealed class Play : IDisposable
 		return u;
 	}
 
-	// The player on this folder, its streams redirected.
-	public Process Start()
+	// A program of the build (Player.dll, Server.dll) with these settings, its streams redirected.
+	public static Process Launch(string dll, params (string, string)[] env)
 	{
-		var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+		var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, dll))
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
 			WorkingDirectory = AppContext.BaseDirectory,
 		};
-		psi.Environment["GAME_DATA_PATH"] = DataPath;
+		foreach (var (k, v) in env) psi.Environment[k] = v;
 		return Process.Start(psi);
 	}
+
+	// The player on this folder.
+	public Process Start() => Launch("Player.dll", ("GAME_DATA_PATH", DataPath));
 
 	public string Run(string script)
 	{

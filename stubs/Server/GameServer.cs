@@ -30,7 +30,10 @@ static class GameServer
 				Socket c;
 				try { c = listener.AcceptSocket(); } catch (SocketException) { return; }
 				if (oldVersion) Push(c, Msg(200, m => m.writeInt(2)));
-				else Push(c, Login(store, player), Profile(store, player), Progress(store, player));
+				else {
+					JsonObject profile = LoadProfile(store, player);
+					Push(c, Login(profile), Profile(profile, player), Progress(store, player));
+				}
 				lock (clients) clients.Add(c);
 				Console.WriteLine("client " + c.RemoteEndPoint + ": pushed " + (oldVersion ? "old version" : "login, profile, progress"));
 				new Thread(() => Drain(c)) { IsBackground = true }.Start();
@@ -104,9 +107,8 @@ static class GameServer
 		return p[k] != null ? (int)p[k] : 0;
 	}
 
-	static ByteArray Login(string store, string player)
+	static ByteArray Login(JsonObject p)
 	{
-		JsonObject p = LoadProfile(store, player);
 		return Msg(200, m => {
 			m.writeInt(1);
 			m.writeInt(0);
@@ -117,9 +119,8 @@ static class GameServer
 		});
 	}
 
-	static ByteArray Profile(string store, string player)
+	static ByteArray Profile(JsonObject p, string player)
 	{
-		JsonObject p = LoadProfile(store, player);
 		return Msg(213, m => {
 			m.writeInt(int.Parse(player));
 			m.writeInt(I(p, "level"));
