@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's audio: clips, sources that play silently, the listener.
 namespace UnityEngine
 {
-	public enum AudioType { UNKNOWN = 0, OGGVORBIS = 14, WAV = 20 }
+	public enum AudioType { OGGVORBIS = 14 }
 
 	public class AudioClip : Object
 	{

@@ -198,11 +198,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
+		Return = 13, A = 97, D = 100, S = 115, W = 119, X = 120, Z = 122, F10 = 291, F11 = 292
 	}
 
 	public struct Resolution
@@ -219,7 +215,7 @@ namespace UnityEngine
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Cursor
 	{
@@ -230,17 +226,15 @@ namespace UnityEngine
 	{
 		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		internal static int level = 3;
-		public static void SetQualityLevel(int index) { level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 	}
 
 	public static class Security
 	{
 		public static bool PrefetchSocketPolicy(string ip, int atPort) { return true; }
-		public static bool PrefetchSocketPolicy(string ip, int atPort, int timeout) { return true; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+	public enum RuntimePlatform { LinuxPlayer = 13 }
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 
@@ -251,7 +245,6 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static bool quitRequested;
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static string dataPath { get { return System.AppContext.BaseDirectory; } }
 
 		public static string persistentDataPath
 		{

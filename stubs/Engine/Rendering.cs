@@ -63,7 +63,6 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 	public class SpriteRenderer : Renderer { public Sprite sprite; }
 	public class TrailRenderer : Renderer { public float time = 5f; }
 
@@ -138,7 +137,6 @@ namespace UnityEngine
 	{
 		internal string state;
 		public float normalizedTime { get; internal set; }
-		public float length { get { return 1f; } }
 		public bool IsName(string name) { return name == state || name == "Base Layer." + state; }
 	}
 
@@ -150,7 +148,6 @@ namespace UnityEngine
 		float time;
 
 		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			if (float.IsNegativeInfinity(normalizedTime)) { if (stateName != state) time = 0; } else time = normalizedTime;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Steamworks
 {
-	public enum EResult { k_EResultOK = 1, k_EResultFail = 2 }
+	public enum EResult { k_EResultOK = 1 }
 
 	public struct AppId_t
 	{
@@ -21,7 +21,7 @@ namespace Steamworks
 
 	public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; }
 	public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
-	public struct UserAchievementStored_t { public ulong m_nGameID; public bool m_bGroupAchievement; public string m_rgchAchievementName; public uint m_nCurProgress, m_nMaxProgress; }
+	public struct UserAchievementStored_t { public ulong m_nGameID; public string m_rgchAchievementName; public uint m_nCurProgress, m_nMaxProgress; }
 	public struct GameOverlayActivated_t { public byte m_bActive; }
 	public struct NumberOfCurrentPlayers_t { public byte m_bSuccess; public int m_cPlayers; }
 

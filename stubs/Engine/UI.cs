@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum FontStyle { Normal, Bold }
+	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, MiddleLeft = 3, MiddleCenter = 4, LowerCenter = 7 }
 	public enum HorizontalWrapMode { Wrap, Overflow }
 
 	public class Canvas : Behaviour
@@ -96,7 +96,6 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour
 	{
 		public bool horizontal = true;
-		public bool vertical = true;
 	}
 
 	public class CanvasScaler : UIBehaviour
