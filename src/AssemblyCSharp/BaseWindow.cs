@@ -10,7 +10,7 @@ namespace AssemblyCSharp
 	/// </summary>
 	public class BaseWindow : BaseGUiContainer
 	{
-		public enum Types { PARTY = 0, INVENTORY, SHOP, SKILL, BONUS, FREE_STAR, BATTLE_BAG, QUEST }
+		public enum Types { PARTY = 0 }
 		protected ImageSprite _sprite;
 		public delegate void OpenWindowHandler(BaseWindow sender, EventArgs e);
 		public event OpenWindowHandler OnOpenWindow;

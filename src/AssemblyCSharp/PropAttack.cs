@@ -5,7 +5,6 @@ namespace AssemblyCSharp
 	{
 		public string clipname;
 		public string hit_effect;
-		public string shoot;
 		public string bang;
 		public int speed;
 		public int damage;
@@ -17,7 +16,6 @@ namespace AssemblyCSharp
 		{
 			this.clipname = clipname;
 			hit_effect = hitEffect;
-			shoot = shootSound;
 			bang = hitSound;
 		}
 	}
