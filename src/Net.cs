@@ -215,7 +215,9 @@ public class Net : MonoBehaviour
         // ConnectAsync returns at once, and the result is checked in Update.
         socket.Blocking = false;
 
-        socket.ConnectAsync(remoteEP);
+        SocketAsyncEventArgs connectEventArg = new SocketAsyncEventArgs();
+        connectEventArg.RemoteEndPoint = remoteEP;
+        socket.ConnectAsync(connectEventArg);
     }
 
 	public void onConnect(){

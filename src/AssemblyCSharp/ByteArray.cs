@@ -1,5 +1,4 @@
 using System;
-using System.Buffers.Binary;
 using System.Text;
 
 namespace AssemblyCSharp
@@ -58,11 +57,13 @@ namespace AssemblyCSharp
 		}
 
 		public int getInt(){
-			return BinaryPrimitives.ReadInt32LittleEndian(getBytes(4));
+			byte[] b = getBytes(4);
+			return b[0] | b[1] << 8 | b[2] << 16 | b[3] << 24;
 		}
 
 		public int getBigEndianInt(){
-			return BinaryPrimitives.ReadInt32BigEndian(getBytes(4));
+			byte[] b = getBytes(4);
+			return b[0] << 24 | b[1] << 16 | b[2] << 8 | b[3];
 		}
 
 		public string getString(){
@@ -83,20 +84,16 @@ namespace AssemblyCSharp
 		}
 
 		public void writeInt(int v){
-			byte[] b = new byte[4];
-			BinaryPrimitives.WriteInt32LittleEndian(b, v);
-			writeBytes(b);
+			writeBytes(new byte[]{(byte)v, (byte)(v >> 8), (byte)(v >> 16), (byte)(v >> 24)});
 		}
 
 		public void writeBigEndianInt(int v){
-			byte[] b = new byte[4];
-			BinaryPrimitives.WriteInt32BigEndian(b, v);
-			writeBytes(b);
+			writeBytes(new byte[]{(byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v});
 		}
 
 		public void writeInt64(long v){
 			byte[] b = new byte[8];
-			BinaryPrimitives.WriteInt64LittleEndian(b, v);
+			for(int i = 0; i < 8; i++) b[i] = (byte)(v >> (8 * i));
 			writeBytes(b);
 		}
 
