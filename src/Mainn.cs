@@ -647,8 +647,6 @@ public class Mainn: MonoBehaviour {
 	
 	public void setLoadingText(string t)
 	{
-		_loading_text.text = t;
-		GUIManager.topLayer.addChild(_loading_text);
 	}
 	
 	public void setFog(float val)
