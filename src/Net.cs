@@ -1130,6 +1130,8 @@ public class Net : MonoBehaviour
             GameDataCeeper.you.buyMask = Net.MSG_QUESTS_MSG;
         }
 
+        // The local user file is what restoreResurses reads back after a purchase.
+        send_player(GameDataCeeper.you);
         PartyWindow.shared.updateState();
     }
 

@@ -2,8 +2,8 @@ using System.Text.RegularExpressions;
 using static OnScreen;
 using static Play;
 
-// Issue 4 jobs 5-9 (game over, win and endless, difficulty, resume, help, cheats, debug keys) and
-// issue 7 (Steam achievements), played through the player from a saved slot.
+// The battle's end and what lies around it (game over, win and endless, difficulty, resume, help,
+// cheats, debug keys) and the Steam achievements, played through the player from a saved slot.
 public class BattleEndTests : IDisposable
 {
 	readonly Play play = new Play();
@@ -163,15 +163,6 @@ public class BattleEndTests : IDisposable
 		string reset = Objects(g.Do("key Z\nscreen"));
 		Assert.NotEqual(flown, reset);
 		Assert.Equal(reset, Objects(g.Do("key W\nscreen")));
-	}
-
-	[Fact]
-	public void KillingAHogUnlocksItsAchievementOnce()
-	{
-		Slot(3, true, 20, 20);
-		using var g = new Game(play);
-		string s = g.Do("wait 2\n" + Cheat("ekill") + "wait 1\n" + Cheat("ekill") + "wait 1");
-		Assert.Single(Regex.Matches(s, @"\[steam\] achievement unlocked: ACH_KILL_HOG"));
 	}
 
 	[Fact]

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using static OnScreen;
 using static Play;
 
-// Issue 4 jobs 1-4 (tutorial, a battle turn, bag items, level complete) played through the player,
+// The battle (tutorial, a battle turn, bag items, level complete) played through the player,
 // then the battle rules they rest on. Battles start from a saved slot or a saved battle snapshot.
 public class BattleTests : IDisposable
 {

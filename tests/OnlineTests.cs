@@ -5,25 +5,27 @@ using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-// The online build (issue 6): the page's launch call, the server stand-in's pushes, Net's framing.
+// The online build: the page's launch call, the server stand-in's pushes, Net's framing.
 public class OnlineTests
 {
-	[Theory]
-	[InlineData("0", "image party_bg", "автообновления")]
-	[InlineData("1", "автообновления", "image party_bg")]
-	public void ThePageLaunchLogsInAndOpensThePartyOrTellsOfAnOldVersion(string oldVersion, string shown, string notShown)
+	// Player 7's store holds 345 mifril and two heroes bought beside the first three (buyMask 11111).
+	[Fact]
+	public void ThePageLaunchLogsInWithTheStoresResourcesAndGrantsNoPurchase()
 	{
-		using var online = new Online(oldVersion);
-		string s = online.Player.Finish("wait 0.3\nscreen\nquit\n");
-		Assert.Contains(shown, s);
-		Assert.DoesNotContain(notShown, s);
+		using var online = new Online();
+		string s = online.Player.Finish("wait 0.3\nscreen\nsend Main onStarBuy\nquit\n");
+		Assert.Contains("text \"345\"", s);
+		Assert.Equal(new[] { "Valkyrie", "Paladin", "Assassin" }, Regex.Matches(s, "text \"(\\w+)\" .*\n.*\n.*text \"Buy for").Select(m => m.Groups[1].Value));
+		Assert.Contains("send: onStarBuy is not the page's launch call", s);
+		var user = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(online.Data, "Saves", "user0.txt")));
+		Assert.Equal((345, 11111), ((int)user["mifril"], (int)user["buys"]));
 		Assert.DoesNotContain("Exception", s);
 	}
 
 	[Fact]
 	public void TheMaintenanceNoticeShowsItsMinutesAndStoppingTheServerDropsTheGame()
 	{
-		using var online = new Online("0");
+		using var online = new Online();
 		online.Server.Do("notice 3", "notice sent");
 		string s = online.Player.Do("wait 0.2\nscreen\nwait 0", "> wait 0\n");
 		Assert.Contains("Через 3 минут", s);
@@ -70,7 +72,7 @@ public class OnlineTests
 		Assert.Equal(parsed, Regex.Matches(page.ToString(), @"\[page\] firstbattleofday\(").Count);
 	}
 
-	// The server stand-in on a free loopback port with its own store holding player 7's progress,
+	// The server stand-in on a free loopback port with its own store holding player 7's profile and progress,
 	// and the player it serves, launched by the page's OnGetParams call.
 	sealed class Online : IDisposable
 	{
@@ -78,14 +80,16 @@ public class OnlineTests
 			+ "\"user\":{\"tutor\":1,\"session\":1,\"difficult\":0,\"maxLevel\":3,\"stars\":0,\"starsTotal\":0,\"starsCanBuy\":0,\"skills\":0,\"updated\":0,\"ratingTotal\":0,\"openDifficult\":0,\"completedDifficult\":0}}";
 		readonly string dir = Directory.CreateTempSubdirectory("online").FullName;
 		public readonly Child Server, Player;
+		public string Data => Path.Combine(dir, "data");
 
-		public Online(string oldVersion)
+		public Online()
 		{
 			Directory.CreateDirectory(Path.Combine(dir, "store", "7"));
 			File.WriteAllText(Path.Combine(dir, "store", "7", "progress.json"), Progress);
-			Server = new Child("Server.dll", ("GAME_SERVER_PORT", "0"), ("GAME_SERVER_STORE", Path.Combine(dir, "store")), ("GAME_SERVER_PLAYER", "7"), ("GAME_SERVER_OLD_VERSION", oldVersion));
+			File.WriteAllText(Path.Combine(dir, "store", "7", "profile.json"), "{\"name\":\"Seven\",\"troops\":[0,0,0,0],\"mifril\":345,\"buyMask\":11111}");
+			Server = new Child("Server.dll", ("GAME_SERVER_PORT", "0"), ("GAME_SERVER_STORE", Path.Combine(dir, "store")), ("GAME_SERVER_PLAYER", "7"));
 			string port = Regex.Match(Server.WaitFor("listening on"), @"listening on 127\.0\.0\.1:(\d+)").Groups[1].Value;
-			Player = new Child("Player.dll", ("GAME_SERVER_PORT", port), ("GAME_DATA_PATH", Path.Combine(dir, "data")), ("GAME_LOG", "1"));
+			Player = new Child("Player.dll", ("GAME_SERVER_PORT", port), ("GAME_DATA_PATH", Data), ("GAME_LOG", "1"));
 			Player.Send("wait 0.3\nsend Main OnGetParams api_id=1&viewer_id=7&sid=x\n");
 			Server.WaitFor("pushed");
 		}

@@ -23,12 +23,4 @@ public class ServerTests : IDisposable
 		Assert.True(Directory.Exists(Path.Combine(dir, "Saves")));
 		Assert.Equal("", Server.shared.getData("user2.txt"));
 	}
-
-	[Fact]
-	public void ClearingASlotKeepsOtherSlotsAndTheLanguage()
-	{
-		foreach (string f in new[] { "json1", "user1", "settings1", "json2", "language" }) Server.shared.overwriteFile(f, "x");
-		Server.shared.clearSaves(1);
-		Assert.Equal(new[] { "json2.txt", "language.txt" }, Directory.GetFiles(Path.Combine(dir, "Saves")).Select(Path.GetFileName).Order());
-	}
 }

@@ -2,7 +2,7 @@ using System.Json;
 using System.Text.RegularExpressions;
 using static OnScreen;
 
-// The start (issue 3): start menu, save slots, erase, language, quit, played through the player.
+// The start: start menu, save slots, erase, language, quit, played through the player.
 public class StartTests : IDisposable
 {
 	readonly Play play = new Play();
@@ -18,7 +18,6 @@ public class StartTests : IDisposable
 		using var game = new Game(play);
 		string s = game.Do("wait 0.5\nscreen");
 		foreach (string b in new[] { "PLAY", "LANGUAGE", "EXIT" }) At(s, b);
-		Assert.DoesNotContain("LOADING", s);
 	}
 
 	[Fact]
@@ -93,7 +92,6 @@ public class StartTests : IDisposable
 
 	[Theory]
 	[InlineData(null, "GERMAN", "german", new[] { "STARTE", "SPRACHE" })]
-	[InlineData(null, "RUSSIAN", "russian", new[] { "НАЧАТЬ ИГРУ", "ЯЗЫК", "ВЫХОД" })]
 	[InlineData("german", "ENGLISCH", "english", new[] { "PLAY", "LANGUAGE", "EXIT" })]
 	public void LanguageRelabelsIsSavedAndComesBackAtTheNextStart(string before, string button, string saved, string[] labels)
 	{

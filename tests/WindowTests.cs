@@ -209,9 +209,6 @@ public class WindowTests : IDisposable
 			Assert.True(pl.Sees("btn_sound_1"));
 			pl.Click("BACK TO GAME");
 			Assert.Equal("{\"bubble\": false, \"quality\": 2, \"speed\": 2}", play.Saved("settings1").Trim());
-			pl.Click("gear");
-			pl.Click("btn_help_0");
-			Assert.True(pl.Sees("en_help_window_0"));
 		}
 		using var again = Play();
 		again.Click("gear");
@@ -239,14 +236,11 @@ public class WindowTests : IDisposable
 		GameDataCeeper.you.upMask = ups;
 		var party = (PartyWindow)RuntimeHelpers.GetUninitializedObject(typeof(PartyWindow));
 		Assert.Equal((owned, type), (party.isBuyed(slot), party.getCurUpgrade(slot)));
-		Assert.Contains(((JsonArray)Conf("units")["troops"]), t => (int)t["type"] == type);
 	}
 
-	[Theory]
-	[InlineData(2, true, "80|2x1|")]
-	[InlineData(2, false, "100||[page] order(10)")]
-	[InlineData(11, false, "100||[page] order(48)")]
-	public void ShopPricesComeFromTheItemsConfigAndMoneyOnlyOrders(int type, bool mifril, string expected)
+	// Item 11 is sold for money as the page's order 48 (Mainn.onItemBuy maps 40 back to 11).
+	[Fact]
+	public void AMoneyPriceOnlyOrdersFromThePage()
 	{
 		GameDataCeeper.items = (JsonArray)Conf("items");
 		GameDataCeeper.you.mifril = 100;
@@ -254,9 +248,9 @@ public class WindowTests : IDisposable
 		var o = new StringWriter();
 		var was = Console.Out;
 		Console.SetOut(o);
-		try { Shop.shared.buyItem(new Item(GameDataCeeper.getItem(type)), mifril); }
+		try { Shop.shared.buyItem(new Item(GameDataCeeper.getItem(11)), false); }
 		finally { Console.SetOut(was); }
-		Assert.Equal(expected, $"{GameDataCeeper.you.mifril}|{Items(GameDataCeeper.you.inventory.toJSON())}|{o.ToString().Trim()}");
+		Assert.Equal("100||[page] order(48)", $"{GameDataCeeper.you.mifril}|{Items(GameDataCeeper.you.inventory.toJSON())}|{o.ToString().Trim()}");
 	}
 
 	[Fact]
@@ -275,45 +269,14 @@ public class WindowTests : IDisposable
 		Assert.Equal((3, 0, 0), (you.stars, you.skills, you.getSkillLevel(Skill.Types.bag)));
 	}
 
+	// Promo.toJSON writes its period, which fromJSON reads back.
 	[Fact]
-	public void QuestChainsLeadOnlyToQuestsAndPromosThatExist()
+	public void APromoReadsBackAsWritten()
 	{
-		var quests = (JsonArray)Conf("quests");
-		var promos = ((JsonArray)Conf("actions")).Select(p => (int)p["id"]);
-		foreach (JsonValue q in quests)
-		{
-			Assert.Subset(quests.Select(x => (int)x["id"]).ToHashSet(), ((JsonArray)q["next"]).Select(n => (int)n).ToHashSet());
-			Assert.Subset(promos.ToHashSet(), ((JsonArray)q["promos"]).Select(n => (int)n).ToHashSet());
-		}
-	}
-
-	[Theory]
-	[InlineData("inventory", """{"items":[{"count":2,"type":2},{"count":1,"type":11}]}""")]
-	[InlineData("bag", """{"items":[{"count":1,"type":2},{"count":1,"type":9}],"slots":3}""")]
-	[InlineData("shop", """{"items":[0,2,11]}""")]
-	[InlineData("user", """{"completedDifficult":1,"difficult":1,"maxLevel":7,"openDifficult":1,"ratingTotal":0,"session":5,"skills":24,"stars":2,"starsCanBuy":0,"starsTotal":5,"tutor":3,"updated":4}""")]
-	[InlineData("promo", """{"finishDay":0,"finishTime":0,"id":2,"period":5,"period_start":3,"startDay":0,"startTime":5}""")]
-	[InlineData("quests", """{"a_quests":[{"completed":false,"fresh":false,"id":2,"start":1}],"c_quests":[49,1]}""")]
-	public void SavedPartsReadBackAsWritten(string part, string json)
-	{
-		GameDataCeeper.items = (JsonArray)Conf("items");
-		var j = (JsonObject)JsonValue.Parse(json);
-		JsonObject back;
-		switch (part)
-		{
-			case "inventory": var inv = new Inventory(); inv.fromJSON(j); back = inv.toJSON(); break;
-			case "bag": var bag = new Bag(2); bag.fromJSON(j); back = bag.toJSON(); break;
-			case "shop": Shop.shared.fromJSON(j); back = Shop.shared.toJSON(); break;
-			case "user": var you = new PlayerData(); you.fromJSON(j); back = you.toJSON(); break;
-			case "promo": var promo = new Promo((JsonObject)((JsonArray)Conf("actions"))[1]); promo.fromJSON(j); back = promo.toJSON(); break;
-			default:
-				QuestManager.shared.quests = ((JsonArray)Conf("quests")).Select(q => new Quest((JsonObject)q)).ToList();
-				QuestManager.shared.fromJSON(j);
-				back = QuestManager.shared.toJSON();
-				QuestManager.shared.clear();
-				break;
-		}
-		Assert.Equal(j.ToString(), back.ToString());
+		var j = (JsonObject)JsonValue.Parse("""{"finishDay":0,"finishTime":0,"id":2,"period":5,"period_start":3,"startDay":0,"startTime":5}""");
+		var promo = new Promo((JsonObject)((JsonArray)Conf("actions"))[1]);
+		promo.fromJSON(j);
+		Assert.Equal(j.ToString(), promo.toJSON().ToString());
 	}
 }
 

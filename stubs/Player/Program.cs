@@ -53,6 +53,11 @@ public static class Program
 				break;
 			case "send":
 				string[] om = rest.Split(new[] { ' ' }, 3);
+				if (Array.IndexOf(PageCalls, om[1]) < 0)
+				{
+					Console.WriteLine("send: " + om[1] + " is not the page's launch call");
+					break;
+				}
 				PlayerLoop.SendMessage(om[0], om[1], om.Length > 2 ? om[2] : null);
 				PlayerLoop.Frame();
 				break;
@@ -66,6 +71,9 @@ public static class Program
 		}
 		return 0;
 	}
+
+	// What the web page sent the game on launch: its login callbacks, never a purchase's.
+	private static readonly string[] PageCalls = { "OnGetParams", "OnOKGetParams", "OnErrorGetParams", "onGetViewerInfo", "onOKGetViewerInfo" };
 
 	private static float F(string s)
 	{

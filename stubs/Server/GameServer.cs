@@ -1,6 +1,8 @@
 // Stand-in for the online build's game server (the TCP server src/Net.cs talks to). Listens on
 // loopback, keeps each player's profile and saved progress as files in its store, and when a client
-// connects pushes the login reply (200), the profile (213) and the saved progress (125), framed as
+// connects pushes the login reply (200), the profile (213), the resources (120: the profile's tutor,
+// upMask, buyMask, quality, mifril, wallpost_time, donate and mifril_total, in the order
+// Net.parceMsg reads them) and the saved progress (125), framed as
 // Net.onSocketData reads them and written with the game's own ByteArray. Net sends nothing, so
 // nothing comes back to keep. Stdin: `notice MINUTES` (maintenance notice, 209), `quit`.
 using System.Net;
@@ -32,10 +34,10 @@ static class GameServer
 				if (oldVersion) Push(c, Msg(200, m => m.writeInt(2)));
 				else {
 					JsonObject profile = LoadProfile(store, player);
-					Push(c, Login(profile), Profile(profile, player), Progress(store, player));
+					Push(c, Login(profile), Profile(profile, player), Resources(profile), Progress(store, player));
 				}
 				lock (clients) clients.Add(c);
-				Console.WriteLine("client " + c.RemoteEndPoint + ": pushed " + (oldVersion ? "old version" : "login, profile, progress"));
+				Console.WriteLine("client " + c.RemoteEndPoint + ": pushed " + (oldVersion ? "old version" : "login, profile, resources, progress"));
 				new Thread(() => Drain(c)) { IsBackground = true }.Start();
 			}
 		}) { IsBackground = true }.Start();
@@ -95,7 +97,7 @@ static class GameServer
 		string path = Path.Combine(store, player, "profile.json");
 		if (File.Exists(path)) return JsonNode.Parse(File.ReadAllText(path)).AsObject();
 		var p = new JsonObject { ["name"] = "Player " + player, ["troops"] = new JsonArray(0, 0, 0, 0) };
-		foreach (string k in new[] { "level", "level1", "level2", "kills", "kills1", "kills2", "wallpost_time", "donate", "donateCount", "raiting_time", "last_bonus", "mifril_total" })
+		foreach (string k in new[] { "level", "level1", "level2", "kills", "kills1", "kills2", "wallpost_time", "donate", "donateCount", "raiting_time", "last_bonus", "mifril_total", "tutor", "upMask", "buyMask", "quality", "mifril" })
 			p[k] = 0;
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		File.WriteAllText(path, p.ToJsonString());
@@ -133,6 +135,13 @@ static class GameServer
 			m.writeString((string)p["name"]);
 			m.writeInt(I(p, "raiting_time"));
 			for (int i = 0; i < 4; i++) m.writeInt((int)p["troops"][i]);
+		});
+	}
+
+	static ByteArray Resources(JsonObject p)
+	{
+		return Msg(120, m => {
+			foreach (string k in new[] { "tutor", "upMask", "buyMask", "quality", "mifril", "wallpost_time", "donate", "mifril_total" }) m.writeInt(I(p, k));
 		});
 	}
 
