@@ -2241,6 +2241,9 @@ public class Battle
 			notAdded.RemoveAt(0);
 		}
 
+		// The sets of the difficulty chosen since the configs loaded: 0 normal, 1 nightmare, 2 hell.
+		GameDataCeeper.enemies = GameDataCeeper.you.difficult == 2 ? GameDataCeeper.enemies2 : GameDataCeeper.you.difficult == 1 ? GameDataCeeper.enemies1 : GameDataCeeper.enemies0;
+		GameDataCeeper.levelsArray = GameDataCeeper.you.difficult == 2 ? GameDataCeeper.levelsArray2 : GameDataCeeper.you.difficult == 1 ? GameDataCeeper.levelsArray1 : GameDataCeeper.levelsArray0;
 		JsonArray enemies=null;
 		for (int i = GameDataCeeper.levelsArray.Count-1; i > -1; i--)
 		{

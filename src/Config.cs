@@ -169,8 +169,8 @@ public class Config {
         juststring = enemies_json0.text;
         jsonobj = JsonValue.Parse(juststring) as JsonObject;
         GameDataCeeper.enemies0 = jsonobj["enemies"] as JsonArray;
-        // The active enemies and levels are picked by GameDataCeeper.you.difficult, so that value
-        // has to be set before load() runs. A value below 1 selects the first set.
+        // The active enemies and levels follow GameDataCeeper.you.difficult; Battle.initEnems picks
+        // them again once a slot or the difficulty window has set it. A value below 1 selects the first set.
         if(GameDataCeeper.you.difficult < 1) GameDataCeeper.enemies = GameDataCeeper.enemies0;
         _loaded_count++;
 
@@ -229,9 +229,7 @@ public class Config {
         
         levstr = levels2_json.text;
         GameDataCeeper.levelsArray1 = JsonValue.Parse(levstr) as JsonArray;
-        // Only levelsArray2 is assigned by now, because the next block fills it, so this line
-        // takes the value it had before that assignment.
-        if(GameDataCeeper.you.difficult == 1) GameDataCeeper.levelsArray = GameDataCeeper.levelsArray2;        
+        if(GameDataCeeper.you.difficult == 1) GameDataCeeper.levelsArray = GameDataCeeper.levelsArray1;        
         _levels2_loaded = true;
         _loaded_count++;        
 
@@ -241,13 +239,12 @@ public class Config {
         juststring = enemies_json2.text;
         jsonobj = JsonValue.Parse(juststring) as JsonObject;
         GameDataCeeper.enemies2 = jsonobj["enemies"] as JsonArray;
-        // Difficult 2 and above never selects the third enemy or level set in this method.
-        if(GameDataCeeper.you.difficult == 1) GameDataCeeper.enemies = GameDataCeeper.enemies1;
+        if(GameDataCeeper.you.difficult == 2) GameDataCeeper.enemies = GameDataCeeper.enemies2;
         _loaded_count++;
         
         levstr = levels3_json.text;
         GameDataCeeper.levelsArray2 = JsonValue.Parse(levstr) as JsonArray;
-        if(GameDataCeeper.you.difficult == 1) GameDataCeeper.levelsArray = GameDataCeeper.levelsArray2;        
+        if(GameDataCeeper.you.difficult == 2) GameDataCeeper.levelsArray = GameDataCeeper.levelsArray2;        
         _levels3_loaded = true;
         _loaded_count++;
 

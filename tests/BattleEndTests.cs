@@ -78,7 +78,7 @@ public class BattleEndTests : IDisposable
 	}
 
 	[Fact]
-	public void AfterLevel10NightmareIsOfferedAndChosen()
+	public void AfterANormalWinItIsTickedAndNightmarePlaysItsOwnLevels()
 	{
 		Slot(10);
 		using var g = new Game(play);
@@ -87,9 +87,12 @@ public class BattleEndTests : IDisposable
 		s = g.Do(Click(s, "No") + "wait 8\nscreen");
 		foreach (string hero in new[] { "pikeman", "nun", "huntress", "warlock" }) g.Do(Click(s, "t_" + hero));
 		s = g.Do(Click(s, "PLAY") + "wait 1\nscreen");
+		Assert.Matches("text \"NORMAL\" at[^\n]*\nimage skill_get ", s);
 		s = g.Do(Click(s, "NIGHTMARE") + "wait 1\nscreen");
 		Assert.Contains("\"difficult\": 1", play.Saved("json1"));
-		s = g.Do(Click(s, "PLAY") + "wait 5\n" + Cheat("win") + "wait 4\nscreen");
+		s = g.Do(Click(s, "PLAY") + "wait 5\nscreen");
+		Assert.Matches("image dead_bg at[^\n]*\ntext \"6\" ", s); // nightmare's level 1 asks 6 kills, normal's 5
+		s = g.Do(Cheat("win") + "wait 4\nscreen");
 		s = g.Do(Click(s, "DONE") + "wait 1\nscreen");
 		Assert.Contains("text \"NIGHTMARE\"", s);
 	}

@@ -118,7 +118,7 @@ namespace AssemblyCSharp
 		}
 
 		public static int openDifficult = 0;
-		public static int completedDifficult = -1;
+		public static int completedDifficult = 0;
 		
 		public static JsonObject startLevelData;
 		
