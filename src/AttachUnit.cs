@@ -34,8 +34,8 @@ public class AttachUnit : MonoBehaviour
         }
 
         // remove_time turns the trails back on and removes this object. If start_turn is set, it
-        // then starts the next turn.
-        if (this.remove_time > 0)
+        // then starts the next turn. It waits while the help window stops the battle.
+        if (this.remove_time > 0 && !HelpWindow.shared.opened)
         {
             this.remove_time -= Mainn.delta;
 

@@ -125,13 +125,14 @@ public class BattleEndTests : IDisposable
 	}
 
 	[Fact]
-	public void HelpPagesGoForwardBackAndClose()
+	public void HelpOpenedMidSwapPagesClosesAndTheTurnRuns()
 	{
 		Slot(3);
 		using var g = new Game(play);
 		string s = g.Do("wait 2\nscreen");
-		s = g.Do(Click(s, "gear") + "wait 1\nscreen");
-		s = g.Do(Click(s, "btn_help_0") + "wait 1\nscreen");
+		var (front, back) = (At(s, "pikeman_troop"), At(s, "nun_troop"));
+		s = g.Do(Click(s, "pikeman_troop") + Click(s, "nun_troop") + Click(s, "gear") + "screen");
+		s = g.Do(Click(s, "btn_help_0") + "wait 1\nscreen"); // while the swap still runs
 		Assert.Contains("image en_help_window_0", s);
 		Assert.DoesNotContain("image dead_bg", s);
 		s = g.Do(Click(s, "NEXT") + "screen");
@@ -139,9 +140,12 @@ public class BattleEndTests : IDisposable
 		s = g.Do(Click(s, "BACK") + "screen");
 		Assert.Contains("image en_help_window_1", s);
 		s = g.Do(Click(s, "NEXT") + "screen");
-		s = g.Do(Click(s, "FIGHT!") + "screen");
+		s = g.Do(Click(s, "FIGHT!") + "wait 8\nscreen");
 		Assert.DoesNotContain("help_window", s);
 		Assert.Contains("image dead_bg", s);
+		Assert.Equal((back, front), (At(s, "pikeman_troop"), At(s, "nun_troop")));
+		s = g.Do(Click(s, "pikeman_troop") + Click(s, "nun_troop") + "wait 8\nscreen");
+		Assert.Equal((front, back), (At(s, "pikeman_troop"), At(s, "nun_troop")));
 	}
 
 	[Fact]

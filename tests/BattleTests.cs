@@ -87,6 +87,7 @@ public class BattleTests : IDisposable
 		for (int turn = 0; turn < 16 && !s.Contains("CHOOSE YOUR TEAM"); turn++)
 			s = g.Screen(s.Contains("object nun_troop") ? Swap(s, "nun_troop", "huntress_troop") + "wait 8" : "wait 2");
 		Assert.Contains("CHOOSE YOUR TEAM", s);
+		Assert.Contains("image en_help_window_0", g.Screen(Click(s, "btn_help_0") + "wait 1")); // shown by the tutorial's help bubble
 	}
 
 	[Fact]
@@ -97,7 +98,7 @@ public class BattleTests : IDisposable
 		string s = Begin(g);
 		var (front, back) = (At(s, "pikeman_troop"), At(s, "warlock_troop"));
 		string enemies = Units(s, "_enemy");
-		s = g.Screen(Swap(s, "warlock_troop", "pikeman_troop") + "wait 8");
+		s = g.Screen(Swap(s, "pikeman_troop", "warlock_troop") + "wait 8"); // front, then back where the stat bar shows
 		Assert.Equal(back, At(s, "pikeman_troop"));
 		Assert.Equal(front, At(s, "warlock_troop"));
 		Assert.NotEqual(enemies, Units(s, "_enemy"));

@@ -86,8 +86,8 @@ public static class Program
 	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0.55f, 3.5f, -2f);
-		cam.transform.rotation = Quaternion.Euler(38f, 0f, 0f);
+		cam.transform.position = new Vector3(0.55f, 5f, -2.4f);
+		cam.transform.rotation = Quaternion.Euler(50f, 0f, 0f); // the whole battlefield above the stat bar
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
 		cam.AddComponent<FlyCamera>().enabled = false; // a debug tool, off until the X key
