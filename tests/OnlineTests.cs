@@ -17,7 +17,7 @@ public class OnlineTests
 		Assert.Contains("text \"345\"", s);
 		Assert.Equal(new[] { "Valkyrie", "Paladin", "Assassin" }, Regex.Matches(s, "text \"(\\w+)\" .*\n.*\n.*text \"Buy for").Select(m => m.Groups[1].Value));
 		Assert.Contains("send: onStarBuy is not the page's launch call", s);
-		var user = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(online.Data, "Saves", "user0.txt")));
+		var user = System.Text.Json.Nodes.JsonNode.Parse(online.Data.Saved("user0"));
 		Assert.Equal((345, 11111), ((int)user["mifril"], (int)user["buys"]));
 		Assert.DoesNotContain("Exception", s);
 	}
@@ -80,7 +80,7 @@ public class OnlineTests
 			+ "\"user\":{\"tutor\":1,\"session\":1,\"difficult\":0,\"maxLevel\":3,\"stars\":0,\"starsTotal\":0,\"starsCanBuy\":0,\"skills\":0,\"updated\":0,\"ratingTotal\":0,\"openDifficult\":0,\"completedDifficult\":0}}";
 		readonly string dir = Directory.CreateTempSubdirectory("online").FullName;
 		public readonly Child Server, Player;
-		public string Data => Path.Combine(dir, "data");
+		public readonly Play Data = new Play();
 
 		public Online()
 		{
@@ -89,7 +89,7 @@ public class OnlineTests
 			File.WriteAllText(Path.Combine(dir, "store", "7", "profile.json"), "{\"name\":\"Seven\",\"troops\":[0,0,0,0],\"mifril\":345,\"buyMask\":11111}");
 			Server = new Child("Server.dll", ("GAME_SERVER_PORT", "0"), ("GAME_SERVER_STORE", Path.Combine(dir, "store")), ("GAME_SERVER_PLAYER", "7"));
 			string port = Regex.Match(Server.WaitFor("listening on"), @"listening on 127\.0\.0\.1:(\d+)").Groups[1].Value;
-			Player = new Child("Player.dll", ("GAME_SERVER_PORT", port), ("GAME_DATA_PATH", Data), ("GAME_LOG", "1"));
+			Player = new Child("Player.dll", ("GAME_SERVER_PORT", port), ("GAME_DATA_PATH", Data.DataPath), ("GAME_LOG", "1"));
 			Player.Send("wait 0.3\nsend Main OnGetParams api_id=1&viewer_id=7&sid=x\n");
 			Server.WaitFor("pushed");
 		}
@@ -98,6 +98,7 @@ public class OnlineTests
 		{
 			Player.Dispose();
 			Server.Dispose();
+			Data.Dispose();
 			Directory.Delete(dir, true);
 		}
 	}
