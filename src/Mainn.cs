@@ -647,6 +647,9 @@ public class Mainn: MonoBehaviour {
 	
 	public void setLoadingText(string t)
 	{
+		_loading_text.text = t;
+		GUIManager.topLayer.addChild(_loading_text);
+		_loading_text.x = ((float)Screen.width - _loading_text.width) / 2f;
 	}
 	
 	public void setFog(float val)

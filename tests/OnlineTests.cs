@@ -9,8 +9,9 @@ using UnityEngine;
 public class OnlineTests
 {
 	// Player 7's store holds 345 mifril and two heroes bought beside the first three (buyMask 11111).
+	// A server answering "old version" gets the failed auto-update message, centred across the screen.
 	[Fact]
-	public void ThePageLaunchLogsInWithTheStoresResourcesAndGrantsNoPurchase()
+	public void ThePageLaunchLogsInWithTheStoresResourcesAndGrantsNoPurchaseOrTellsOfAnOldVersion()
 	{
 		using var online = new Online();
 		string s = online.Player.Finish("wait 0.3\nscreen\nsend Main onStarBuy\nquit\n");
@@ -20,6 +21,13 @@ public class OnlineTests
 		var user = System.Text.Json.Nodes.JsonNode.Parse(online.Data.Saved("user0"));
 		Assert.Equal((345, 11111), ((int)user["mifril"], (int)user["buys"]));
 		Assert.DoesNotContain("Exception", s);
+
+		using var old = new Online("1");
+		s = old.Player.Finish("wait 0.3\nscreen\nquit\n");
+		Match shown = Regex.Match(s, "text \"Произошел сбой в процессе автообновления\\..*\" at (\\d+),680 (\\d+)x");
+		Assert.True(shown.Success, s);
+		Assert.InRange(2 * int.Parse(shown.Groups[1].Value) + int.Parse(shown.Groups[2].Value), 1918, 1922);
+		Assert.DoesNotContain("image party_bg", s);
 	}
 
 	[Fact]
@@ -82,12 +90,12 @@ public class OnlineTests
 		public readonly Child Server, Player;
 		public readonly Play Data = new Play();
 
-		public Online()
+		public Online(string oldVersion = "0")
 		{
 			Directory.CreateDirectory(Path.Combine(dir, "store", "7"));
 			File.WriteAllText(Path.Combine(dir, "store", "7", "progress.json"), Progress);
 			File.WriteAllText(Path.Combine(dir, "store", "7", "profile.json"), "{\"name\":\"Seven\",\"troops\":[0,0,0,0],\"mifril\":345,\"buyMask\":11111}");
-			Server = new Child("Server.dll", ("GAME_SERVER_PORT", "0"), ("GAME_SERVER_STORE", Path.Combine(dir, "store")), ("GAME_SERVER_PLAYER", "7"));
+			Server = new Child("Server.dll", ("GAME_SERVER_PORT", "0"), ("GAME_SERVER_STORE", Path.Combine(dir, "store")), ("GAME_SERVER_PLAYER", "7"), ("GAME_SERVER_OLD_VERSION", oldVersion));
 			string port = Regex.Match(Server.WaitFor("listening on"), @"listening on 127\.0\.0\.1:(\d+)").Groups[1].Value;
 			Player = new Child("Player.dll", ("GAME_SERVER_PORT", port), ("GAME_DATA_PATH", Data.DataPath), ("GAME_LOG", "1"));
 			Player.Send("wait 0.3\nsend Main OnGetParams api_id=1&viewer_id=7&sid=x\n");
