@@ -3350,6 +3350,11 @@ public class Battle
 			enemy.curHeroItemLength=(int)t["curHeroItemLength"];
 			enemy.cloneCountOfShields=(int)t["cloneCountOfShields"];
 			enemy.inMobsCast=(bool)t["inMobsCast"];
+			// A boss saved while summoning keeps the health it is pinned to.
+			if(enemy.inMobsCast)
+			{
+				_lastBossHealth=enemy.health;
+			}
 			for(int j=0;j<enemy.cloneCountOfShields;j++)
 			{
 				enemy.addShield();
@@ -3362,6 +3367,7 @@ public class Battle
 		_enemyCreating=(bool)json["_enemyCreating"];
 		_enemyTime=(int)json["_enemyTime"];
 		_currentTurn=(int)json["turn"];
+		_notAddedCount=(int)json["not_added_count"];
 		inTurn=(bool)json["inTurn"];
 		GameDataCeeper.deadCount=(int)json["deadCount"];
 		GameDataCeeper.you.kills=(int)json["kills"];
@@ -3373,11 +3379,10 @@ public class Battle
 		{
 			enemyesTurn();
 		}
-		// Every queued entry is reopened and counted again on top of the saved count.
+		// Every queued entry is reopened; the saved count keeps those still to come.
 		for (int i = 0; i < notAdded.Count; i++)
 		{
 			notAdded[i].added=false;
-			_notAddedCount++;
 		}
 	}
 	

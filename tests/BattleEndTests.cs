@@ -77,6 +77,18 @@ public class BattleEndTests : IDisposable
 		Assert.Equal(answer == "No", s.Contains("text \"CHOOSE YOUR TEAM\""));
 	}
 
+	// A survival battle resumed after its last wave reopens the second half of the waves once they run out.
+	[Fact]
+	public void AResumedSurvivalBattleBringsNewWavesAfterItsLast()
+	{
+		Slot(11);
+		play.Save("battledata", play.Saved("battledata").Replace("\"turn\":2,\"not_added_count\":3", "\"turn\":8,\"not_added_count\":0"));
+		using var g = new Game(play);
+		string s = g.Do("wait 2\nscreen");
+		s = g.Do(Click(s, "pikeman_troop") + Click(s, "nun_troop") + "wait 8\nscreen");
+		Assert.True(Regex.Matches(s, "tag=enemy").Count > 1, s);
+	}
+
 	[Fact]
 	public void AfterANormalWinItIsTickedAndNightmarePlaysItsOwnLevels()
 	{
