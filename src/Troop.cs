@@ -642,7 +642,8 @@ public class Troop : Unit{
 				
 				List<Enemy> enems = new List<Enemy>();
 				// Volley covers enemy cells in columns 0..2 and rows 2..6 and sends one shot per
-				// enemy that is not in a mob cast; shoots counts those in flight.
+				// enemy that is not in a mob cast; shoots counts those in flight, and with none
+				// sent the turn ends here.
 				for (int j = 2; j < 7; j ++){
 						for (int ii = 0; ii < 3; ii ++){
 						Unit temp = Battle.shared.battleField[ii, j];
@@ -666,11 +667,10 @@ public class Troop : Unit{
 							ts.Add(enems[j]);
 							this.shoots ++;
 							Battle.shared.UnitShoot(this, ts, this.magicPoint, true, true, true, false, false);
-						} else {
-							// An enemy in a mob cast calls endTurn inside the loop, so endTurn can
-							// run more than once in one volley, alongside shots already sent.
-							endTurn();	
-						}	
+						}
+					}
+					if (this.shoots == 0){
+						endTurn();
 					}
 					Loger.shared.addString(this.anim_name.ToUpper() + ": i send " + this.shoots + " shoots");
 				}
@@ -722,10 +722,10 @@ public class Troop : Unit{
 					endTurn();	
 					return;
 				}
-				// A random enemy is drawn again until one is found that is not in a mob cast; with
-				// a single enemy that is casting, the turn ends instead.
+				// A random enemy is drawn again until one is found that is not in a mob cast; when
+				// every enemy is casting, the turn ends instead.
 				int r = -1;
-				if (Battle.shared.enemies.Count > 1){
+				if (Battle.shared.enemies.Count > 1 && Battle.shared.enemies.Exists(e => !e.inMobsCast)){
 					r = UnityEngine.Random.Range(0, Battle.shared.enemies.Count);
 					while (Battle.shared.enemies[r].inMobsCast ){
 						r = UnityEngine.Random.Range(0, Battle.shared.enemies.Count);
@@ -850,7 +850,7 @@ public class Troop : Unit{
 		while (k < 7){
 			if (Battle.shared.battleField[px,k] != null){
 				Enemy tg = Battle.shared.battleField[px,k] as Enemy;
-				if (!tg.inMobsCast && units.Count < maxTargets){
+				if (tg != null && !tg.inMobsCast && units.Count < maxTargets){
 					Loger.shared.addString(this.anim_name.ToUpper() + ": i attack by magic " + tg.anim_name.ToUpper() + " on (" + tg.bf_position.x + ", " + tg.bf_position.y +")");
 					units.Add(tg);
 				}

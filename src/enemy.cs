@@ -492,7 +492,7 @@ public class Enemy : Unit
 			endTurn ();
 			break;
 		case BUG2:
-			// Only the hero in row 1 of this column is targeted.
+			// Only the hero in row 1 of this column is targeted; with none there the turn ends at once.
 			Unit un = Battle.shared.battleField[(int)bf_position.x, 1];
 			if (un != null && un.GetType () == typeof(Troop))
 			{
@@ -514,6 +514,10 @@ public class Enemy : Unit
 					trr.avatar.addChild(nGo);
 					trr.a_points -= 5;
 				}
+			}
+			else
+			{
+				endTurn ();
 			}
 			break;
 		// The boss case does not call endTurn here.

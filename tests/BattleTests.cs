@@ -49,12 +49,13 @@ public class BattleTests : IDisposable
 	};
 
 	// A level 1 battle saved at a turn's end (Battle.createSaveJson), resumed at the next start.
-	void Snapshot(int kills, params object[] goblins)
+	Dictionary<string, object> Snapshot(int kills, params object[] goblins)
 	{
 		var b = new Dictionary<string, object> { ["saved"] = true, ["curid"] = 1, ["level"] = 1, ["turn"] = 1, ["not_added_count"] = 4, ["deadsForLevelUp"] = 5, ["deadCount"] = kills,
 			["bossIsHere"] = false, ["_boss_cast"] = false, ["_enemyCreating"] = false, ["_enemyTime"] = 0, ["inTurn"] = false, ["difficalt"] = 0, ["kills"] = kills, ["sessionKills"] = kills,
 			["troops"] = Party.Values.Select(h => Unit(h.Id, h.X, h.Y, h.Health, h.Attack)).ToArray(), ["enemyes"] = goblins };
 		play.Save("battledata", b);
+		return b;
 	}
 
 	// Start, slot 1, the party (all four heroes), the warehouse, and level 1 until its first enemies stand.
@@ -206,5 +207,40 @@ public class BattleTests : IDisposable
 		if (lifeAfter > 0) Assert.Equal(lifeAfter, Stat(g, "goblin_enemy").Health);
 		else Assert.DoesNotContain(goblin, s);
 		Assert.DoesNotContain("LEVEL COMPLETED", s);
+	}
+
+	// The spider's poison strikes the hero in row 1 of its column; with that column empty its cast still ends the turn.
+	[Fact]
+	public void ASpiderCastingAtAnEmptyColumnEndsItsTurn()
+	{
+		Slot();
+		var b = Snapshot(2, Unit(17, 2, 3, 500, 1));
+		b["troops"] = Party.Values.Where(h => h.X != 2).Select(h => Unit(h.Id, h.X, h.Y, h.Health, h.Attack)).ToArray();
+		play.Save("battledata", b);
+		using var g = new Game(play);
+		string s = g.Screen("wait 3");
+		for (int turn = 0; turn < 2; turn++) s = g.Screen(Swap(s, "nun_troop", "warlock_troop") + "wait 8"); // the spider casts on the second
+		var nun = At(s, "nun_troop");
+		s = g.Screen(Swap(s, "nun_troop", "warlock_troop") + "wait 8");
+		Assert.Equal(nun, At(s, "warlock_troop"));
+	}
+
+	// A warlord saved while it summons comes back with its life; a huntress's volley past it ends her turn once,
+	// so the goblin before the nun has one enemy turn, a step, and no blow.
+	[Fact]
+	public void AVolleyPastAResumedSummoningWarlordEndsTheTurnOnce()
+	{
+		Slot();
+		var warlord = Unit(13, 0, 4, 300, 1);
+		warlord["inMobsCast"] = true;
+		var b = Snapshot(2, warlord, Unit(0, 1, 3, 500, 5));
+		(b["level"], b["bossIsHere"]) = (10, true);
+		b["troops"] = new[] { Unit(0, 0, 1, 60, 7), Unit(1, 1, 1, 45, 5), Unit(3, 2, 1, 50, 6), Unit(2, 1, 0, 40, 6) };
+		play.Save("battledata", b);
+		using var g = new Game(play);
+		string s = g.Screen("wait 3");
+		s = g.Screen(Swap(s, "huntress_troop", "warlock_troop") + "wait 8");
+		Assert.Contains("warlord_enemy", s);
+		Assert.Equal(45, Stat(g, "nun_troop").Health);
 	}
 }
