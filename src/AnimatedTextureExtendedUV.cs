@@ -67,13 +67,13 @@ public class AnimatedTextureExtendedUV : MonoBehaviour
 
             this._frame = value;
 
-            // Past the last cell: a backward animation clamps to totalCells, a one-shot stops on
+            // Past the last cell: a backward animation clamps to the last cell, a one-shot stops on
             // the last cell, and a looped one wraps.
             if (this._frame >= this.totalCells)
             {
                 if (this._backAnim)
                 {
-                    this._frame = this.totalCells;
+                    this._frame = this.totalCells - 1;
                 }
                 else 
                 {

@@ -14,9 +14,9 @@ public class Stretched: MonoBehaviour {
 
 		Vector3 dir = cameraPos - tr.position;
 		Quaternion rot = Quaternion.LookRotation(dir);      
-		// Turns back 90 degrees on X so the object's up axis, rather than its forward axis, faces
+		// Turns 90 degrees on X so the object's up axis, rather than its forward axis, faces
 		// the camera.
-		rot.eulerAngles = new Vector3(rot.eulerAngles.x-90f, rot.eulerAngles.y, rot.eulerAngles.z);       
+		rot.eulerAngles = new Vector3(rot.eulerAngles.x+90f, rot.eulerAngles.y, rot.eulerAngles.z);       
 		
 		tr.rotation = rot;
 	}

@@ -41,7 +41,7 @@ namespace AssemblyCSharp
 		/// <summary>
 		/// Only emission is turned off, so particles already emitted finish their lifetime.
 		/// </summary>
-		public virtual void stopCast()
+		public override void stopCast()
 		{
 			base.stopCast();
 			_visible = false;

@@ -76,7 +76,7 @@ namespace AssemblyCSharp
 			_animator.Update(0.001f);
 		}
 
-		public virtual void stopCast()
+		public override void stopCast()
 		{
 			base.stopCast();
 			_visible = false;

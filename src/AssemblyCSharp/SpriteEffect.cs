@@ -20,11 +20,14 @@ namespace AssemblyCSharp {
 			time = 0;
 		}
 		/// <summary>
-		/// The effect removes itself once its texture animation stops; time only accumulates.
+		/// The effect removes itself once its texture animation stops, or after the base lifetime
+		/// when it has none; time only accumulates.
 		/// </summary>
 		public override void update(int delta){
 			time += delta;
-			if (textureFrames.stop){
+			if (textureFrames == null){
+				base.update(delta);
+			} else if (textureFrames.stop){
 				Battle.shared.removeEffect(this);
 			}
 		}

@@ -54,7 +54,7 @@ namespace AssemblyCSharp{
 			}
 		}
 
-		public virtual void stopCast()
+		public override void stopCast()
 		{
 			base.stopCast();
 			_visible = false;
