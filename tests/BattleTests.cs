@@ -153,6 +153,19 @@ public class BattleTests : IDisposable
 		else Assert.Equal(rune == "undo" ? before : fallen, Units(s, "_troop"));
 	}
 
+	// One tap on a rune in the countdown spends it (restart is item 9).
+	[Fact]
+	public void OneTapOnARuneInTheCountdownSpendsIt()
+	{
+		Slot(9, 10, 11);
+		Snapshot(2, Unit(0, 0, 3, 500, 100), Unit(0, 1, 3, 500, 100), Unit(0, 2, 3, 500, 100));
+		using var g = new Game(play);
+		string s = g.Screen("wait 3");
+		for (int i = 0; i < 2; i++) s = g.Screen(Swap(s, "nun_troop", "huntress_troop") + "wait 8");
+		g.Screen(Click(s, "restart") + "wait 1");
+		Assert.DoesNotContain("\"type\": 9}", play.Saved("json1"));
+	}
+
 	[Fact]
 	public void ACompletedLevelShowsTheBannerTheUpgradesAndTheMapThenTheNextLevelIsPlayed()
 	{

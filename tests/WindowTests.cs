@@ -198,6 +198,30 @@ public class WindowTests : IDisposable
 	}
 
 	[Fact]
+	public void EachPromoRewardShowsItsOwnCount()
+	{
+		Slot("user.session=4", "json.user.session=4");
+		using var pl = Play();
+		pl.Click("en_promo_hero_btn");
+		var s = pl.Screen();
+		Assert.Equal((1, 3), (Find(s, "+60").Count, Find(s, "+2").Count));
+	}
+
+	[Fact]
+	public void BackInTheModeWindowLeavesOnlyThePartyOpen()
+	{
+		Slot("json.user.openDifficult=1");
+		using var pl = Play();
+		foreach (string h in new[] { "t_pikeman", "t_nun", "t_huntress", "t_warlock" }) pl.Click(h);
+		pl.Click("PLAY");
+		pl.Click("BACK");
+		pl.Click("gear");
+		pl.Click("EXIT");
+		pl.Click("Yes");
+		Assert.True(pl.Sees("LANGUAGE") && !pl.Sees("WAREHOUSE"));
+	}
+
+	[Fact]
 	public void MenuSettingsAreSavedToTheSlotAndItsOtherButtonsWork()
 	{
 		Slot();

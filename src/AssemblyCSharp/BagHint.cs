@@ -29,7 +29,7 @@ namespace AssemblyCSharp
 			_name = TextFieldStack.getTextField();
 			_name.size = 20;
 			// _name has no text yet, so this centres on the width of an empty label. The fields
-			// below also use _name's width, not their own.
+			// below are centred on their own 200 width.
 			_name.x = (_bg.width - _name.width) / 2;
 			_name.y = 0;
 			_name.uitext.alignment = TextAnchor.MiddleCenter;
@@ -38,7 +38,7 @@ namespace AssemblyCSharp
 			_description = TextFieldStack.getTextField();
 			_description.size = 15;
 			_description.width = 200;
-			_description.x = (_bg.width - _name.width) / 2;
+			_description.x = (_bg.width - _description.width) / 2;
 			_description.y = _name.y + _name.height + 5;
 			_description.uitext.alignment = TextAnchor.MiddleCenter;
 			addChild(_description);
@@ -46,15 +46,15 @@ namespace AssemblyCSharp
 			_mifrilPrice = TextFieldStack.getTextField();
 			_mifrilPrice.size = 15;
 			_mifrilPrice.width = 200;
-			_mifrilPrice.x = (_bg.width - _name.width) / 2;
-			_mifrilPrice.y = _name.y + _name.height + 5;
+			_mifrilPrice.x = (_bg.width - _mifrilPrice.width) / 2;
+			_mifrilPrice.y = _description.y + _description.height + 5;
 			_mifrilPrice.uitext.alignment = TextAnchor.MiddleCenter;
 
 			_vkPrice = TextFieldStack.getTextField();
 			_vkPrice.size = 15;
 			_vkPrice.width = 200;
-			_vkPrice.x = (_bg.width - _name.width) / 2;
-			_vkPrice.y = _name.y + _name.height + 5;
+			_vkPrice.x = (_bg.width - _vkPrice.width) / 2;
+			_vkPrice.y = _mifrilPrice.y + _mifrilPrice.height + 5;
 			_vkPrice.uitext.alignment = TextAnchor.MiddleCenter;
 			
 			_mifril = ImageSpriteStack.getImageSprite(string.Empty);
@@ -67,17 +67,25 @@ namespace AssemblyCSharp
 			this.item = item;
 			this._name.text = item.name;
 			this._description.text = item.description;
-			// A price field is attached only for a positive cost. A field attached by an earlier
-			// init stays attached.
+			// A price field is attached only for a positive cost, and one attached by an earlier
+			// init is taken off otherwise.
 			if(item.mifrilCost > 0)
 			{
 				_mifrilPrice.text = item.mifrilCost + string.Empty;
 				addChild(_mifrilPrice);
 			}
+			else
+			{
+				removeChild(_mifrilPrice);
+			}
 			if(item.vkCost > 0)
 			{
 				_vkPrice.text = item.vkCost + string.Empty;
 				addChild(_vkPrice);
+			}
+			else
+			{
+				removeChild(_vkPrice);
 			}
 		}
 	}

@@ -267,7 +267,7 @@ namespace AssemblyCSharp
 			_iCont.y = 18;
 			
 			if(GameDataCeeper.you.bag.count < 1) {_ahtung.text = "";}
-			else {_ahtung.text = ahtungMessage;}
+			else {_ahtung.text = ahtungMessage == "" ? Strings.getString("Сумка будет недоступна со следующего хода") : ahtungMessage;}
 			_ahtung.height = _iCont.height / 1.1f;
 			_ahtung.x = _iCont.x - _ahtung.width - 5;
 			_ahtung.y = _iCont.y;
@@ -377,6 +377,8 @@ namespace AssemblyCSharp
 			          GameOverBag.shared.hide();
 			      
 			      }
+				  // The effect already runs, so this one tap uses the rune.
+				  _last_used_item = _selectedItemBtn;
 				  useItem(item);
 					break;
 				         

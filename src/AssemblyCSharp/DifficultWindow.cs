@@ -6,6 +6,7 @@ namespace AssemblyCSharp
 	public class DifficultWindow : BaseWindow
 	{
 		CheckableTextButton _normal, _nightmare, _hell;
+		bool _back;
 
 		public DifficultWindow() : base()
 		{
@@ -130,6 +131,7 @@ namespace AssemblyCSharp
 
 		public void onBack(object sender)
 		{
+            _back = true;
             close();
             PartyWindow.shared.open();
 		}
@@ -163,9 +165,11 @@ namespace AssemblyCSharp
 
 		public override void onClose()
 		{
-            // Sends the JSON state, then opens the inventory window.
+            // Sends the JSON state, then opens the inventory window unless back returns to the
+            // party.
             Mainn.net.send_json();
-			InventoryWindow.shared.open(false);
+			if (!_back)
+				InventoryWindow.shared.open(false);
 		}
 	}
 }

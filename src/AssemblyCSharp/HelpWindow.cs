@@ -50,6 +50,7 @@ namespace AssemblyCSharp
                     lang = string.Empty;
                     break;
             }
+            _lang = lang;
             ae = ImageSpriteStack.getImageSprite("help_window_bg");
             ae.mouseEnabled = false;
             ae.width = 865;
@@ -59,9 +60,8 @@ namespace AssemblyCSharp
             width = ae.width;
             height = ae.height;
 
-            // The pictures use the local prefix read at construction. Page switches later use
-            // _lang, which stays null until updateLanguage runs, and string concatenation treats
-            // null as empty.
+            // The pictures use the prefix read at construction. Page switches later use _lang,
+            // which updateLanguage renews when the language changes.
             _firstPic = ImageSpriteStack.getImageSprite(lang + "help_window_0");
             _firstPic.x = 80;
             _firstPic.y = 38;

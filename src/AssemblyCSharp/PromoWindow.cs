@@ -171,10 +171,8 @@ namespace AssemblyCSharp
 				}
 				
 				if (reward.count > 1) {
-					// One count field is reused for every reward.
-					if( _count == null ){
-						_count = TextFieldStack.getTextField();
-					}
+					// Each reward gets a count field of its own.
+					_count = TextFieldStack.getTextField();
 					_count.text = "+" + reward.count;
 					_count.fontStyle = FontStyle.Bold;
 					_count.size = 32;

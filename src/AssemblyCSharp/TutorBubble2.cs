@@ -180,7 +180,7 @@ namespace AssemblyCSharp
 				case UP_MIDDLE:
 					_bg.setSprite("bubble3_um");
 					_shiftX = object_from.width / 2 - width / 2;
-					_shiftY = height + 3;
+					_shiftY = object_from.height + 3;
 					break;
 
 				case DOWN_MIDDLE:
@@ -208,7 +208,7 @@ namespace AssemblyCSharp
 			base.update();
 
 			// While delayed, nothing else runs, including following the target.
-			if (delayed && delay > 0)
+			if (delayed)
 			{
 				delay -= Mainn.delta;
 				if (delay <= 0)

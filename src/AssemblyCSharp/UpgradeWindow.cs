@@ -160,6 +160,8 @@ namespace AssemblyCSharp
 				Troop trp = Battle.shared.troops[trooppos];
 				bool okaei = true;
 				int iters = 0;
+				// Redraws only while an offer unlike the earlier ones is left: with no fixed offers
+				// each earlier offer takes up a troop, otherwise one of the troops' three types.
 				do{
 					okaei = true;
 					for(int j=0; j < i; j++){
@@ -186,7 +188,7 @@ namespace AssemblyCSharp
 							type = UnityEngine.Random.Range(0, 3);
 						}
 					}
-				}while(!okaei);
+				}while(!okaei && i < (rand==0 ? 1 : 3)*Battle.shared.troops.Count);
 				_ups[i] = new Upgrade(type, trp);
 			}
 

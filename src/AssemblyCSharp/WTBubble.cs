@@ -126,7 +126,7 @@ namespace AssemblyCSharp
 			case UP_MIDDLE:
 				_bg.setSprite("bubble3_um");
 				shiftX = (object_from.width)/2 - width/2;
-				shiftY = height + 3;
+				shiftY = object_from.height + 3;
 				break;
 			case DOWN_MIDDLE:
 				_bg.setSprite("bubble3_dm");
@@ -247,7 +247,7 @@ namespace AssemblyCSharp
 			base.update ();
 			
 			// Returns early while waiting, so no fade or countdown runs during the delay.
-			if(delayed && delay > 0) {
+			if(delayed) {
 				delay -= Mainn.delta;
 				
 				if(delay <= 0) {

@@ -62,11 +62,11 @@ namespace AssemblyCSharp
 
 		private WindowTutorial()
 		{
-			_completedActions = new int[7];
+			_completedActions = new int[8];
 			for(int i = 0; i < _completedActions.Length; i++){
 				_completedActions[i] = -1;
 			}
-			_finished = new bool[7];
+			_finished = new bool[8];
 			for(int i = 0; i < _finished.Length; i++){
 				_finished[i] = false;
 			}
@@ -144,6 +144,9 @@ namespace AssemblyCSharp
 				return;
 			}
 			JsonArray actions = getActions(window);
+			if(actions == null){
+				return;
+			}
 
 			// For example, with action 2 completed, next is 3. Past the last action, the window is
 			// marked finished on the next event of any type.
