@@ -260,7 +260,7 @@ namespace AssemblyCSharp
 						diff = 11;
 					}
 
-					PostingWindow.shared.setLevelPic ("/levels/" + PostingWindow.getDifficalt (GameDataCeeper.you.difficult) + "/", "_l_" + GameDataCeeper.you.difficult + "_" + diff);
+					PostingWindow.shared.setLevelPic ("/levels/" + PostingWindow.getDifficalt (GameDataCeeper.you.difficult) + "/", "_l_" + (GameDataCeeper.you.difficult < 0 ? 0 : GameDataCeeper.you.difficult) + "_" + diff);
 					PostingWindow.shared.open ();
 				
 				} else {

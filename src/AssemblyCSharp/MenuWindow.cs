@@ -508,9 +508,15 @@ namespace AssemblyCSharp
 					GameDataCeeper.you.quality = _curQualityLevel;
 					
 					if(_curQualityLevel == 0)
+					{
+						Application.targetFrameRate = 60;
 						Battle.shared.enableParticles();
+					}
 					else
+					{
 						Battle.shared.disableParticles();
+						Application.targetFrameRate = 32;
+					}
 				}
 			}
 		}

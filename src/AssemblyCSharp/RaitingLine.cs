@@ -257,7 +257,7 @@ namespace AssemblyCSharp
 					rect_img.x = _picture.x;
 					rect_img.y = _picture.y;
 					this.addChild(rect_img);
-					if (index == 100) {
+					if (index == 101) {
 						rect_img.x += 40;
 						_picture.x += 40;
 					}

@@ -193,8 +193,9 @@ namespace AssemblyCSharp
             _mifril_count.y = 930;
             addChild(_mifril_count, false);
 
-            // Cached balance, compared in update against the player's current mifril.
-            _mifril = 0;
+            // Cached balance, compared in update against the player's current mifril. No balance
+            // is -1, so the first update writes the label, even for a balance of 0.
+            _mifril = -1;
 
 		}
 
@@ -242,6 +243,7 @@ namespace AssemblyCSharp
             // Clearing the container also drops _bg3, so it is re-added before the rows that
             // follow.
             _container.removeAllChildren();
+            _shop_btns.Clear();
             _container.addChild(_bg3, false);
             int padding = 10;
             int vertical_offset = 16;

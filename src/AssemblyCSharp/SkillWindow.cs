@@ -271,6 +271,7 @@ namespace AssemblyCSharp
 			_infoBtn.setText(Strings.getString("ИЗУЧИТЬ"));
 			_infoBtn.x = 1445 - _infoBtn.width / 2;
 
+			_back.setText(Strings.getString("НАЗАД"));
 			_back.x = 1445 - _back.width / 2;
 
 			float star_y = _infoStarsCont.y + _infoStarsCont.height + 10;
@@ -285,8 +286,6 @@ namespace AssemblyCSharp
 			_infoTitle.text = Strings.getString("ИНФО");
 			_infoTitle.x = 1465f - _infoTitle.width / 2;
 			_infoTitle.y = 40;
-			
-			_back.setText(Strings.getString("НАЗАД"));
 			
 			_reset_btn.setText(Strings.getString("СБРОСИТЬ НАВЫКИ"));
 		}
