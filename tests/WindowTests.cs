@@ -269,6 +269,16 @@ public class WindowTests : IDisposable
 		Assert.Equal((3, 0, 0), (you.stars, you.skills, you.getSkillLevel(Skill.Types.bag)));
 	}
 
+	// A loaded stack keeps its whole count when it lands on an entry of its type.
+	[Fact]
+	public void ABagLoadsEveryItemOfAStack()
+	{
+		GameDataCeeper.items = (JsonArray)Conf("items");
+		var bag = new Bag(2) { maxCount = 5 };
+		bag.fromJSON((JsonObject)JsonValue.Parse("""{"slots":2,"items":[{"type":0,"count":2},{"type":0,"count":2}]}"""));
+		Assert.Equal("0x4", Items(bag.toJSON()));
+	}
+
 	// Promo.toJSON writes its period, which fromJSON reads back.
 	[Fact]
 	public void APromoReadsBackAsWritten()
@@ -277,6 +287,14 @@ public class WindowTests : IDisposable
 		var promo = new Promo((JsonObject)((JsonArray)Conf("actions"))[1]);
 		promo.fromJSON(j);
 		Assert.Equal(j.ToString(), promo.toJSON().ToString());
+	}
+
+	[Fact]
+	public void APromoInAnotherLanguageTakesTheEnglishTitle()
+	{
+		var conf = (JsonObject)((JsonArray)Conf("actions"))[1];
+		Strings.language = "french";
+		Assert.Equal((string)conf["en_title"], new Promo(conf).title);
 	}
 }
 

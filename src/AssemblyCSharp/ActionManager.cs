@@ -122,7 +122,7 @@ namespace AssemblyCSharp
 							_bonus.start = 0;
 							_bonus.started = false;
 							startBonus ();
-							showBonus ();
+							show = showBonus ();
 						}
 					} else if (diff > 1) {
 						_bonus.started = false;
@@ -135,7 +135,7 @@ namespace AssemblyCSharp
 					_bonus.start = 0;
 					_bonus.started = false;
 					startBonus();
-					showBonus();
+					show = showBonus();
 				}
 			}
 			return show;

@@ -46,8 +46,8 @@ namespace AssemblyCSharp
 
 		/// <summary>
 		/// Stacks onto the first same-type entry below maxCount, else takes a free slot; returns
-		/// false when full. An empty bag always accepts, even with 0 slots. A stacked item is not
-		/// stored itself.
+		/// false when full. An empty bag always accepts, even with 0 slots. A stacked item adds its
+		/// count and is not stored itself.
 		/// </summary>
 		public bool addItem(Item item){
 			bool okai = false;
@@ -55,7 +55,7 @@ namespace AssemblyCSharp
 				for(int i=0; i < _items.Count; i++){
 					if(!okai){
 						if((_items[i].type.Equals(item.type))&&(_items[i].count < maxCount)){
-							_items[i].count++;
+							_items[i].count += item.count;
 							okai = true;
 						}
 					}

@@ -177,6 +177,7 @@ namespace AssemblyCSharp
 			_battle_music = SoundManager.getNewSound("music/" + music_name);
 			_battle_music.clip.name = music_name;
 			_battle_music.loop = false;
+			_go_new_music = false;
 		}
 		
 		

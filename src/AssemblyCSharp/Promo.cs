@@ -27,8 +27,8 @@ namespace AssemblyCSharp
 		public Promo(JsonObject json)
 		{
 			id = (int)json["id"];
-			string lang = "en";
-			// Known languages choose a prefixed title key, so german reads de_title.
+			string lang = "en_";
+			// Known languages choose a prefixed title key, so german reads de_title; others read en_title.
 			switch(Strings.language)
 			{
 			case "english":

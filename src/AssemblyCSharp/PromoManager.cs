@@ -250,11 +250,11 @@ namespace AssemblyCSharp
 			}
 			for(int i=0;i<periodPromos.Count;i++)
 			{
-				if(periodPromos[i].periodStart+periodPromos[i].period <= session)
+				if(periodPromos[i].periodStart+periodPromos[i].period <= session && startedPromos.Count < 2)
 				{
 					var id = periodPromos[i].id;
-					// It is removed before addPromo runs, so it leaves the list even when addPromo
-					// refuses it. The i-- keeps the next entry from being skipped.
+					// It is taken out only while fewer than two run, so addPromo accepts it; else it waits
+					// for a later session. The i-- keeps the next entry from being skipped.
 					periodPromos.RemoveAt(i);
 					i--;
 					addPromo(id);

@@ -205,7 +205,7 @@ namespace AssemblyCSharp
 				for (int j = quests.Count-1; j > -1; j--) {
 					Quest q = quests[j];
 					if (q.id == next[i]) {
-						qnew = activateQuest(q);
+						qnew |= activateQuest(q);
 					}
 				}
 			
@@ -221,7 +221,7 @@ namespace AssemblyCSharp
 				for (int j = quests.Count-1; j > -1; j--) {
 					Quest qt = quests[j];
 					if (qt.id == q.next[i]) {
-						qnew = activateQuest(qt);
+						qnew |= activateQuest(qt);
 					}
 				}
 			
@@ -236,7 +236,7 @@ namespace AssemblyCSharp
 			for (int j = quests.Count-1; j > -1; j--) {
 				Quest qt = quests[j];
 				if (qt.activateSession == session) {
-					qnew = activateQuest(qt);
+					qnew |= activateQuest(qt);
 				}
 			}
 			

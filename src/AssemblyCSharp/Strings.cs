@@ -160,9 +160,9 @@ namespace AssemblyCSharp {
             english.Add(skills, "SKILLS");
             english.Add(info, "INFO");
             english.Add(resetSkills, "RESET SKILLS");
-            english.Add(choseSkill, "Click on the item to see the description");
+            english.Add(choseSkill, "Click on the ability to see the description");
             english.Add(shop, "SHOP");
-            english.Add(choseItem, "Click on the ablitiy to see the description");
+            english.Add(choseItem, "Click on the item to see the description");
             english.Add(bestPlayers, "BEST PLAYERS");
             english.Add(friendsRating, "TOP FRIENDS");
             english.Add(myRecord, "My record");
