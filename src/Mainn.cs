@@ -168,6 +168,7 @@ public class Mainn: MonoBehaviour {
 		}
 
 		_flyCamera = Camera.main.gameObject.GetComponent(typeof(FlyCamera)) as FlyCamera;
+		_blur = Camera.main.gameObject.GetComponent(typeof(BlurOptimized)) as BlurOptimized;
 		_cam_default_pos = main_camera.transform.localPosition;
 		_cam_default_rotate = main_camera.transform.localRotation;
 
@@ -176,7 +177,7 @@ public class Mainn: MonoBehaviour {
 		TextButton fullscreen_btn = new TextButton(string.Empty, "win_bg");
 		fullscreen_btn.stretched = true;
 		fullscreen_btn.setText("fullscreen");
-		fullscreen_btn.onClick+=onLevelCompleteBtn;
+		fullscreen_btn.onClick+=onFullscreenBtn;
 
 		_second = 0;
 	}
@@ -810,7 +811,7 @@ public class Mainn: MonoBehaviour {
 	{
 		if (!File.Exists(Application.persistentDataPath + "/Saves/battledata.txt"))
 		{
-			File.CreateText(Application.persistentDataPath + "/Saves/battledata");
+			File.CreateText(Application.persistentDataPath + "/Saves/battledata.txt").Close();
 		}
 		
 		JsonObject json = new JsonObject();

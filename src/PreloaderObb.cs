@@ -94,8 +94,8 @@ public class PreloaderObb : MonoBehaviour
         }
 
         // While the main file is missing, it is re-checked every frame. Once it is found, it is
-        // opened with LoadFromCacheOrDownload at version 0.
-        if (this.mainPath == null && !this._have_MainPatch)
+        // opened with LoadFromCacheOrDownload at version 0, and later frames wait for it to load.
+        if (!this._have_MainPatch)
         {
             this.mainPath = GooglePlayDownloader.GetMainOBBPath(this.expPath);
 
@@ -111,11 +111,6 @@ public class PreloaderObb : MonoBehaviour
                 UnityEngine.Debug.Log(" mainPath == null ");
                 return;
             }
-        }
-        else
-        {
-            this._have_MainPatch = true;
-            return;
         }
 
         // Mainn is notified before this object is removed.

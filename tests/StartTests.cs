@@ -74,6 +74,25 @@ public class StartTests : IDisposable
 		Assert.Equal(3, Texts(s).Count(t => t.StartsWith("Upgrade for")));
 	}
 
+	// Server.onInit keeps the slot's last bonus day, and the next user save writes it back.
+	[Fact]
+	public void ASlotKeepsItsLastBonusDay()
+	{
+		using var game = new Game(play);
+		string s = Restore(game, User.Replace("\"last_bonus\":0", "\"last_bonus\":7"));
+		game.Click(game.Click(s, "Upgrade for 200"), "Upgrade for 200");
+		Assert.Equal(7, (int)JsonValue.Parse(play.Saved("user1"))["last_bonus"]);
+	}
+
+	// The party window marks the battle save as done in battledata.txt and writes no other file.
+	[Fact]
+	public void TheRestoredSlotHasOnlyItsFilesAndTheBattleSave()
+	{
+		using var game = new Game(play);
+		Restore(game, User);
+		Assert.Equal(new[] { "battledata.txt", "json1.txt", "user1.txt" }, Directory.GetFiles(play.Saves).Select(Path.GetFileName).Order());
+	}
+
 	[Theory]
 	[InlineData("Yes", new[] { "json2.txt" })]
 	[InlineData("No", new[] { "json1.txt", "json2.txt", "settings1.txt", "user1.txt" })]

@@ -29,8 +29,8 @@ namespace AssemblyCSharp
 			if (_www != null && _www.error != null) {
 				Loger.shared.addString (_www.error);
 			}
-			// complete is checked first, so a null _www is never read.
-			if (!complete && _www.isDone) {
+			// complete is checked first, so a null _www is never read. A failed download is not complete.
+			if (!complete && _www.isDone && _www.error == null) {
 				mainAsset = _www.assetBundle.mainAsset;
 				complete = true;
 			}

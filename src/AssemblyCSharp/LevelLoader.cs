@@ -103,7 +103,7 @@ namespace AssemblyCSharp
 			_progress.y = (_bg.height-_progress.height)/2;
 			
 			_text.x = (_bg.width - _text.width)/2;
-			_text.y = _runes.y - _text.height - 20;
+			_text.y = (_bg.height-_runes.height)/2 - _text.height - 20;
 			
 			_runes.x = (_bg.width - _runes.width)/2;
 			_runes.y = (_bg.height-_runes.height)/2;
@@ -121,7 +121,7 @@ namespace AssemblyCSharp
 			_progress.y = (_bg.height-_progress.height)/2;
 			
 			_text.x = (_bg.width - _text.width)/2;
-			_text.y = _runes.y - _text.height - 20;
+			_text.y = (_bg.height-_runes.height)/2 - _text.height - 20;
 			
 			_runes.x = (_bg.width - _runes.width)/2;
 			_runes.y = (_bg.height-_runes.height)/2;
@@ -137,8 +137,8 @@ namespace AssemblyCSharp
 				return;
 			}
 			// The model list must arrive before any bundle loads; startLoadResources runs only
-			// once.
-			if(!_text_load_complete && _www.isDone){
+			// once, and not on a failed request.
+			if(!_text_load_complete && _www.isDone && _www.error == null){
 				_text_load_complete = true;
 				startLoadResources();
 			}

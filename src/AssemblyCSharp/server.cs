@@ -401,7 +401,10 @@ namespace AssemblyCSharp
 			GameDataCeeper.raiting_troops[3] =  0;
 
 			GameDataCeeper.curDay = 0;
-			GameDataCeeper.lastBonusDay = 1;
+			if(userData.Length==0)
+			{
+				GameDataCeeper.lastBonusDay = 1;
+			}
 
 			Mainn.net.initPlayer(GameDataCeeper.you);
 		}
