@@ -3404,7 +3404,7 @@ public class Battle
 	{
 		if(!File.Exists(Application.persistentDataPath+"/Saves/battledata.txt"))
         {
-            File.CreateText(Application.persistentDataPath+"/Saves/battledata").Close();
+            File.CreateText(Application.persistentDataPath+"/Saves/battledata.txt").Close();
         }
 		
 		JsonArray troopsArray=new JsonArray();

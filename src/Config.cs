@@ -333,8 +333,8 @@ public class Config {
     }
     public void onSkillsLoaded(JsonArray json) {
         // Key prefix by language: "russian" uses the bare keys "name" and "description". An
-        // unknown language leaves "en" without an underscore, which reads keys like "enname".
-        string _lang = "en";
+        // unknown language leaves "en_", which reads the English keys.
+        string _lang = "en_";
         switch(Strings.language) {
             case "english": _lang = "en_"; break;
             case "german": _lang = "de_"; break;

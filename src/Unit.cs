@@ -453,10 +453,9 @@ public class Unit
 
     protected void init(JsonObject unit)
     {
-        String location = "en";
+        String location = "en_";
 
-        // An unknown language keeps "en", with no underscore, as the key prefix, so keys like
-        // "enname" are looked up.
+        // An unknown language keeps "en_" as the key prefix, so the English keys are looked up.
         switch (Strings.language)
         {
                 case "english":

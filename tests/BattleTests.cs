@@ -89,6 +89,7 @@ public class BattleTests : IDisposable
 			s = g.Screen(s.Contains("object nun_troop") ? Swap(s, "nun_troop", "huntress_troop") + "wait 8" : "wait 2");
 		Assert.Contains("CHOOSE YOUR TEAM", s);
 		Assert.Contains("image en_help_window_0", g.Screen(Click(s, "btn_help_0") + "wait 1")); // shown by the tutorial's help bubble
+		Assert.False(File.Exists(Path.Combine(play.Saves, "battledata"))); // the turn's snapshot goes to battledata.txt only
 	}
 
 	[Fact]

@@ -12,12 +12,17 @@ public class StartTests : IDisposable
 	static IEnumerable<string> Texts(string screen) =>
 		Regex.Matches(screen, "^text \"(.*)\" at ", RegexOptions.Multiline).Select(m => m.Groups[1].Value);
 
-	[Fact]
-	public void StartLoadsTheConfigsAndShowsTheMenu()
+	// A saved language without config keys of its own (spanish) reads the English ones.
+	[Theory]
+	[InlineData(null)]
+	[InlineData("spanish")]
+	public void StartLoadsTheConfigsAndShowsTheMenu(string language)
 	{
+		if (language != null) play.Save("language", language);
 		using var game = new Game(play);
 		string s = game.Do("wait 0.5\nscreen");
-		foreach (string b in new[] { "PLAY", "LANGUAGE", "EXIT" }) At(s, b);
+		Assert.Equal(3, Find(s, "bigbtn1_*").Count);
+		if (language == null) foreach (string b in new[] { "PLAY", "LANGUAGE", "EXIT" }) At(s, b);
 	}
 
 	[Fact]

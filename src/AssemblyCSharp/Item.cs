@@ -27,7 +27,7 @@ namespace AssemblyCSharp
 		}
 
 		public void init(JsonObject json){
-			string lang = "en";
+			string lang = "en_";
 			switch(Strings.language){
 				case "english": lang = "en_"; break;
 				case "german": lang = "de_"; break;

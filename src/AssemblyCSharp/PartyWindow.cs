@@ -343,7 +343,7 @@ namespace AssemblyCSharp
 			}
 			// Russian text uses the unprefixed JSON keys. English and German prefix keys such as
 			// "name" and "buy_hint".
-			string local = "en";
+			string local = "en_";
 			switch(Strings.language)
 			{
 				case "english":

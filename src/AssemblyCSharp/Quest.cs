@@ -29,7 +29,7 @@ namespace AssemblyCSharp
 
 		public Quest (JsonObject json)
 		{
-			string lang = "en";
+			string lang = "en_";
 			switch(Strings.language){
 				case "english": lang = "en_"; break;
 				case "german": lang = "de_"; break;
