@@ -269,6 +269,26 @@ public class WindowTests : IDisposable
 		Assert.Equal((3, 0, 0), (you.stars, you.skills, you.getSkillLevel(Skill.Types.bag)));
 	}
 
+	[Fact]
+	public void TheShopsMifrilBuyButtonWearsItsOwnArt()
+	{
+		Slot("json.shop={\"items\":[0]}");
+		using var pl = Play();
+		pl.Click("shop_btn");
+		pl.Click("dmg5");
+		string s = pl.Screen();
+		var t = Find(s, "Buy for 20").Single();
+		Assert.Contains(Find(s, "start_btn_0"), b => b.X <= t.X && t.X <= b.X + b.W && b.Y <= t.Y && t.Y <= b.Y + b.H);
+	}
+
+	[Fact]
+	public void ThePartyWindowDarkensWhatLiesBehindIt()
+	{
+		Slot();
+		using var pl = Play();
+		Assert.True(pl.Sees("blurbg"));
+	}
+
 	// Promo.toJSON writes its period, which fromJSON reads back.
 	[Fact]
 	public void APromoReadsBackAsWritten()
@@ -277,6 +297,173 @@ public class WindowTests : IDisposable
 		var promo = new Promo((JsonObject)((JsonArray)Conf("actions"))[1]);
 		promo.fromJSON(j);
 		Assert.Equal(j.ToString(), promo.toJSON().ToString());
+	}
+
+	// The GUI's statics as Mainn's Awake makes them, for rule tests on its classes.
+	static void Gui()
+	{
+		if (GUIManager.basket != null) return;
+		Mainn.shared = new UnityEngine.GameObject("Main").AddComponent<Mainn>();
+		Mainn.ratio = 1;
+		new ObjectCache();
+		new ResMan();
+		new GUIManager();
+		BaseWindow.createWindowBg();
+	}
+
+	[Fact]
+	public void AMovedOrDestroyedNodeLeavesTheBasketAndTheBasketClears()
+	{
+		Gui();
+		var (a, b) = (new BaseGUiContainer(), new BaseGUiContainer());
+		a.addChild(b);
+		Assert.False(GUIManager.basket.haveChild(b));
+		b.destroy();
+		Assert.False(GUIManager.basket.haveChild(b));
+		GUIManager.basket.removeAllChildren();
+		Assert.Equal(0, GUIManager.basket.numChildren);
+	}
+
+	[Fact]
+	public void RemovingADestroyedChildTakesItOutOfTheList()
+	{
+		Gui();
+		var (a, b) = (new BaseGUiContainer(), new BaseGUiContainer());
+		a.addChild(b);
+		b.destroyMain();
+		GUIManager.basket.removeChild(b);
+		Assert.False(GUIManager.basket.haveChild(b));
+	}
+
+	[Fact]
+	public void ARemovedChildHearsItsOwnOnRemove()
+	{
+		Gui();
+		var (a, b) = (new BaseGUiContainer(), new BaseGUiContainer());
+		a.addChild(b);
+		object heard = null;
+		b.onRemove += s => heard = s;
+		a.removeChild(b);
+		Assert.Same(b, heard);
+	}
+
+	[Fact]
+	public void AScaledChildsHitAreaTakesItsAncestorsScale()
+	{
+		Gui();
+		var (a, b) = (new BaseGUiContainer(), new BaseGUiContainer());
+		a.scale = 2;
+		a.addChild(b);
+		b.width = 10;
+		b.scale = 3;
+		Assert.Equal(60f, b._screenRect.width);
+	}
+
+	[Fact]
+	public void ACheckBoxMadeFromASpriteAloneCanBeEnabled()
+	{
+		Gui();
+		var box = new CheckBoxTextButton("skill_get");
+		box.enable = true;
+		Assert.True(box.enable);
+	}
+
+	[Fact]
+	public void AScrollLineDraggedOverShortContentKeepsItsRowsShown()
+	{
+		Gui();
+		var (view, content, row) = (new BaseGUiContainer(), new BaseGUiContainer(), new BaseGUiContainer());
+		(view.height, content.height, row.height, row.y) = (50, 55, 20, 30);
+		view.addChild(content);
+		content.addChild(row);
+		var line = new ScrollLine();
+		line.setContainer(content);
+		typeof(ScrollLine).GetField("_drug", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(line, true);
+		GUIManager.mousePosition = new UnityEngine.Vector3(0, 30, 0);
+		line.update();
+		Assert.True(row.visible);
+	}
+
+	[Fact]
+	public void ClosingAWindowShowsOnlyTheTutorMessagesItHid()
+	{
+		Gui();
+		Tutorial.shared.message1.show();
+		var w = new BaseWindow();
+		w.open();
+		w.close();
+		Assert.Equal((true, false), (Tutorial.shared.message1.showed, Tutorial.shared.message2.showed));
+	}
+
+	[Fact]
+	public void AMovieClipShowsTheFirstFrameOfEachNewAnimation()
+	{
+		Gui();
+		var clip = new MovieClip();
+		clip.setAnim("starspawn");
+		clip.setAnim("cross");
+		Assert.Equal("cross_0", clip.image.sprite.name);
+	}
+
+	[Fact]
+	public void ADisabledOnOffButtonShowsItsDisabledFrame()
+	{
+		Gui();
+		var btn = new OnOffBtn();
+		btn.init("btn_sound");
+		btn.enable = false;
+		Assert.Equal("btn_sound_2", btn.image.sprite?.name);
+	}
+
+	[Fact]
+	public void AProgressBarsNewMaximumReadsUnderItsValue()
+	{
+		Gui();
+		var bar = new ProgressBar("lifebar_1", 10, 5);
+		bar.maxvalue = 20;
+		Assert.Equal("5/20", ((TextField)bar.getChild(1)).text);
+	}
+
+	[Fact]
+	public void LeavingAScrollPanelIsAnOutNotAPress()
+	{
+		Gui();
+		var panel = new ScrollContainer();
+		panel.setSize(100, 100);
+		GUIManager.root.addChild(panel);
+		string heard = "";
+		panel.onDown += _ => heard += "down ";
+		panel.onOut += _ => heard += "out";
+		foreach (int at in new[] { 50, 500 })
+		{
+			UnityEngine.Input.SetMouse(at, UnityEngine.Screen.height - at);
+			GUIManager.update();
+		}
+		panel.remove();
+		Assert.Equal("out", heard);
+	}
+
+	[Fact]
+	public void AReEnabledBagUnitButtonShowsTheHerosPortrait()
+	{
+		Gui();
+		var troop = (Troop)RuntimeHelpers.GetUninitializedObject(typeof(Troop));
+		troop.anim_name = "pikeman";
+		var btn = new BagUnitButton();
+		btn.init("item_btn");
+		btn.troop = troop;
+		btn.enable = false;
+		btn.enable = true;
+		Assert.Equal("t_pikeman", btn.icon.image.sprite?.name);
+	}
+
+	[Fact]
+	public void ABuyButtonsNewCostReplacesItsPrice()
+	{
+		Gui();
+		var btn = new BuyButton("Buy", 20);
+		btn.cost = 30;
+		Assert.DoesNotContain("20", btn.label.text);
 	}
 }
 

@@ -37,8 +37,8 @@ namespace AssemblyCSharp
 		}
 
 		/// <summary>
-		/// Reads _troop, so troop must be set before enable changes. The enabled sprite has no "t_"
-		/// prefix, and the disabled one uses "t_…_nb".
+		/// Reads _troop, so troop must be set before enable changes. The enabled sprite is the "t_"
+		/// one, and the disabled one uses "t_…_nb".
 		/// </summary>
 		public override bool enable
 		{
@@ -55,7 +55,7 @@ namespace AssemblyCSharp
 				if(value)
 				{
 					setTexture(frame1);
-					icon.setSprite(_troop.anim_name);
+					icon.setSprite("t_" + _troop.anim_name);
 					icon.setToSize(120);
 				}
 				else

@@ -151,7 +151,8 @@ namespace AssemblyCSharp
 		
 		public virtual void addChild(BaseGUiContainer child,bool back=false)
 		{
-			if(child.parent!=null)
+			// Removing parks the child in the basket; removing it from there leaves it parentless.
+			while(child.parent!=null)
 			{
 				child.parent.removeChild(child);
 			}
@@ -185,6 +186,9 @@ namespace AssemblyCSharp
 			if(child.gameobject==null)
 			{
 				Debug.Log("remove baseguicontainer "+child.name);
+				_childrens.Remove(child);
+				child.parent=null;
+				return;
 			}
 			
 			Vector2 pos = (child.gameobject.transform as RectTransform).anchoredPosition;
@@ -197,12 +201,14 @@ namespace AssemblyCSharp
 			child.parent=null;
 						
 			child.pixel_perfect = false;
-			if(onRemove!=null)
-				onRemove(this);
+			if(child.onRemove!=null)
+				child.onRemove(child);
 
 			
-			// A removed child is parked in the basket rather than left parentless.
-			GUIManager.basket.addChild(child);
+			// A child removed from elsewhere is parked in the basket rather than left parentless;
+			// one removed from the basket leaves it.
+			if(this!=GUIManager.basket)
+				GUIManager.basket.addChild(child);
 			child.onRemoveFromStage();
 			child.on_screen = false;		
 		}
@@ -394,7 +400,8 @@ namespace AssemblyCSharp
 		
 		public virtual void destroy()
 		{
-			if(parent!=null)
+			// Removing parks this in the basket; removing it from there leaves it parentless.
+			while(parent!=null)
 				parent.removeChild(this);
 			
 			while(_childrens.Count>0)
@@ -511,10 +518,8 @@ namespace AssemblyCSharp
 				_scale=value;
 				(gameobject.transform as RectTransform).localScale = new Vector3(_scale,_scale,_scale);
 				
-				// Only this node's hit size follows the scale. Its position and the children's
-				// screen rects are not recomputed here.
-				_screenRect.width = _rect.width*scale;
-				_screenRect.height = _rect.height*scale;
+				// The hit area, with the ancestors' scales, and the children's follow the scale.
+				updateScreenRect();
 			}
 		}
 		

@@ -34,6 +34,7 @@ namespace AssemblyCSharp
 			// Resources.Load returns null for a missing name, and setTexture then throws on
 			// texture.width.
 			texture  = Resources.Load("Materials/gui/" + animname) as Texture2D;
+			anim = new GameObject(animname, typeof(GUITexture));
 			setTexture(texture);
 		}
 		

@@ -21,6 +21,7 @@ namespace AssemblyCSharp
 		private static int _showBG = 2;
 		private bool _showcross;
 		private bool _tutorHidden = false;
+		private bool _tutorHidden2 = false;
 		/// <summary>
 		/// Counts open windows that asked for the dark background.
 		/// </summary>
@@ -203,7 +204,8 @@ namespace AssemblyCSharp
 			
 			if(hide1 || hide2)
 			{
-				_tutorHidden = true;
+				_tutorHidden = hide1;
+				_tutorHidden2 = hide2;
 			}
 			
 			// The cross is placed again on each open because width may change after construction.
@@ -265,7 +267,7 @@ namespace AssemblyCSharp
 				Tutorial.shared.message1.show();
 				show1 = false;
 			}
-			if(Tutorial.shared.message2 != null && _tutorHidden)
+			if(Tutorial.shared.message2 != null && _tutorHidden2)
 			{
 				Tutorial.shared.message2.show();
 				show2 = false;
@@ -274,6 +276,7 @@ namespace AssemblyCSharp
 			if(!show1 || !show2)
 			{
 				_tutorHidden = false;
+				_tutorHidden2 = false;
 			}
 			
 			onClose();
@@ -297,6 +300,7 @@ namespace AssemblyCSharp
 			need_bg_count++;
 			
 			_showBG = 1;
+			_dark_bg.visible = true;
 		}
 		private void hideBG()
 		{

@@ -18,6 +18,7 @@ namespace AssemblyCSharp
 		public BaseHint buyhint;
 		public bool half_select;
 		private string _anim = "buy_btn";
+		private string _text = string.Empty;
 		
 		public BuyButton()
 		{
@@ -76,7 +77,7 @@ namespace AssemblyCSharp
 			
 			
 			// setData calls init again and redoes the icon layout with the final 220-wide size.
-			setData( text, count,  is_mifril, "buy_btn");
+			setData( text, count,  is_mifril, anim);
 			width = 220;
 			height = 90;
 			
@@ -156,9 +157,9 @@ namespace AssemblyCSharp
 			set
 			{
 				_cost = value;
-				// The label is rebuilt from its current text.
+				// The label is rebuilt from the text setText was last given.
 				if(label != null)
-				{setText(label.text);}
+				{setText(_text);}
 			}
 		}
 		
@@ -267,6 +268,7 @@ namespace AssemblyCSharp
 		
 		private void setText(string text)
 		{
+			_text = text;
 			// A cost of 0 or less shows the text alone. Otherwise the price follows the localised
 			// key, so cost 50 ends in 50.
 			if(_cost > 0)

@@ -44,7 +44,7 @@ namespace AssemblyCSharp
         protected string _text;
         public TextField txtField;
 
-        public CheckBoxTextButton(string sprite):base(sprite)
+        public CheckBoxTextButton(string sprite):this(sprite, string.Empty)
         {
         }
 

@@ -49,6 +49,7 @@ namespace AssemblyCSharp
 	{
 			base.mouseUp ();
 			setSprite(frame1);
+			if(isOn) select();
 	}
 		
 	protected override void mouseOver()	
@@ -65,6 +66,7 @@ namespace AssemblyCSharp
 		base.mouseOut();
 		setSprite(frame1);
 		label.color = TextField.GREY;
+		if(isOn) select();
 		
 		if(hint != null)
 			hint.hide();

@@ -63,15 +63,15 @@ namespace AssemblyCSharp
 			mousePosition.y = Screen.height - mousePosition.y;
 			mousePosition /= _scaler.scaleFactor;
 		
-			// topLayer runs first, so its buttons claim hover ahead of root and supertop.
+			// Hover is claimed in the order clicks reach the layers: supertop, topLayer, root.
+			supertop.update();
+			supertop.MouseOverUpdate();
+			
 			topLayer.update();
 			topLayer.MouseOverUpdate();
 			
 			root.update();
 			root.MouseOverUpdate();
-			
-			supertop.update();
-			supertop.MouseOverUpdate();
 		}
 		
 		public static void stageUp()

@@ -41,6 +41,8 @@ namespace AssemblyCSharp
 				s2 = ResMan.getSprite(state1 + "_" + k);
 			}
 			totalframes = sprites.Count;
+			// Resets the frame so the setter draws the new animation's first frame.
+			_frame = -1;
 			frame = 0;
 		}
 

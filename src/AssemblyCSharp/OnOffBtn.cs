@@ -52,8 +52,7 @@ namespace AssemblyCSharp
 		public virtual void init(string state1, string ic="")
 		{
 			this.animstate = state1;
-			// Expects sprites named state1_0 and state1_1; the _2 name is passed but not loaded
-			// here.
+			// Expects sprites named state1_0 and state1_1, and state1_2 for the disabled look.
 			this.setAnim(state1 + "_0", state1 + "_1", state1 + "_2");
 		}
 
@@ -68,6 +67,7 @@ namespace AssemblyCSharp
 		{
             frame1 =  ResMan.getSprite (state1);
 			frame2 = ResMan.getSprite (state2);
+			frame4 = ResMan.getSprite (state3);
 			// If either sprite is missing the button keeps its current picture, and frame1 or
 			// frame2 may be left null.
 			if(frame1 == null || frame2 == null)

@@ -60,7 +60,7 @@ namespace AssemblyCSharp
 				persent = _value / _maxvalue;
 				if(persent > 1) persent = 1;
 				_bar.persent = persent;
-				_text.text = value + "/" + _maxvalue;
+				_text.text = _value + "/" + _maxvalue;
 				_text.x = (width - _text.width) / 2;
 			}
 		}

@@ -152,7 +152,8 @@ namespace AssemblyCSharp
 
 		override public void addChild(BaseGUiContainer child, bool back = false)
 		{
-			if (child.parent != null)
+			// Removing parks the child in the basket; removing it from there leaves it parentless.
+			while (child.parent != null)
 				child.parent.removeChild (child);
 			this._childrens.Add (child);
 			child.parent = this;
@@ -185,7 +186,7 @@ namespace AssemblyCSharp
 		/// </summary>
 		override protected void mouseOut()
 		{
-			base.mouseDown();
+			base.mouseOut();
 			if(this._mouseDown == false)
 				return;
 			this._mouseDown = false;

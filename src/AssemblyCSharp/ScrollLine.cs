@@ -58,9 +58,9 @@ namespace AssemblyCSharp
 					// Maps slider travel to content travel. With height 100, slider 20 and
 					// container 300, slider y 40 gives 40/80*(300-80), so container y is -110.
 					_container.y = - ( _slider.y / (height - _slider.height) ) * (_container.height - (height - _slider.height));
-					updateContentVisibility();
 					if(_container.y >0)
 						_container.y = 0;
+					updateContentVisibility();
 				}
 			}
 

@@ -165,7 +165,7 @@ namespace AssemblyCSharp
 				mouseEnabled = value;
 				
 				if(value) {
-					setTexture(frame1);
+					setTexture(isOn ? frame3 : frame1);
 					
 					_iconSprite.setSprite(_spriteName);
 					
