@@ -457,6 +457,17 @@ public class WindowTests : IDisposable
 		Assert.Equal("t_pikeman", btn.icon.image.sprite?.name);
 	}
 
+	// The menu's music button (and the top bar's sound button) turn music off and on again.
+	[Fact]
+	public void MusicSwitchedOffAndOnAgainKeepsItsVolume()
+	{
+		new MusicManager();
+		MusicManager.volume = 0.5f;
+		MusicManager.musicOff();
+		MusicManager.musicOn();
+		Assert.Equal(0.5f, MusicManager.volume, 3);
+	}
+
 	[Fact]
 	public void ABuyButtonsNewCostReplacesItsPrice()
 	{

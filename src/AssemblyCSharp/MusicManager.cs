@@ -422,9 +422,9 @@ namespace AssemblyCSharp
 				return;
 			
 			_isOn = true;
-			// When called from the volume setter, this value is replaced right after by value *
-			// 0.6.
-			_volume = 1.0f;
+			// Brings back the level musicOff kept; the volume setter replaces it right after by
+			// value * 0.6.
+			_volume = _old_volume;
 			
 			if(_castle_music != null)
 				_castle_music.volume = _volume;
