@@ -290,7 +290,7 @@ namespace AssemblyCSharp
 		public void removeAllChildren()
 		{
 			// Each removeChild takes the child out of _childrens, so the loop ends. The children
-			// move to the basket and are not destroyed.
+			// move to the basket (the basket's own leave it) and are not destroyed.
 			while(_childrens.Count>0)
 			{
 				removeChild(_childrens[0]);

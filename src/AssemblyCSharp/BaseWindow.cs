@@ -204,8 +204,8 @@ namespace AssemblyCSharp
 			
 			if(hide1 || hide2)
 			{
-				_tutorHidden = hide1;
-				_tutorHidden2 = hide2;
+				_tutorHidden |= hide1;
+				_tutorHidden2 |= hide2;
 			}
 			
 			// The cross is placed again on each open because width may change after construction.
