@@ -112,10 +112,6 @@ public class PreloaderObb : MonoBehaviour
                 return;
             }
         }
-        else
-        {
-            this._have_MainPatch = true;
-        }
 
         // Mainn is notified before this object is removed.
         if (this._www != null && this._www.isDone)

@@ -503,20 +503,7 @@ namespace AssemblyCSharp
 			{
 				if(_names[i].Equals(btn.name))
                 {
-                    UnityEngine.QualitySettings.SetQualityLevel(i, true);
-					_curQualityLevel = i;
-					GameDataCeeper.you.quality = _curQualityLevel;
-					
-					if(_curQualityLevel == 0)
-					{
-						Application.targetFrameRate = 60;
-						Battle.shared.enableParticles();
-					}
-					else
-					{
-						Battle.shared.disableParticles();
-						Application.targetFrameRate = 32;
-					}
+					setQualityLevel(i);
 				}
 			}
 		}
