@@ -146,26 +146,14 @@ public class BattleTests : IDisposable
 			return;
 		}
 		s = g.Screen(Click(s, rune) + "wait 0.3");
-		s = g.Screen(Click(s, rune) + "wait 18");
+		Assert.DoesNotContain("\"type\": " + (int)Enum.Parse<AssemblyCSharp.Item.Types>(rune) + "}", play.Saved("json1")); // one tap spends it
+		s = g.Screen("wait 18");
 		Assert.DoesNotContain("GAME OVER", s);
 		Assert.DoesNotContain("image gow", s);
 		foreach (string hero in new[] { "pikeman_troop", "nun_troop", "huntress_troop" })
 			Assert.True(Stat(g, hero).Health > 0, hero);
 		if (rune == "restart") Assert.Equal("5", KillsLeft(s));
 		else Assert.Equal(rune == "undo" ? before : fallen, Units(s, "_troop"));
-	}
-
-	// One tap on a rune in the countdown spends it (restart is item 9).
-	[Fact]
-	public void OneTapOnARuneInTheCountdownSpendsIt()
-	{
-		Slot(9, 10, 11);
-		Snapshot(2, Unit(0, 0, 3, 500, 100), Unit(0, 1, 3, 500, 100), Unit(0, 2, 3, 500, 100));
-		using var g = new Game(play);
-		string s = g.Screen("wait 3");
-		for (int i = 0; i < 2; i++) s = g.Screen(Swap(s, "nun_troop", "huntress_troop") + "wait 8");
-		g.Screen(Click(s, "restart") + "wait 1");
-		Assert.DoesNotContain("\"type\": 9}", play.Saved("json1"));
 	}
 
 	[Fact]
