@@ -66,16 +66,16 @@ namespace AssemblyCSharp
     public virtual void setMaxLife(int val)
     {
       this._maxLife = val;
-      int num = Mathf.FloorToInt((float)this._maxLife / this.cellVolume);
-      int num2 = this._maxLife - this.cellVolume * num;
-      if (num2 > 0)
+      int fullCells = Mathf.FloorToInt((float)this._maxLife / this.cellVolume);
+      int restLife = this._maxLife - this.cellVolume * fullCells;
+      if (restLife > 0)
       {
-        float num3 = num2 / (float)this.cellVolume * this.cellWidth;
-        this._bg.width = (num * this.cellWidth) + num3 + ((num + 2) * this.cellDivider);
+        float partWidth = restLife / (float)this.cellVolume * this.cellWidth;
+        this._bg.width = (fullCells * this.cellWidth) + partWidth + ((fullCells + 2) * this.cellDivider);
       }
       else
       {
-        this._bg.width = this.cellDivider + (num * (this.cellWidth + this.cellDivider));
+        this._bg.width = this.cellDivider + (fullCells * (this.cellWidth + this.cellDivider));
       }
 
       this._bg.height = this.cellHeight + (this.cellDivider * 2);
@@ -88,12 +88,12 @@ namespace AssemblyCSharp
     public virtual void updateCells()
     {
       int frame = 0;
-      float num = this.life / (float)this._maxLife;
-      if (num > 0.0F && num <= 0.33F)
+      float ratio = this.life / (float)this._maxLife;
+      if (ratio > 0.0F && ratio <= 0.33F)
       {
         frame = 2;
       }
-      else if (num > 0.33F && num <= 0.66F)
+      else if (ratio > 0.33F && ratio <= 0.66F)
       {
         frame = 1;
       }
@@ -102,23 +102,23 @@ namespace AssemblyCSharp
         frame = 0;
       }
 
-      string str = this.cell_sprite + "_" + frame;
-      if (this._bar.image.sprite == null || str != this._bar.image.sprite.name)
+      string spriteName = this.cell_sprite + "_" + frame;
+      if (this._bar.image.sprite == null || spriteName != this._bar.image.sprite.name)
       {
-        this._bar.setSprite(str);
+        this._bar.setSprite(spriteName);
       }
 
-      int num2 = Mathf.FloorToInt((float)this.life / this.cellVolume);
-      int num3 = this.life - this.cellVolume * num2;
+      int fullCells = Mathf.FloorToInt((float)this.life / this.cellVolume);
+      int restLife = this.life - this.cellVolume * fullCells;
       float width;
-      if (num3 > 0)
+      if (restLife > 0)
       {
-        float num4 = num3 / (float)this.cellVolume * this.cellWidth;
-        width = (num2 * (this.cellWidth + this.cellDivider)) + num4;
+        float partWidth = restLife / (float)this.cellVolume * this.cellWidth;
+        width = (fullCells * (this.cellWidth + this.cellDivider)) + partWidth;
       }
       else
       {
-        width = (num2 * (this.cellWidth + this.cellDivider)) - this.cellDivider;
+        width = (fullCells * (this.cellWidth + this.cellDivider)) - this.cellDivider;
       }
 
       this._bar.width = width;
