@@ -50,9 +50,8 @@ namespace AssemblyCSharp
       this.cell_sprite = "cell";
       this._bar = ImageSpriteStack.getImageSprite(this.cell_sprite + "_" + "0");
       this._bar.image.type = Image.Type.Tiled;
-      float g;
-      this._bar.x = g = this.cellDivider;
-      this._bar.y = g;
+      this._bar.x = this.cellDivider;
+      this._bar.y = this.cellDivider;
       this._bar.isStatic = true;
       this._bar.height = this.cellHeight;
       this.addChild(this._bar, false);
