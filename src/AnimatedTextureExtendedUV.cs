@@ -110,24 +110,24 @@ public class AnimatedTextureExtendedUV : MonoBehaviour
                 }
             }
 
-            // v1 is (1/colCount, 1/rowCount). On a 4x4 sheet with colNumber and rowNumber 0, frame
+            // cellSize is (1/colCount, 1/rowCount). On a 4x4 sheet with colNumber and rowNumber 0, frame
             // 5 is column 1, row 1, with offset (0.25, 0.5).
-            float sizeY = 1f / this.colCount;
-            float sizeX = 1f / this.rowCount;
+            float sizeX = 1f / this.colCount;
+            float sizeY = 1f / this.rowCount;
 
-            Vector2 v1 = new Vector2(sizeY, sizeX);
+            Vector2 cellSize = new Vector2(sizeX, sizeY);
 
             int colI = this._frame % this.colCount;
             int rowI = (int)(this._frame / this.colCount);
 
-            float offsetX = ((float)colI + (float)this.colNumber) * v1.x;
+            float offsetX = ((float)colI + (float)this.colNumber) * cellSize.x;
             // Rows are counted down from the top because UV offsets start at the bottom-left.
-            float offsetY = 1.0f - v1.y - ((float)rowI + (float)this.rowNumber) * v1.y;
+            float offsetY = 1.0f - cellSize.y - ((float)rowI + (float)this.rowNumber) * cellSize.y;
 
-            Vector2 v2 = new Vector2(offsetX, offsetY);
+            Vector2 cellOffset = new Vector2(offsetX, offsetY);
             // Renderer.material gives this renderer its own material copy.
-            this.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", v2);
-            this.GetComponent<Renderer>().material.SetTextureScale("_MainTex", v1);
+            this.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", cellOffset);
+            this.GetComponent<Renderer>().material.SetTextureScale("_MainTex", cellSize);
         }
     }
 
