@@ -118,7 +118,7 @@ public class AnimatedTextureExtendedUV : MonoBehaviour
             Vector2 cellSize = new Vector2(sizeX, sizeY);
 
             int colI = this._frame % this.colCount;
-            int rowI = (int)(this._frame / this.colCount);
+            int rowI = this._frame / this.colCount;
 
             float offsetX = ((float)colI + (float)this.colNumber) * cellSize.x;
             // Rows are counted down from the top because UV offsets start at the bottom-left.
