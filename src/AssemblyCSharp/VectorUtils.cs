@@ -27,18 +27,18 @@ namespace AssemblyCSharp
 		/// </summary>
 		public static float getAngle(Vector3 v1, Vector3 v2)
 		{
-			float v1sq = v1.magnitude;
-			float v2sq = v2.magnitude;
+			float v1len = v1.magnitude;
+			float v2len = v2.magnitude;
 			
-			float cosAngle = (v1.x*v2.x+v1.y*v2.y)/(v1sq*v2sq);
+			float cosAngle = (v1.x*v2.x+v1.y*v2.y)/(v1len*v2len);
 			
-			float afloat = Mathf.Acos(cosAngle);
+			float radians = Mathf.Acos(cosAngle);
 			
 			if(v1.x*v2.y < v1.y*v2.x)
-				afloat = 2 * Mathf.PI - afloat;
+				radians = 2 * Mathf.PI - radians;
 			
 			
-			return (float) (-afloat/Math.PI*180);
+			return (float) (-radians/Math.PI*180);
 		}
 	}
 }
