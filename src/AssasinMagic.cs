@@ -28,9 +28,9 @@ public class AssasinMagic : MonoBehaviour
 
     public Unit unit;
 
-    private int _wait_time2;
+    private int _comeback_wait;
 
-    private int _wait_time3;
+    private int _show_wait;
 
     private bool _wait_hide;
 
@@ -40,8 +40,8 @@ public class AssasinMagic : MonoBehaviour
     {
         this._wait_hide = false;
 
-        this._wait_time2 = _comebaack_time;
-        this._wait_time3 = _show_time;
+        this._comeback_wait = _comebaack_time;
+        this._show_wait = _show_time;
         this._wait_show = false;
     }
 
@@ -70,8 +70,8 @@ public class AssasinMagic : MonoBehaviour
         // oldpos. It waits another 200 ms before restoring the model and removing itself.
         if (this._wait_hide)
         {
-            this._wait_time2 = this._wait_time2 - Mainn.delta;
-            if (this._wait_time2 <= 0)
+            this._comeback_wait = this._comeback_wait - Mainn.delta;
+            if (this._comeback_wait <= 0)
             {
                 GameObject effect = Mainn.shared.addGameObject("Models/effects/eff_hide");
                 SpawnScript spawnscript = effect.GetComponentInChildren(typeof(SpawnScript)) as SpawnScript;
@@ -89,8 +89,8 @@ public class AssasinMagic : MonoBehaviour
 
         if (this._wait_show)
         {
-            this._wait_time3 = this._wait_time3 - Mainn.delta;
-            if (this._wait_time3 < 0)
+            this._show_wait = this._show_wait - Mainn.delta;
+            if (this._show_wait < 0)
             {
                 this._wait_show = false;
                 this.unit.avatar.anim.transform.localPosition = this.oldpos;
