@@ -118,18 +118,18 @@ public class AssasinMagic : MonoBehaviour
                 AssemblyCSharp.SoundManager.playSound3D((string)((JsonValue)this.unit.jsondata)["s_mhit"], pos);
 
                 // Every target must be an Enemy.
-                Enemy target1 = target as Enemy;
-                target1.onPoison = true;
-                GameObject effect1 = Mainn.shared.addGameObject("models/effects/eff_poison");
-                target1.poisonEffect = effect1;
-                target1.avatar.addChild(effect1);
+                Enemy targetEnemy = target as Enemy;
+                targetEnemy.onPoison = true;
+                GameObject poisonEffect = Mainn.shared.addGameObject("models/effects/eff_poison");
+                targetEnemy.poisonEffect = poisonEffect;
+                targetEnemy.avatar.addChild(poisonEffect);
 
                 // Magic resistance is subtracted and floored at zero. Damage 50 against mresist 60
                 // deals 0.
-                int dmg = this.damage - target1.mresist < 0 ? 0 : this.damage - target1.mresist;
+                int dmg = this.damage - targetEnemy.mresist < 0 ? 0 : this.damage - targetEnemy.mresist;
 
                 // The kill check reads health before addDamage applies the hit.
-                if (dmg >= target1.health)
+                if (dmg >= targetEnemy.health)
                 {
                     this.unit.turnKills += 1;
 
