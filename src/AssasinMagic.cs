@@ -115,7 +115,7 @@ public class AssasinMagic : MonoBehaviour
                 pos.y = 0.3f;
                 effect.transform.localPosition = pos;
 
-                AssemblyCSharp.SoundManager.playSound3D((string)((JsonValue)this.unit.jsondata)["s_mhit"], pos);
+                AssemblyCSharp.SoundManager.playSound3D((string)this.unit.jsondata["s_mhit"], pos);
 
                 // Every target must be an Enemy.
                 Enemy targetEnemy = target as Enemy;
