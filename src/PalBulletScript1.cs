@@ -16,10 +16,10 @@ public class PalBulletScript1 : MonoBehaviour
             this.inited = true;
         }
 
-        GameObject temp = Mainn.shared.addGameObject("models/bullet_pal");
-        temp.transform.localPosition = this.gameObject.transform.localPosition;
+        GameObject bullet = Mainn.shared.addGameObject("models/bullet_pal");
+        bullet.transform.localPosition = this.gameObject.transform.localPosition;
 
-        PalBulletScript2 bulletscript = temp.GetComponent<PalBulletScript2>() as PalBulletScript2;
+        PalBulletScript2 bulletscript = bullet.GetComponent<PalBulletScript2>() as PalBulletScript2;
         bulletscript.enabled = true;
     }
 
