@@ -19,7 +19,7 @@ public class PalBulletScript1 : MonoBehaviour
         GameObject bullet = Mainn.shared.addGameObject("models/bullet_pal");
         bullet.transform.localPosition = this.gameObject.transform.localPosition;
 
-        PalBulletScript2 bulletscript = bullet.GetComponent<PalBulletScript2>() as PalBulletScript2;
+        PalBulletScript2 bulletscript = bullet.GetComponent<PalBulletScript2>();
         bulletscript.enabled = true;
     }
 
@@ -33,7 +33,7 @@ public class PalBulletScript1 : MonoBehaviour
             this.palbullet2 = Mainn.shared.addGameObject("models/bullet_pal");
             this.palbullet2.transform.localPosition = this.gameObject.transform.localPosition;
 
-            PalBulletScript2 bulletscript = this.palbullet2.GetComponent<PalBulletScript2>() as PalBulletScript2;
+            PalBulletScript2 bulletscript = this.palbullet2.GetComponent<PalBulletScript2>();
             bulletscript.enabled = true;
         }
     }
