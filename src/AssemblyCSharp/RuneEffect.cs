@@ -119,38 +119,38 @@ namespace AssemblyCSharp
 
           if (this._shining)
           {
-            float f1 = SEC - this._time;
-            if (f1 < 0f)
+            float level = SEC - this._time;
+            if (level < 0f)
             {
-              f1 = 0f;
+              level = 0f;
             }
 
-            f1 = 2 * f1 / HALF;
-            this._rune.image.color = new Color(f1, f1, f1);
+            level = 2 * level / HALF;
+            this._rune.image.color = new Color(level, level, level);
           }
 
           if (this._lighting)
           {
-            float f1 = SEC - this._time;
-            if (f1 < 0f)
+            float level = SEC - this._time;
+            if (level < 0f)
             {
-              f1 = 0f;
+              level = 0f;
             }
 
-            f1 = 2 * f1 / HALF;
-            this._bg.image.color = new Color(1f, 1f, 1f, f1);
+            level = 2 * level / HALF;
+            this._bg.image.color = new Color(1f, 1f, 1f, level);
           }
 
           if (this._fading)
           {
-            float f1 = SEC - this._time;
-            if (f1 < 0f)
+            float level = SEC - this._time;
+            if (level < 0f)
             {
-              f1 = 0f;
+              level = 0f;
             }
 
-            f1 = 1f - ((2 * f1) / HALF);
-            this._bg.image.color = new Color(1f, 1f, 1f, f1);
+            level = 1f - ((2 * level) / HALF);
+            this._bg.image.color = new Color(1f, 1f, 1f, level);
           }
         }
         else
