@@ -23,31 +23,31 @@ public class ApplyLightmap2 : MonoBehaviour {
         apply(json, val);
     }
     public void apply(string jsondata, int texture_id) {
-        Texture t = null;
+        Texture texture = null;
         JsonArray jarr = JsonValue.Parse(jsondata) as JsonArray;
         MeshRenderer[] renderers = gameObject.GetComponentsInChildren<MeshRenderer>();
-        int start = 0;
+        int entry = 0;
         for(int i = 0; i < renderers.Length; i++) {
             MeshRenderer r = renderers[i];
             // When the data has fewer entries than there are renderers, the remaining renderers
             // are left as they are.
-            if(start >= jarr.Count) 
+            if(entry >= jarr.Count) 
                 return;
-            JsonObject data = jarr[start] as JsonObject;
-            start++;
+            JsonObject data = jarr[entry] as JsonObject;
+            entry++;
             for(int m = 0; m < r.materials.Length; m++) {
                 if(r.materials[m].shader.name == "Legacy Shaders/Lightmapped/Diffuse2" || r.materials[m].shader.name == "Legacy Shaders/Lightmapped/Diffuse") {
                     int li = (int)data["li"];
                     // Textures are stored in pairs for each lightmap index. For li = 2 and
                     // texture_id = 1 the index is 5, so texture_id is expected to be 0 or 1.
-                    t = textures[texture_id + li * 2];
+                    texture = textures[texture_id + li * 2];
                     // Scale and offset are written only while _first_set is true. Start sets it
                     // and nothing here clears it, so later calls also write them.
                     if(_first_set) {
                         r.materials[m].SetTextureScale("_LightMap", new Vector2((float)data["tx"], (float)data["ty"]));
                         r.materials[m].SetTextureOffset("_LightMap", new Vector2((float)data["ox"], (float)data["oy"]));
                     }
-                    r.materials[m].SetTexture("_LightMap", t);
+                    r.materials[m].SetTexture("_LightMap", texture);
                 }
             }
         }
