@@ -45,9 +45,9 @@ public class AssasinMagic : MonoBehaviour
         this._wait_show = false;
     }
 
-    public void setTargets(List<Unit> t)
+    public void setTargets(List<Unit> targets)
     {
-        this._targets = t;
+        this._targets = targets;
         this.index = 0;
         // Each hit waits between 300 and 400 ms. setTargets must be called before the first
         // Update.

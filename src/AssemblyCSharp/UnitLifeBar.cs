@@ -23,10 +23,10 @@ namespace AssemblyCSharp
 			_bar_script.setWidth(38);
 		}
 
-		public void setMaxLife(float mf)
+		public void setMaxLife(float max)
 		{
 			// Truncated to a whole number: 99.7 becomes 99.
-			maxlife = (int)mf;
+			maxlife = (int)max;
 		}
 
 		public void setLife(float l)
