@@ -113,10 +113,10 @@ namespace AssemblyCSharp
 			{
 			promo.finishDay = GameDataCeeper.curDay;
 			DateTime now = DateTime.UtcNow;
-			int day=now.Hour;
+			int hour=now.Hour;
 			int min = now.Minute;
 			int sec = now.Second;
-			promo.finishTime =  sec + (min*60) +(day*60*60) ;
+			promo.finishTime =  sec + (min*60) +(hour*60*60) ;
 
 			promo.finished = true;
 			finishedPromos.Add(promo);
