@@ -322,10 +322,10 @@ namespace AssemblyCSharp
 		{
 			startedPromos.Clear();
 
-			var arr = json["s_promos"] as JsonArray;
-			for(int i=0;i<arr.Count;i++)
+			var jstarted = json["s_promos"] as JsonArray;
+			for(int i=0;i<jstarted.Count;i++)
 			{
-				var jpromo = arr[i] as JsonObject;
+				var jpromo = jstarted[i] as JsonObject;
 
       			int id = (int)jpromo["id"];
 
@@ -336,10 +336,10 @@ namespace AssemblyCSharp
 
 			}
 			finishedPromos.Clear();
-			var arr2 = json ["f_promos"] as JsonArray;
-			for(int i=0; i<arr2.Count;i++)
+			var jfinished = json ["f_promos"] as JsonArray;
+			for(int i=0; i<jfinished.Count;i++)
 			{
-				var jpromo = arr2[i] as JsonObject;
+				var jpromo = jfinished[i] as JsonObject;
 
 				int id = (int)jpromo["id"];
 				var promo = getPromo(id);
@@ -347,11 +347,11 @@ namespace AssemblyCSharp
 				finishedPromos.Add(promo);
 			}
 			periodPromos.Clear();
-			var arr3 = json ["p_promos"] as JsonArray;
-			for(int i=0; i<arr3.Count;i++)
+			var jperiodic = json ["p_promos"] as JsonArray;
+			for(int i=0; i<jperiodic.Count;i++)
 			{
-				var promo = getPromo((int)arr3[i]["id"]);
-				promo.fromJSON(arr3[i] as JsonObject);
+				var promo = getPromo((int)jperiodic[i]["id"]);
+				promo.fromJSON(jperiodic[i] as JsonObject);
 				periodPromos.Add(promo);
 			}
 
