@@ -277,8 +277,7 @@ namespace AssemblyCSharp
 		/// </summary>
 		public static int getRating(int level, int kills)
 		{
-			int ret = (level - 1) * 10000 + kills;
-			return ret;
+			return (level - 1) * 10000 + kills;
 		}
 		
 		

@@ -98,9 +98,7 @@ namespace AssemblyCSharp
 			var totalSec = timeDif.TotalSeconds;
 
 
-			int difSec = (int)totalSec;
-
-			return difSec;
+			return (int)totalSec;
 
 		}
 
