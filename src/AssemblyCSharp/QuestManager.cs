@@ -33,15 +33,15 @@ namespace AssemblyCSharp
 		}
 		
 		public Quest getQuest(List<Quest> qList, int id) {
-			Quest insert = null;
+			Quest found = null;
 			int index = 0;
-			while (insert == null && index < qList.Count) {
+			while (found == null && index < qList.Count) {
 				if (qList[index].id == id) {
-					insert = qList[index];
+					found = qList[index];
 				}
 				else index++;
 			}
-			return insert;
+			return found;
 		}
 
 		public void onFirstOpen()
@@ -141,7 +141,7 @@ namespace AssemblyCSharp
 						// under 10 are scaled, so 5 becomes 50: position 5, level 0.
 						if (requestValue < 10) requestValue *= 10;
 						int pos = requestValue / 10;
-						int mask = requestValue % 10;
+						int needLevel = requestValue % 10;
 						// Positions above 9 fall back to digit 0, so 105 checks digit 0 for level
 						// 5.
 						if (pos > 9) pos = 0;
@@ -153,7 +153,7 @@ namespace AssemblyCSharp
 						}
 						buyMask %= 10;
 						upMask %= 10;
-						if (buyMask == 1 && upMask >= mask) questComplete(quest);
+						if (buyMask == 1 && upMask >= needLevel) questComplete(quest);
 					}
 					else if (quest.type.Equals(Quest.Types.item)) {
 						if (quest.value == value) questComplete(quest);
