@@ -197,8 +197,8 @@ namespace AssemblyCSharp
 			
 			bool not_orcs = !orcs_music_end;
 			bool boss = Battle.shared.bossIsHere;
-			bool battle = GameDataCeeper.currentLevel == GameDataCeeper.WIN_LEVEL; 
-			bool boss_date = boss || battle;
+			bool winLevel = GameDataCeeper.currentLevel == GameDataCeeper.WIN_LEVEL; 
+			bool boss_date = boss || winLevel;
 			
 			if(not_orcs && boss_date)
 			{
