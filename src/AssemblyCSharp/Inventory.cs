@@ -97,16 +97,16 @@ namespace AssemblyCSharp
 			string s = string.Empty;
 			JsonArray jitems = new JsonArray();
 			foreach(Item.Types item in items.Keys){
-				JsonObject json = new JsonObject();
-				json.Add("type", (int)item);
-				json.Add("count", items[item]);
-				jitems.Add(json);
+				JsonObject jitem = new JsonObject();
+				jitem.Add("type", (int)item);
+				jitem.Add("count", items[item]);
+				jitems.Add(jitem);
 			}
-			JsonObject json1 = new JsonObject();
-			json1.Add("items", jitems);
+			JsonObject json = new JsonObject();
+			json.Add("items", jitems);
 
-			s = json1.ToString();
-			return json1;
+			s = json.ToString();
+			return json;
 		}
 
 		/// <summary>
