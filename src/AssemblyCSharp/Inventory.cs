@@ -94,7 +94,6 @@ namespace AssemblyCSharp
 		}
 
 		public JsonObject toJSON(){
-			string s = string.Empty;
 			JsonArray jitems = new JsonArray();
 			foreach(Item.Types item in items.Keys){
 				JsonObject jitem = new JsonObject();
@@ -105,7 +104,6 @@ namespace AssemblyCSharp
 			JsonObject json = new JsonObject();
 			json.Add("items", jitems);
 
-			s = json.ToString();
 			return json;
 		}
 
