@@ -178,7 +178,7 @@ namespace AssemblyCSharp
 			if (_fstar.started && !_fstar.finished) {
 				if (_fstar.get) {
 					int diff = GameDataCeeper.curDay - _fstar.getDay;
-					if (diff >= 2) {
+					if (diff >= FreeStar.cicleLength) {
 						_fstar.cicle++;
 						_fstar.get = false;
 						show = showFreeStar();

@@ -56,7 +56,7 @@ namespace AssemblyCSharp
 			// Placed 45 above the bottom, less Mainn.height_border, in a 1920-wide layout: x =
 			// (1920 - 950) / 2 = 485.
 			y = GameDataCeeper.current_height - _text.height - 45 - Mainn.height_border;
-			x = ( 1920 - _text.width ) / 2;
+			x = ( GameDataCeeper.default_width - _text.width ) / 2;
 			
 			GUIManager.topLayer.addChild(this);
 		}
@@ -77,7 +77,7 @@ namespace AssemblyCSharp
 			}
 			else
 			{
-				x = (1920 - width) / 2;
+				x = (GameDataCeeper.default_width - width) / 2;
 				y = GameDataCeeper.default_height - height - gap;
 			}
 		}
