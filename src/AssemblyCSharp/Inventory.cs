@@ -94,19 +94,17 @@ namespace AssemblyCSharp
 		}
 
 		public JsonObject toJSON(){
-			string s = string.Empty;
 			JsonArray jitems = new JsonArray();
 			foreach(Item.Types item in items.Keys){
-				JsonObject json = new JsonObject();
-				json.Add("type", (int)item);
-				json.Add("count", items[item]);
-				jitems.Add(json);
+				JsonObject jitem = new JsonObject();
+				jitem.Add("type", (int)item);
+				jitem.Add("count", items[item]);
+				jitems.Add(jitem);
 			}
-			JsonObject json1 = new JsonObject();
-			json1.Add("items", jitems);
+			JsonObject json = new JsonObject();
+			json.Add("items", jitems);
 
-			s = json1.ToString();
-			return json1;
+			return json;
 		}
 
 		/// <summary>

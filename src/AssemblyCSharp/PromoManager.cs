@@ -98,9 +98,7 @@ namespace AssemblyCSharp
 			var totalSec = timeDif.TotalSeconds;
 
 
-			int difSec = (int)totalSec;
-
-			return difSec;
+			return (int)totalSec;
 
 		}
 
@@ -113,10 +111,10 @@ namespace AssemblyCSharp
 			{
 			promo.finishDay = GameDataCeeper.curDay;
 			DateTime now = DateTime.UtcNow;
-			int day=now.Hour;
+			int hour=now.Hour;
 			int min = now.Minute;
 			int sec = now.Second;
-			promo.finishTime =  sec + (min*60) +(day*60*60) ;
+			promo.finishTime =  sec + (min*60) +(hour*60*60) ;
 
 			promo.finished = true;
 			finishedPromos.Add(promo);
@@ -322,10 +320,10 @@ namespace AssemblyCSharp
 		{
 			startedPromos.Clear();
 
-			var arr = json["s_promos"] as JsonArray;
-			for(int i=0;i<arr.Count;i++)
+			var jstarted = json["s_promos"] as JsonArray;
+			for(int i=0;i<jstarted.Count;i++)
 			{
-				var jpromo = arr[i] as JsonObject;
+				var jpromo = jstarted[i] as JsonObject;
 
       			int id = (int)jpromo["id"];
 
@@ -336,10 +334,10 @@ namespace AssemblyCSharp
 
 			}
 			finishedPromos.Clear();
-			var arr2 = json ["f_promos"] as JsonArray;
-			for(int i=0; i<arr2.Count;i++)
+			var jfinished = json ["f_promos"] as JsonArray;
+			for(int i=0; i<jfinished.Count;i++)
 			{
-				var jpromo = arr2[i] as JsonObject;
+				var jpromo = jfinished[i] as JsonObject;
 
 				int id = (int)jpromo["id"];
 				var promo = getPromo(id);
@@ -347,11 +345,11 @@ namespace AssemblyCSharp
 				finishedPromos.Add(promo);
 			}
 			periodPromos.Clear();
-			var arr3 = json ["p_promos"] as JsonArray;
-			for(int i=0; i<arr3.Count;i++)
+			var jperiodic = json ["p_promos"] as JsonArray;
+			for(int i=0; i<jperiodic.Count;i++)
 			{
-				var promo = getPromo((int)arr3[i]["id"]);
-				promo.fromJSON(arr3[i] as JsonObject);
+				var promo = getPromo((int)jperiodic[i]["id"]);
+				promo.fromJSON(jperiodic[i] as JsonObject);
 				periodPromos.Add(promo);
 			}
 
