@@ -13,7 +13,7 @@ namespace AssemblyCSharp
 		protected float _rotation;
 		protected float _x;
 		protected float _y;
-		protected Vector2 af;
+		protected Vector2 _anchoredPos;
 		public bool pixel_perfect;
 		public bool destroyed;
 		public int data_id;
@@ -484,7 +484,7 @@ namespace AssemblyCSharp
 				
 				_visible=value;	
 				
-				af = (gameobject.transform as RectTransform).anchoredPosition;
+				_anchoredPos = (gameobject.transform as RectTransform).anchoredPosition;
 				
 				if(_visible)
 				{
@@ -494,7 +494,7 @@ namespace AssemblyCSharp
 					gameobject.SetActive(false);
 				}
 				
-				af = (gameobject.transform as RectTransform).anchoredPosition;
+				_anchoredPos = (gameobject.transform as RectTransform).anchoredPosition;
 			}
 		}
 		
