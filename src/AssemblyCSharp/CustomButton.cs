@@ -10,7 +10,7 @@ namespace AssemblyCSharp
 	public class CustomButton : ImageSprite
 	{
 		public string sound;
-		protected string ag;
+		protected string _animName;
 		public int int1;
 		public BaseHint hint;
 		
@@ -50,7 +50,7 @@ namespace AssemblyCSharp
 		
 		public virtual void init(string state1,string ic="")
 		{
-			ag=state1;
+			_animName=state1;
 			// Sprite names are the base name plus _0 to _3.
 			setAnim(state1+"_0",state1+"_1",state1+"_2",state1+"_3");
 		}

@@ -34,7 +34,7 @@ namespace AssemblyCSharp
 				mouseEnabled = !value;
 				   
 				if(value) {
-				   setSprite(ag + "_4");
+				   setSprite(_animName + "_4");
 				   setText(Strings.getString("ИЗУЧЕНО"));
 				   label.color = TextField.WHITE;
 				} else {
