@@ -42,9 +42,9 @@ namespace AssemblyCSharp
 			
 			// When the lookup returns null the icon keeps its previous sprite but the badge is
 			// still refreshed.
-			JsonObject itemData = GameDataCeeper.getTroop(troopType);
-			if (itemData != null) {
-				_spriteName = "t_" + (string)itemData["anim_name"];
+			JsonObject troopData = GameDataCeeper.getTroop(troopType);
+			if (troopData != null) {
+				_spriteName = "t_" + (string)troopData["anim_name"];
 				initSprite(_spriteName);
 			}
 			
@@ -59,12 +59,12 @@ namespace AssemblyCSharp
 			type = troopType;
 			
 			if (troop) {
-				JsonObject itemData = GameDataCeeper.getTroop(troopType);
-				_spriteName = "t_" + (string)itemData["anim_name"];
+				JsonObject troopData = GameDataCeeper.getTroop(troopType);
+				_spriteName = "t_" + (string)troopData["anim_name"];
 				setChevron(type);
 			} else {
-				JsonObject itemData = GameDataCeeper.getEnemy(troopType);
-				_spriteName = "e_" + (string)itemData["anim_name"];
+				JsonObject enemyData = GameDataCeeper.getEnemy(troopType);
+				_spriteName = "e_" + (string)enemyData["anim_name"];
 				removeChild(_chevron);
 			}
 			
