@@ -32,13 +32,13 @@ namespace AssemblyCSharp
 			int k=0;
             // Frames are loaded until the first missing index, so a gap in the numbering ends the
             // animation early.
-            Sprite s2 = ResMan.getSprite (state1 + "_" + k);
+            Sprite frameSprite = ResMan.getSprite (state1 + "_" + k);
             
-            while(s2 != null)
+            while(frameSprite != null)
 			{
-				sprites.Add(s2);
+				sprites.Add(frameSprite);
 				k++;
-				s2 = ResMan.getSprite(state1 + "_" + k);
+				frameSprite = ResMan.getSprite(state1 + "_" + k);
 			}
 			totalframes = sprites.Count;
 			// Resets the frame so the setter draws the new animation's first frame.
