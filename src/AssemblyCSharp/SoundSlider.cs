@@ -48,11 +48,11 @@ namespace AssemblyCSharp
 		{
 			// Knob moves to the clicked point, clamped to the range 21..71.
 			_slider.x = GUIManager.mousePosition.x-_screenRect.x;
-			if (_slider.x> 71)
-				_slider.x=71;
+			if (_slider.x> _sliderMaxPos)
+				_slider.x=_sliderMaxPos;
 			else
-				if (_slider.x<21)
-					_slider.x=21;
+				if (_slider.x<_sliderMinPos)
+					_slider.x=_sliderMinPos;
 
 
 			updateScreenRect();
@@ -102,11 +102,11 @@ namespace AssemblyCSharp
 			if (_drug)
 			{
 				_slider.x = GUIManager.mousePosition.x-_screenRect.x-_drug_pos.x;
-				if (_slider.x> 71)
-					_slider.x=71;
+				if (_slider.x> _sliderMaxPos)
+					_slider.x=_sliderMaxPos;
 				else
-					if (_slider.x<21)
-						_slider.x=21;
+					if (_slider.x<_sliderMinPos)
+						_slider.x=_sliderMinPos;
 				onSliderUpdate();
 			}
 
