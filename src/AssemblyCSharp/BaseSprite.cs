@@ -57,7 +57,7 @@ namespace AssemblyCSharp
 		
 		private void updatePos()
 		{
-			anim.GetComponent<GUITexture>().pixelInset = new Rect(_x,_y,(float)width,(float)height);
+			anim.GetComponent<GUITexture>().pixelInset = new Rect(_x,_y,width,height);
 		}
 		
 		

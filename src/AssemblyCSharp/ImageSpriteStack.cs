@@ -39,7 +39,7 @@ namespace AssemblyCSharp
 			prepareImage (image);
 			image.setSprite (clip);
 			// Clears the node's reference so the popped node does not keep the picture alive.
-			imageSpriteStack.image = (ImageSprite)null;
+			imageSpriteStack.image = null;
 			return image;
 		}
 
@@ -52,7 +52,7 @@ namespace AssemblyCSharp
 			ImageSprite image = imageSpriteStack.image;
 			prepareImage (image);
 			image.setSprite (s);
-			imageSpriteStack.image = (ImageSprite)null;
+			imageSpriteStack.image = null;
 			return image;
 		}
 
@@ -86,7 +86,7 @@ namespace AssemblyCSharp
 			ImageSpriteStack.last = ImageSpriteStack.last.prev;
 			ImageSprite image = imageSpriteStack.image;
 			prepareImage (image);
-			imageSpriteStack.image = (ImageSprite)null;
+			imageSpriteStack.image = null;
 			return image;
 		}
 	}

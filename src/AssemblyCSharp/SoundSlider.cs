@@ -79,7 +79,7 @@ namespace AssemblyCSharp
 		{
 			if (music)
 			{
-				MusicManager.volume = (float)(_slider.x-19)/(float)52;
+				MusicManager.volume = (_slider.x-19)/(float)52;
 				if (MusicManager.volume <.05f)
 				{
 					setPosition(0);
@@ -87,7 +87,7 @@ namespace AssemblyCSharp
 			}
 			else
 			{
-				SoundManager.volume = (float)(_slider.x-19)/(float)52;
+				SoundManager.volume = (_slider.x-19)/(float)52;
 				if (SoundManager.volume <.05f)
 				{
 					setPosition(0);
