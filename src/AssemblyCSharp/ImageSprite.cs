@@ -144,15 +144,15 @@ namespace AssemblyCSharp
 
 			if(this._screenRect.Contains(GUIManager.mousePosition) == true)
 			{
-				bool is_trans = true;
+				bool is_opaque = true;
 
 				// Converts the mouse position to texture pixels: x from the left edge, y flipped
 				// from the bottom, both times scale. GetPixel needs a readable texture.
 				if(image.sprite.texture.GetPixel((int)((GUIManager.mousePosition.x-this._screenRect.x)*scale),(int)((this._screenRect.height - GUIManager.mousePosition.y + this._screenRect.y)*scale)).a > 0.1f)
-					is_trans = true;
+					is_opaque = true;
 				else
-					is_trans = false;
-				if(is_trans && !GUIManager.hasMouseOver)
+					is_opaque = false;
+				if(is_opaque && !GUIManager.hasMouseOver)
 				{
 					if(_mouseOver == false)
 					{
