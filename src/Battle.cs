@@ -196,7 +196,7 @@ public class Battle
 		{
 			Mainn.shared.removeGameObject(map);
 			map= Mainn.shared.addGameObject("models/"+_props.levels[0].map);
-			_apply_light=map.GetComponent<ApplyLightmap2>() as ApplyLightmap2;
+			_apply_light=map.GetComponent<ApplyLightmap2>();
 			return false;
 		}
 		else
@@ -575,11 +575,11 @@ public class Battle
         }
 		
 		if(QuestInfo.shared.visible)
-			QuestInfo.shared.updateIndicator((int)Mainn.delta);
+			QuestInfo.shared.updateIndicator(Mainn.delta);
 		
 		if(PartyWindow.shared.visible&&PartyWindow.shared.opened)
 		{
-			PartyWindow.shared.leftPanel.updateIndicator((int)Mainn.delta);
+			PartyWindow.shared.leftPanel.updateIndicator(Mainn.delta);
 			PartyWindow.shared.updatePromos();
 		}
 		
@@ -589,19 +589,19 @@ public class Battle
 		}
 		
 		if(_isGameOver)
-			GameOverBag.shared.update((int)(Mainn.delta));
+			GameOverBag.shared.update(Mainn.delta);
 		if(RuneEffect.shared.runeOn)
 		{
-			RuneEffect.shared.update((int)Mainn.delta);
+			RuneEffect.shared.update(Mainn.delta);
 		}
 		for (int i = 0; i < _corpses.Count; i++)
 		{
-			_corpses[i].update((int)Mainn.delta);
+			_corpses[i].update(Mainn.delta);
 		}
-		Tutorial.shared.update((int)Mainn.delta);
+		Tutorial.shared.update(Mainn.delta);
 		if(_troopCreating)
 		{
-			_troopTime+=(int)Mainn.delta;
+			_troopTime+=Mainn.delta;
 			if(_troopCount==0)
 			{
 				if(_troopTime>=PRE_TROOP_GENERATION_TIME)
@@ -649,7 +649,7 @@ public class Battle
 		
 		if(_enemyCreating)
 		{
-			_enemyTime+=(int)Mainn.delta;
+			_enemyTime+=Mainn.delta;
 			if(_enemyTime>=ENEMY_CREATION_DELAY)
 			{
 				_enemyTime-=ENEMY_CREATION_DELAY;
@@ -667,14 +667,14 @@ public class Battle
 		{
 			if(enemies[i]!=null)
 			{
-				enemies[i].update((int)Mainn.delta);
+				enemies[i].update(Mainn.delta);
 			}
 		}
 		for (int i = 0; i < troops.Count; i++)
 		{
 			if(troops[i]!=null)
 			{
-				troops[i].update((int)Mainn.delta);
+				troops[i].update(Mainn.delta);
 			}
 		}
 		if(gamestop)
@@ -685,12 +685,12 @@ public class Battle
 
 		for (int i = 0; i < _effects.Count; i++)
 		{
-			_effects[i].update((int)Mainn.delta);
+			_effects[i].update(Mainn.delta);
 		}
 		
 		for (int i = 0; i < _attacks.Count; i++)
 		{
-			_attacks[i].update((int)Mainn.delta);
+			_attacks[i].update(Mainn.delta);
 		}
 		
 		if (Input.GetMouseButtonUp(0))
@@ -3184,9 +3184,9 @@ public class Battle
 			{
 				if(battleField[i,j]!=null)
 				{
-					if(battleField[i,j].GetType()==typeof(Troop)as Type) 
+					if(battleField[i,j].GetType()==typeof(Troop)) 
 						arr[i,j]=(battleField[i,j] as Troop).clone();
-					else if(battleField[i,j].GetType()==typeof(Enemy) as Type) 
+					else if(battleField[i,j].GetType()==typeof(Enemy)) 
 						arr[i,j]=(battleField[i,j] as Enemy).clone();
 				}else arr[i,j]=null;
 			}
@@ -3224,7 +3224,7 @@ public class Battle
 		
 		_props=Config.shared.getBattle(level);
 		map= Mainn.shared.addGameObject("models/"+_props.levels[0].map);
-		_apply_light=map.GetComponent<ApplyLightmap2>() as ApplyLightmap2;
+		_apply_light=map.GetComponent<ApplyLightmap2>();
 		shared.setLevelEffect(GameDataCeeper.currentLevel);
 
 		// startBattle resets turn state and the enemy queue, so restored values are reapplied
