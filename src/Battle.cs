@@ -963,7 +963,7 @@ public class Battle
 			int delay=(enemy.myTurn+1)%enemy.magicDelay;
 			if(delay==0)
 			{
-				if(enemy.type==10||enemy.type==7||enemy.type==5||enemy.type==17)
+				if(enemy.type==Enemy.SHAMAN_KING||enemy.type==Enemy.SHAMAN_TROLL||enemy.type==Enemy.SHAMAN_HEAL||enemy.type==Enemy.BUG2)
 				{
 					enemy.canMagic=true;
 					enemy.premagicStart();
@@ -1441,7 +1441,7 @@ public class Battle
 					{
 						Enemy enemy=unit as Enemy;
 						
-	if(enemy.type==13)
+	if(enemy.type==Enemy.BOSS)
 	{
 		// The boss starts summoning once it has lost BOSS_HEALTH_DELTA since the last snapshot and
 		// queued enemies remain. For example, with a 250 delta and a snapshot of 1000, the trigger
@@ -1947,7 +1947,7 @@ public class Battle
 			at.unit_bfpos=new Vector2(position.x,position.y);					
 		}
 		
-		if(enemy.type==13)
+		if(enemy.type==Enemy.BOSS)
 		{
 			bossIsHere=true;
 			changeBossState(enemy);
@@ -1980,7 +1980,7 @@ public class Battle
 	{
 		Vector3 point=new Vector3(0,6,6);
 		
-		if(enemy.type==13)
+		if(enemy.type==Enemy.BOSS)
 		{
 			point=new Vector3(1,4,4);
 		}else if(emptyCross.Count>0)
@@ -2605,7 +2605,7 @@ public class Battle
 			{
 			case 0:
 				SteamAchievements.shared.setAchievement(Achievement.Types.ACH_WIN_NORMAL);
-				if(containsTroop(0)&&containsTroop(1)&&containsTroop(2)&&containsTroop(3))
+				if(containsTroop(Troop.PIKEMAN)&&containsTroop(Troop.NUN)&&containsTroop(Troop.HUNTRESS)&&containsTroop(Troop.WITCHER))
 				{
 					SteamAchievements.shared.setAchievement(Achievement.Types.ACH_WIN_WITH_NOOBS);				
 				}
@@ -3566,8 +3566,8 @@ public class Battle
 						tr.onBigDamageItem=true;
 						// Potion durations: big damage 4, damage 3, health 3, big health 4, hero
 						// 4.
-						tr.curBigDamageItemLength=4;
-						tr.upgrade(1,10);
+						tr.curBigDamageItemLength=Troop.bigDamageItemLength;
+						tr.upgrade(Troop.UP_ATTACK,Troop.bigDamageItemPoints);
 					}
 				}
 				GameObject eff=Mainn.shared.addGameObject("Models/effects/damagpotion_eff");
@@ -3584,8 +3584,8 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.upgrade(1,5);
-						tr.curDamageItemLength=3;
+						tr.upgrade(Troop.UP_ATTACK,Troop.damageItemPoints);
+						tr.curDamageItemLength=Troop.damageItemLength;
 						tr.onDamageItem=true;
 					}
 				}
@@ -3603,8 +3603,8 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.upgrade(0,20);
-						tr.curHealthItemLength=3;
+						tr.upgrade(Troop.UP_HEALTH,Troop.healthItemPoints);
+						tr.curHealthItemLength=Troop.healthItemLength;
 						tr.onHealthItem=true;
 					}
 				}
@@ -3622,8 +3622,8 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.upgrade(0,50);
-						tr.curBigHealthItemLength=4;
+						tr.upgrade(Troop.UP_HEALTH,Troop.bigHealthItemPoints);
+						tr.curBigHealthItemLength=Troop.bigHealthItemLength;
 						tr.onBigHealthItem=true;
 					}
 				}
@@ -3656,9 +3656,9 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.addAbility(2,20);
-						tr.addAbility(1,10);
-						tr.curHeroItemLength=4;
+						tr.addAbility(Ability.FLYTRIPLET,20);
+						tr.addAbility(Ability.TRIPLET,10);
+						tr.curHeroItemLength=Troop.heroItemLength;
 						tr.onHeroItem=true;
 					}
 				}

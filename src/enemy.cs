@@ -357,7 +357,7 @@ public class Enemy : Unit
 		switch (a_type)
 		{
 		// Type 0 hits every cell in range; addTarget receives empty cells as null.
-		case 0:
+		case AttackType.SINGLE:
 			for (int icy=end; icy>start; icy--)
 			{
 				un = Battle.shared.battleField[cx, icy];
@@ -367,7 +367,7 @@ public class Enemy : Unit
 		
 		// Type 1 walks past empty cells and enemies and stops at the first other unit; if none is
 		// found, the last cell read is passed on, which may be null or an enemy.
-		case 1:
+		case AttackType.FIRST:
 			un = null;
 			for (int i1=end; (un == null || un is Enemy) && i1>start; i1--)
 			{
@@ -379,7 +379,7 @@ public class Enemy : Unit
 		
 		// Type 2 takes the first occupied cell and then the cell after it. The loop has already
 		// stepped i2 once past the hit, so the second read is one row further toward row 0.
-		case 2:
+		case AttackType.SMASH:
 			un = null;
 			int i2 = end;
 			for (; un == null && i2>start; i2--)
