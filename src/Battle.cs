@@ -2531,8 +2531,8 @@ public class Battle
 					if(unit!=null)
 					{
 						// Column 99 is far past the grid, so units walk off the map.
-						Vector2 posz=new Vector2(unit.bf_position.x,99);
-						Vector3 pos=Unit.bfPosToScenePos(posz);	
+						Vector2 exitCell=new Vector2(unit.bf_position.x,99);
+						Vector3 pos=Unit.bfPosToScenePos(exitCell);	
 						// Enemies leave 400 ms apart, starting at 1000 ms. Troops follow 2000 ms
 						// after the last enemy.
 						total_timeout=1000 +delta*ind;
@@ -2547,8 +2547,8 @@ public class Battle
 			}
 			foreach( Troop it in troops)
 			{
-				Vector2 posz=new Vector2(it.bf_position.x,99);
-				Vector3 pos=Unit.bfPosToScenePos(posz);
+				Vector2 exitCell=new Vector2(it.bf_position.x,99);
+				Vector3 pos=Unit.bfPosToScenePos(exitCell);
 				it.wait_time=(int)total_timeout+2000;
 				it.walkTo(pos);
 				it.clicable=false;
@@ -3085,8 +3085,8 @@ public class Battle
 	public void createAttackHit(string aname,Vector3 pos)
 	{
 		GameObject aeff=Mainn.shared.addGameObject("Models/"+aname);
-		Vector3 posx=Unit.scenePosToBfPos(pos);
-		Loger.shared.addString("GAME: shoot effect created at ("+posx.x+", "+posx.y+")");
+		Vector3 bfPos=Unit.scenePosToBfPos(pos);
+		Loger.shared.addString("GAME: shoot effect created at ("+bfPos.x+", "+bfPos.y+")");
 		aeff.transform.localPosition=pos;
 	}
 	
@@ -3254,10 +3254,10 @@ public class Battle
 		}
 		troops.Clear();
 		
-		JsonArray tmp=json["troops"] as JsonArray;
-		for (int i = 0; i < tmp.Count; i++)
+		JsonArray units=json["troops"] as JsonArray;
+		for (int i = 0; i < units.Count; i++)
 		{
-			JsonObject t=tmp[i] as JsonObject;
+			JsonObject t=units[i] as JsonObject;
 			Troop troop=createTroop((int)t["id"],(int)t["x"],(int)t["y"]);
 			troop.max_health=(int)t["max_health"];
 			troop.health=(int)t["life"];
@@ -3308,10 +3308,10 @@ public class Battle
 			}
 			troop.clicable=true;
 		}
-		tmp=json["enemyes"] as JsonArray;
-		for (int i = 0; i < tmp.Count; i++)
+		units=json["enemyes"] as JsonArray;
+		for (int i = 0; i < units.Count; i++)
 		{
-			JsonObject t=tmp[i] as JsonObject;
+			JsonObject t=units[i] as JsonObject;
 			Enemy enemy=new Enemy((int)t["id"]);
 			enemy.moveToCell(new Vector2((int)t["x"],(int)t["y"]),true);
 			enemy.max_health=(int)t["max_health"];
@@ -3459,15 +3459,15 @@ public class Battle
 	
 	public void addPoisonEffect(Unit unit)
 	{
-		GameObject star_eff=Mainn.shared.addGameObject("models/effects/spike_poison_eff");
-		unit.poisonEffect=star_eff;
-		unit.avatar.addChild(star_eff);
+		GameObject poison_eff=Mainn.shared.addGameObject("models/effects/spike_poison_eff");
+		unit.poisonEffect=poison_eff;
+		unit.avatar.addChild(poison_eff);
 	}
 	
 	public void addRage(Unit unit)
 	{
-		GameObject star_eff=Mainn.shared.addGameObject("models/buffs/rage");
-		unit.avatar.addChild(star_eff);
+		GameObject rage_eff=Mainn.shared.addGameObject("models/buffs/rage");
+		unit.avatar.addChild(rage_eff);
 	}
 	
 	public void resurrection(bool resetDeadCount, bool resurrection)
@@ -3528,10 +3528,10 @@ public class Battle
 		{
 			return;
 		}
-		ParticleSystem[] ar=_level_effects.GetComponentsInChildren<ParticleSystem>();
-		for (int i = 0; i < ar.Length; i++)
+		ParticleSystem[] particles=_level_effects.GetComponentsInChildren<ParticleSystem>();
+		for (int i = 0; i < particles.Length; i++)
 		{
-			var emission=ar[i].emission;
+			var emission=particles[i].emission;
 			emission.enabled=false;
 		}
 	}
@@ -3543,10 +3543,10 @@ public class Battle
 		{
 			return;
 		}
-		ParticleSystem[] ar=_level_effects.GetComponentsInChildren<ParticleSystem>();
-		for (int i = 0; i < ar.Length; i++)
+		ParticleSystem[] particles=_level_effects.GetComponentsInChildren<ParticleSystem>();
+		for (int i = 0; i < particles.Length; i++)
 		{
-			var emission=ar[i].emission;
+			var emission=particles[i].emission;
 			emission.enabled=true;
 		}
 	}
