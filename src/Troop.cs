@@ -1041,19 +1041,19 @@ public class Troop : Unit{
 	private void magicChakram(int px, int pz, bool goLeft){
 		
 		Loger.shared.addString(this.anim_name.ToUpper() + ": i throw magic chackram from (" +this.bf_position.x +", " + this.bf_position.y +")");
-		int I = 8;
-		int length = pz;
+		int columns = 8;
+		int startZ = pz;
 		bool goRight = !goLeft;
 		
 		Unit T = null;
 		
-		int i = length;
+		int i = startZ;
 			
 		// i is incremented before the read, so the caster's own cell pz is never checked; the loop
 		// stops once i reaches 8 and leaves T null.
-		while (T == null && i < I){
+		while (T == null && i < columns){
 			i = i + 1;
-			if (i < I){
+			if (i < columns){
 				T = Battle.shared.battleField[px,i];
 			}
 		}
