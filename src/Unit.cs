@@ -521,9 +521,9 @@ public class Unit
             {
                 // Mathf.Pow returns a float, and the cast gives 10^i exactly for i < 8.
                 int val = (int) Mathf.Pow(10, i);
-                int _oneBitValue = (abilities/val)%10;
+                int _digit = (abilities/val)%10;
                 int _spell = -1;
-                if (_oneBitValue > 0)
+                if (_digit > 0)
                 {
                     _spell = i;
                 }
@@ -737,8 +737,8 @@ public class Unit
         Transform trans = avatar.transform;
         Vector2 guiPos;
         guiPos = new Vector2();
-        Vector3 delta = trans.TransformPoint(_lifebar_shiftX, _lifebar_shiftY, _lifebar_shiftZ);
-        guiPos = Camera.main.WorldToScreenPoint(delta);
+        Vector3 barPoint = trans.TransformPoint(_lifebar_shiftX, _lifebar_shiftY, _lifebar_shiftZ);
+        guiPos = Camera.main.WorldToScreenPoint(barPoint);
         Vector3 ps = new Vector3();
         // Screen pixels are divided by Mainn.ratio to get GUI units.
         ps.x = guiPos.x/Mainn.ratio;
@@ -1209,14 +1209,14 @@ public class Unit
         _shields.RemoveAt(0);
         obj.anim.AddComponent(typeof(AutoRemoveEffect));
         Component[] goodChildren = obj.anim.GetComponentsInChildren(typeof(ParticleSystem));
-        ParticleSystem my;
+        ParticleSystem particle;
         foreach (var child in goodChildren)
         {
-            my = (ParticleSystem)child;
-            if (my.name.Contains("explode"))
+            particle = (ParticleSystem)child;
+            if (particle.name.Contains("explode"))
             {
-                my.Stop();
-                my.Play();
+                particle.Stop();
+                particle.Play();
             }
         }
         AutoRemoveEffect spark = obj.anim.GetComponentInChildren(typeof(AutoRemoveEffect)) as AutoRemoveEffect;
