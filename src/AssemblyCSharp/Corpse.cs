@@ -9,20 +9,20 @@ namespace AssemblyCSharp {
 	public class Corpse {
 		public AnimationObject anim;
 		public int elapsed;
-		public int elapsed2;
+		public int poofElapsed;
 		private Boolean _havePoof;
 		
 		public Corpse () {
 			elapsed = 1500;
 			// The poof fires 100 before removal, so it appears while the body is still shown.
-			elapsed2 =1400; 
+			poofElapsed =1400; 
 			_havePoof = false;
 		}
 		public void update(int delta){
 			elapsed -= delta;
-			elapsed2 -= delta;
+			poofElapsed -= delta;
 			// _havePoof limits the effect and sound to one per corpse.
-			if (elapsed2 <= 0 && !_havePoof){
+			if (poofElapsed <= 0 && !_havePoof){
 				_havePoof = true;
 				GameObject obj  = Mainn.shared.addGameObject("Models/effects/death_poof");
 				
@@ -37,8 +37,8 @@ namespace AssemblyCSharp {
 				Battle.shared.removeCorpse (this);
 			}
 		}
-		public void setAnim(AnimationObject a){
-			anim =a;
+		public void setAnim(AnimationObject avatar){
+			anim =avatar;
 			// A corpse still in its onecast animation keeps it; otherwise dead plays.
 			if (anim.isAnimPlaying ("onecast")) {
 				
