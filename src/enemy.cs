@@ -149,7 +149,7 @@ public class Enemy : Unit
 	
 	/// <summary>
 	/// Copies state into this live unit and rebuilds the avatar, lifebar and effects from the
-	/// source. The boss check at 183 reads type after _type has been copied, so it uses the
+	/// source. The boss check below reads type after _type has been copied, so it uses the
 	/// source's type.
 	/// </summary>
 	public void copy (Enemy enemy)
