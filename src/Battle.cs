@@ -196,7 +196,7 @@ public class Battle
 		{
 			Mainn.shared.removeGameObject(map);
 			map= Mainn.shared.addGameObject("models/"+_props.levels[0].map);
-			_apply_light=map.GetComponent<ApplyLightmap2>() as ApplyLightmap2;
+			_apply_light=map.GetComponent<ApplyLightmap2>();
 			return false;
 		}
 		else
@@ -575,11 +575,11 @@ public class Battle
         }
 		
 		if(QuestInfo.shared.visible)
-			QuestInfo.shared.updateIndicator((int)Mainn.delta);
+			QuestInfo.shared.updateIndicator(Mainn.delta);
 		
 		if(PartyWindow.shared.visible&&PartyWindow.shared.opened)
 		{
-			PartyWindow.shared.leftPanel.updateIndicator((int)Mainn.delta);
+			PartyWindow.shared.leftPanel.updateIndicator(Mainn.delta);
 			PartyWindow.shared.updatePromos();
 		}
 		
@@ -589,19 +589,19 @@ public class Battle
 		}
 		
 		if(_isGameOver)
-			GameOverBag.shared.update((int)(Mainn.delta));
+			GameOverBag.shared.update(Mainn.delta);
 		if(RuneEffect.shared.runeOn)
 		{
-			RuneEffect.shared.update((int)Mainn.delta);
+			RuneEffect.shared.update(Mainn.delta);
 		}
 		for (int i = 0; i < _corpses.Count; i++)
 		{
-			_corpses[i].update((int)Mainn.delta);
+			_corpses[i].update(Mainn.delta);
 		}
-		Tutorial.shared.update((int)Mainn.delta);
+		Tutorial.shared.update(Mainn.delta);
 		if(_troopCreating)
 		{
-			_troopTime+=(int)Mainn.delta;
+			_troopTime+=Mainn.delta;
 			if(_troopCount==0)
 			{
 				if(_troopTime>=PRE_TROOP_GENERATION_TIME)
@@ -649,7 +649,7 @@ public class Battle
 		
 		if(_enemyCreating)
 		{
-			_enemyTime+=(int)Mainn.delta;
+			_enemyTime+=Mainn.delta;
 			if(_enemyTime>=ENEMY_CREATION_DELAY)
 			{
 				_enemyTime-=ENEMY_CREATION_DELAY;
@@ -667,14 +667,14 @@ public class Battle
 		{
 			if(enemies[i]!=null)
 			{
-				enemies[i].update((int)Mainn.delta);
+				enemies[i].update(Mainn.delta);
 			}
 		}
 		for (int i = 0; i < troops.Count; i++)
 		{
 			if(troops[i]!=null)
 			{
-				troops[i].update((int)Mainn.delta);
+				troops[i].update(Mainn.delta);
 			}
 		}
 		if(gamestop)
@@ -685,12 +685,12 @@ public class Battle
 
 		for (int i = 0; i < _effects.Count; i++)
 		{
-			_effects[i].update((int)Mainn.delta);
+			_effects[i].update(Mainn.delta);
 		}
 		
 		for (int i = 0; i < _attacks.Count; i++)
 		{
-			_attacks[i].update((int)Mainn.delta);
+			_attacks[i].update(Mainn.delta);
 		}
 		
 		if (Input.GetMouseButtonUp(0))
@@ -963,7 +963,7 @@ public class Battle
 			int delay=(enemy.myTurn+1)%enemy.magicDelay;
 			if(delay==0)
 			{
-				if(enemy.type==10||enemy.type==7||enemy.type==5||enemy.type==17)
+				if(enemy.type==Enemy.SHAMAN_KING||enemy.type==Enemy.SHAMAN_TROLL||enemy.type==Enemy.SHAMAN_HEAL||enemy.type==Enemy.BUG2)
 				{
 					enemy.canMagic=true;
 					enemy.premagicStart();
@@ -1441,7 +1441,7 @@ public class Battle
 					{
 						Enemy enemy=unit as Enemy;
 						
-	if(enemy.type==13)
+	if(enemy.type==Enemy.BOSS)
 	{
 		// The boss starts summoning once it has lost BOSS_HEALTH_DELTA since the last snapshot and
 		// queued enemies remain. For example, with a 250 delta and a snapshot of 1000, the trigger
@@ -1947,7 +1947,7 @@ public class Battle
 			at.unit_bfpos=new Vector2(position.x,position.y);					
 		}
 		
-		if(enemy.type==13)
+		if(enemy.type==Enemy.BOSS)
 		{
 			bossIsHere=true;
 			changeBossState(enemy);
@@ -1980,7 +1980,7 @@ public class Battle
 	{
 		Vector3 point=new Vector3(0,6,6);
 		
-		if(enemy.type==13)
+		if(enemy.type==Enemy.BOSS)
 		{
 			point=new Vector3(1,4,4);
 		}else if(emptyCross.Count>0)
@@ -2531,8 +2531,8 @@ public class Battle
 					if(unit!=null)
 					{
 						// Column 99 is far past the grid, so units walk off the map.
-						Vector2 posz=new Vector2(unit.bf_position.x,99);
-						Vector3 pos=Unit.bfPosToScenePos(posz);	
+						Vector2 exitCell=new Vector2(unit.bf_position.x,99);
+						Vector3 pos=Unit.bfPosToScenePos(exitCell);	
 						// Enemies leave 400 ms apart, starting at 1000 ms. Troops follow 2000 ms
 						// after the last enemy.
 						total_timeout=1000 +delta*ind;
@@ -2547,8 +2547,8 @@ public class Battle
 			}
 			foreach( Troop it in troops)
 			{
-				Vector2 posz=new Vector2(it.bf_position.x,99);
-				Vector3 pos=Unit.bfPosToScenePos(posz);
+				Vector2 exitCell=new Vector2(it.bf_position.x,99);
+				Vector3 pos=Unit.bfPosToScenePos(exitCell);
 				it.wait_time=(int)total_timeout+2000;
 				it.walkTo(pos);
 				it.clicable=false;
@@ -2605,7 +2605,7 @@ public class Battle
 			{
 			case 0:
 				SteamAchievements.shared.setAchievement(Achievement.Types.ACH_WIN_NORMAL);
-				if(containsTroop(0)&&containsTroop(1)&&containsTroop(2)&&containsTroop(3))
+				if(containsTroop(Troop.PIKEMAN)&&containsTroop(Troop.NUN)&&containsTroop(Troop.HUNTRESS)&&containsTroop(Troop.WITCHER))
 				{
 					SteamAchievements.shared.setAchievement(Achievement.Types.ACH_WIN_WITH_NOOBS);				
 				}
@@ -3085,8 +3085,8 @@ public class Battle
 	public void createAttackHit(string aname,Vector3 pos)
 	{
 		GameObject aeff=Mainn.shared.addGameObject("Models/"+aname);
-		Vector3 posx=Unit.scenePosToBfPos(pos);
-		Loger.shared.addString("GAME: shoot effect created at ("+posx.x+", "+posx.y+")");
+		Vector3 bfPos=Unit.scenePosToBfPos(pos);
+		Loger.shared.addString("GAME: shoot effect created at ("+bfPos.x+", "+bfPos.y+")");
 		aeff.transform.localPosition=pos;
 	}
 	
@@ -3184,9 +3184,9 @@ public class Battle
 			{
 				if(battleField[i,j]!=null)
 				{
-					if(battleField[i,j].GetType()==typeof(Troop)as Type) 
+					if(battleField[i,j].GetType()==typeof(Troop)) 
 						arr[i,j]=(battleField[i,j] as Troop).clone();
-					else if(battleField[i,j].GetType()==typeof(Enemy) as Type) 
+					else if(battleField[i,j].GetType()==typeof(Enemy)) 
 						arr[i,j]=(battleField[i,j] as Enemy).clone();
 				}else arr[i,j]=null;
 			}
@@ -3224,7 +3224,7 @@ public class Battle
 		
 		_props=Config.shared.getBattle(level);
 		map= Mainn.shared.addGameObject("models/"+_props.levels[0].map);
-		_apply_light=map.GetComponent<ApplyLightmap2>() as ApplyLightmap2;
+		_apply_light=map.GetComponent<ApplyLightmap2>();
 		shared.setLevelEffect(GameDataCeeper.currentLevel);
 
 		// startBattle resets turn state and the enemy queue, so restored values are reapplied
@@ -3254,10 +3254,10 @@ public class Battle
 		}
 		troops.Clear();
 		
-		JsonArray tmp=json["troops"] as JsonArray;
-		for (int i = 0; i < tmp.Count; i++)
+		JsonArray units=json["troops"] as JsonArray;
+		for (int i = 0; i < units.Count; i++)
 		{
-			JsonObject t=tmp[i] as JsonObject;
+			JsonObject t=units[i] as JsonObject;
 			Troop troop=createTroop((int)t["id"],(int)t["x"],(int)t["y"]);
 			troop.max_health=(int)t["max_health"];
 			troop.health=(int)t["life"];
@@ -3308,10 +3308,10 @@ public class Battle
 			}
 			troop.clicable=true;
 		}
-		tmp=json["enemyes"] as JsonArray;
-		for (int i = 0; i < tmp.Count; i++)
+		units=json["enemyes"] as JsonArray;
+		for (int i = 0; i < units.Count; i++)
 		{
-			JsonObject t=tmp[i] as JsonObject;
+			JsonObject t=units[i] as JsonObject;
 			Enemy enemy=new Enemy((int)t["id"]);
 			enemy.moveToCell(new Vector2((int)t["x"],(int)t["y"]),true);
 			enemy.max_health=(int)t["max_health"];
@@ -3459,15 +3459,15 @@ public class Battle
 	
 	public void addPoisonEffect(Unit unit)
 	{
-		GameObject star_eff=Mainn.shared.addGameObject("models/effects/spike_poison_eff");
-		unit.poisonEffect=star_eff;
-		unit.avatar.addChild(star_eff);
+		GameObject poison_eff=Mainn.shared.addGameObject("models/effects/spike_poison_eff");
+		unit.poisonEffect=poison_eff;
+		unit.avatar.addChild(poison_eff);
 	}
 	
 	public void addRage(Unit unit)
 	{
-		GameObject star_eff=Mainn.shared.addGameObject("models/buffs/rage");
-		unit.avatar.addChild(star_eff);
+		GameObject rage_eff=Mainn.shared.addGameObject("models/buffs/rage");
+		unit.avatar.addChild(rage_eff);
 	}
 	
 	public void resurrection(bool resetDeadCount, bool resurrection)
@@ -3528,10 +3528,10 @@ public class Battle
 		{
 			return;
 		}
-		ParticleSystem[] ar=_level_effects.GetComponentsInChildren<ParticleSystem>();
-		for (int i = 0; i < ar.Length; i++)
+		ParticleSystem[] particles=_level_effects.GetComponentsInChildren<ParticleSystem>();
+		for (int i = 0; i < particles.Length; i++)
 		{
-			var emission=ar[i].emission;
+			var emission=particles[i].emission;
 			emission.enabled=false;
 		}
 	}
@@ -3543,10 +3543,10 @@ public class Battle
 		{
 			return;
 		}
-		ParticleSystem[] ar=_level_effects.GetComponentsInChildren<ParticleSystem>();
-		for (int i = 0; i < ar.Length; i++)
+		ParticleSystem[] particles=_level_effects.GetComponentsInChildren<ParticleSystem>();
+		for (int i = 0; i < particles.Length; i++)
 		{
-			var emission=ar[i].emission;
+			var emission=particles[i].emission;
 			emission.enabled=true;
 		}
 	}
@@ -3566,8 +3566,8 @@ public class Battle
 						tr.onBigDamageItem=true;
 						// Potion durations: big damage 4, damage 3, health 3, big health 4, hero
 						// 4.
-						tr.curBigDamageItemLength=4;
-						tr.upgrade(1,10);
+						tr.curBigDamageItemLength=Troop.bigDamageItemLength;
+						tr.upgrade(Troop.UP_ATTACK,Troop.bigDamageItemPoints);
 					}
 				}
 				GameObject eff=Mainn.shared.addGameObject("Models/effects/damagpotion_eff");
@@ -3584,8 +3584,8 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.upgrade(1,5);
-						tr.curDamageItemLength=3;
+						tr.upgrade(Troop.UP_ATTACK,Troop.damageItemPoints);
+						tr.curDamageItemLength=Troop.damageItemLength;
 						tr.onDamageItem=true;
 					}
 				}
@@ -3603,8 +3603,8 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.upgrade(0,20);
-						tr.curHealthItemLength=3;
+						tr.upgrade(Troop.UP_HEALTH,Troop.healthItemPoints);
+						tr.curHealthItemLength=Troop.healthItemLength;
 						tr.onHealthItem=true;
 					}
 				}
@@ -3622,8 +3622,8 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.upgrade(0,50);
-						tr.curBigHealthItemLength=4;
+						tr.upgrade(Troop.UP_HEALTH,Troop.bigHealthItemPoints);
+						tr.curBigHealthItemLength=Troop.bigHealthItemLength;
 						tr.onBigHealthItem=true;
 					}
 				}
@@ -3656,9 +3656,9 @@ public class Battle
 				{
 					if(tr.Equals(troop))
 					{
-						tr.addAbility(2,20);
-						tr.addAbility(1,10);
-						tr.curHeroItemLength=4;
+						tr.addAbility(Ability.FLYTRIPLET,20);
+						tr.addAbility(Ability.TRIPLET,10);
+						tr.curHeroItemLength=Troop.heroItemLength;
 						tr.onHeroItem=true;
 					}
 				}
