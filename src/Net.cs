@@ -501,7 +501,7 @@ public class Net : MonoBehaviour
 
         if (t == "reg_test") mtype = 201;
 
-        if (t == "shoot") mtype = 4;
+        if (t == "shoot") mtype = SHOOT;
         if (t == "select_slot") mtype = 5;
         if (t == "chat") mtype = 6;
 
@@ -666,7 +666,7 @@ public class Net : MonoBehaviour
         {
             // Player profile. The fields must be read in exactly this order because the wire
             // format has no field names.
-            case 213:
+            case Net.RMSG_PLAYER_INIT:
                 Loger.shared.addString("Net: user update");
 
                 GameDataCeeper.you.id = msg.getInt();
