@@ -262,18 +262,18 @@ public class Net : MonoBehaviour
     }
 
 
-    public void send(byte[] m, byte t){
+    public void send(byte[] payload, byte command){
     }
         
     /// <summary>
     /// Turns a command name into a one-byte type. The if chain after the switch overrides the
     /// switch for the names it covers, and a name that matches nothing is sent as type 0.
     /// </summary>
-    public void send(byte[] m, string t = "update", bool toInternet = false)
+    public void send(byte[] payload, string command = "update", bool toInternet = false)
     {
         byte mtype=0;
 
-        switch (t)
+        switch (command)
         {
             case "player_data":
                 mtype = RMSG_FIRST_BATTLE;
@@ -486,26 +486,26 @@ public class Net : MonoBehaviour
 
         }
 
-        if (t == "insert") mtype = 3;
-        if (t == "update") mtype = 2;
+        if (command == "insert") mtype = 3;
+        if (command == "update") mtype = 2;
 
-        if (t == "connect") mtype = 1;
-        if (t == "send_json") mtype = 125;
-        if (t == "get_json") mtype = 126;
-        if (t == "get_bonus") mtype = 127;
+        if (command == "connect") mtype = 1;
+        if (command == "send_json") mtype = 125;
+        if (command == "get_json") mtype = 126;
+        if (command == "get_bonus") mtype = 127;
 
-        if (t == "login") mtype = RMSG_LOGIN;
-        if (t == "join_game") mtype = RMSG_GAMEUPDATE;
-        if (t == "leave_game") mtype = 7;
-        if (t == "gamelist") mtype = RMSG_GAMELIST;
+        if (command == "login") mtype = RMSG_LOGIN;
+        if (command == "join_game") mtype = RMSG_GAMEUPDATE;
+        if (command == "leave_game") mtype = 7;
+        if (command == "gamelist") mtype = RMSG_GAMELIST;
 
-        if (t == "reg_test") mtype = 201;
+        if (command == "reg_test") mtype = 201;
 
-        if (t == "shoot") mtype = SHOOT;
-        if (t == "select_slot") mtype = 5;
-        if (t == "chat") mtype = 6;
+        if (command == "shoot") mtype = SHOOT;
+        if (command == "select_slot") mtype = 5;
+        if (command == "chat") mtype = 6;
 
-        if (t == "send_referrer") mtype = 152;
+        if (command == "send_referrer") mtype = 152;
 
         // Nothing goes out on the socket unless toInternet is true; every caller in this class
         // uses the default false.
@@ -514,16 +514,16 @@ public class Net : MonoBehaviour
             ByteArray message = new ByteArray(null);
             // The frame is a length that counts the type byte, then the type byte, then the
             // payload: 10 payload bytes give length 11.
-            message.writeInt(m.Length + 1);
+            message.writeInt(payload.Length + 1);
             message.writeByte(mtype);
-            message.writeBytes(m);
+            message.writeBytes(payload);
 
             SocketAsyncEventArgs socketEventArg = new SocketAsyncEventArgs();
             socketEventArg.SetBuffer(message.getArray(), 0, message.length);
             socket.SendAsync(socketEventArg);
         }
 
-        Loger.shared.addString("socket send "+t);
+        Loger.shared.addString("socket send "+command);
     }
 
     // Update is called once per frame
