@@ -236,9 +236,9 @@ public class Net : MonoBehaviour
              message.writeInt64(vk_id);
              message.writeString(user_name);
 
-        int V1=1139;
+        int version=1139;
 
-        message.writeInt(V1);
+        message.writeInt(version);
 
         message.writeString(sid);
 
@@ -252,9 +252,9 @@ public class Net : MonoBehaviour
         message.writeString(vk_id);
         message.writeString(user_name);
 
-        int V1 = 1139;
+        int version = 1139;
 
-        message.writeInt(V1);
+        message.writeInt(version);
 
         message.writeString(sid);
 
@@ -745,8 +745,8 @@ public class Net : MonoBehaviour
                 break;
 
             case Net.RMSG_LOGIN:
-                int vio = msg.getInt();
-                if (vio == 1)
+                int loginResult = msg.getInt();
+                if (loginResult == 1)
                 {
                     Mainn.shared.hideLoadingText();
                     int unic_chat = msg.getInt();
@@ -766,7 +766,7 @@ public class Net : MonoBehaviour
                     Loger.shared.addString("name " + user_name);
                     GameDataCeeper.isLogined = true;
                 }
-                else if (vio == 2)
+                else if (loginResult == 2)
                 {
                     Loger.shared.addString("GAME: old version");
                     Mainn.shared.setLoadingText("Произошел сбой в процессе автообновления. \nОбратитесь к администратору игры за помощью \nили напишите в теме \"Ошибки, баги\" в группе игры.");
@@ -797,9 +797,9 @@ public class Net : MonoBehaviour
                 // The server sends milliseconds; they are turned into whole minutes, cut down, so
                 // 150000 ms shows as 2.
                 int timeout = (int)(msg.getInt() / 1000f/60f);
-                MessageWindow rep1 = new MessageWindow();
-                rep1.setText("ТЕХНИЧЕСКИЕ РАБОТЫ","Через "+timeout+" минут игра станет недоступна. \n\nПожалуйста, выйдите из игры до перезапуска, чтобы сохранились ваши достижения.");
-                rep1.open();
+                MessageWindow notice = new MessageWindow();
+                notice.setText("ТЕХНИЧЕСКИЕ РАБОТЫ","Через "+timeout+" минут игра станет недоступна. \n\nПожалуйста, выйдите из игры до перезапуска, чтобы сохранились ваши достижения.");
+                notice.open();
                 break;
 
             // Resource update. The values are read in wire order into named keys, and
