@@ -576,7 +576,7 @@ public class Net : MonoBehaviour
         if (socket.Available>0) {
             // Reads everything available in this frame; partial frames are joined by onSocketData.
             byte[] recBuffer = new byte[socket.Available];
-            int k = socket.Receive(recBuffer);
+            socket.Receive(recBuffer);
             onSocketData(recBuffer);
         }
 
@@ -855,25 +855,19 @@ public class Net : MonoBehaviour
             // "promos", "action", "wintutor" and "battlebag" are optional.
             JsonObject pp = JsonValue.Parse(res) as JsonObject;
 
-            JsonObject quests = pp["quests"] as JsonObject;
             QuestManager.shared.fromJSON(pp["quests"] as JsonObject);
 
-            JsonObject inventory = pp["inventory"] as JsonObject;
             GameDataCeeper.you.inventory.fromJSON(pp["inventory"] as JsonObject);
 
-            JsonObject bag = pp["bag"] as JsonObject;
             GameDataCeeper.you.bag.fromJSON(pp["bag"] as JsonObject);
 
-            JsonObject shop = pp["shop"] as JsonObject;
             Shop.shared.fromJSON(pp["shop"] as JsonObject);
 
             if (pp.ContainsKey("promos"))
             {
-                JsonObject promos = pp["promos"] as JsonObject;
                 PromoManager.shared.fromJSON(pp["promos"] as JsonObject);
             }
 
-            JsonObject userd = pp["user"] as JsonObject;
             GameDataCeeper.you.fromJSON(pp["user"] as JsonObject);
 
             if (pp.ContainsKey("action"))
@@ -905,9 +899,7 @@ public class Net : MonoBehaviour
     /// </summary>
     public void saveJSON(string msg){
 
-        string res = msg;
-
-        if (res.Contains("empty"))
+        if (msg.Contains("empty"))
         {
             emptyJSON();
             GameObject efs = GameObject.Find("load_effects");
@@ -922,27 +914,21 @@ public class Net : MonoBehaviour
         else
         {
 
-            JsonObject pp = JsonValue.Parse(res) as JsonObject;
+            JsonObject pp = JsonValue.Parse(msg) as JsonObject;
 
-            JsonObject quests = pp["quests"] as JsonObject;
             QuestManager.shared.fromJSON(pp["quests"] as JsonObject);
 
-            JsonObject inventory = pp["inventory"] as JsonObject;
             GameDataCeeper.you.inventory.fromJSON(pp["inventory"] as JsonObject);
 
-            JsonObject bag = pp["bag"] as JsonObject;
             GameDataCeeper.you.bag.fromJSON(pp["bag"] as JsonObject);
 
-            JsonObject shop = pp["shop"] as JsonObject;
             Shop.shared.fromJSON(pp["shop"] as JsonObject);
 
             if (pp.ContainsKey("promos"))
             {
-                JsonObject promos = pp["promos"] as JsonObject;
                 PromoManager.shared.fromJSON(pp["promos"] as JsonObject);
             }
 
-            JsonObject userd = pp["user"] as JsonObject;
             GameDataCeeper.you.fromJSON(pp["user"] as JsonObject);
 
             if (pp.ContainsKey("action"))
