@@ -853,39 +853,39 @@ public class Net : MonoBehaviour
 
             // "quests", "inventory", "bag", "shop" and "user" are read without a presence check;
             // "promos", "action", "wintutor" and "battlebag" are optional.
-            JsonObject pp = JsonValue.Parse(res) as JsonObject;
+            JsonObject progress = JsonValue.Parse(res) as JsonObject;
 
-            QuestManager.shared.fromJSON(pp["quests"] as JsonObject);
+            QuestManager.shared.fromJSON(progress["quests"] as JsonObject);
 
-            GameDataCeeper.you.inventory.fromJSON(pp["inventory"] as JsonObject);
+            GameDataCeeper.you.inventory.fromJSON(progress["inventory"] as JsonObject);
 
-            GameDataCeeper.you.bag.fromJSON(pp["bag"] as JsonObject);
+            GameDataCeeper.you.bag.fromJSON(progress["bag"] as JsonObject);
 
-            Shop.shared.fromJSON(pp["shop"] as JsonObject);
+            Shop.shared.fromJSON(progress["shop"] as JsonObject);
 
-            if (pp.ContainsKey("promos"))
+            if (progress.ContainsKey("promos"))
             {
-                PromoManager.shared.fromJSON(pp["promos"] as JsonObject);
+                PromoManager.shared.fromJSON(progress["promos"] as JsonObject);
             }
 
-            GameDataCeeper.you.fromJSON(pp["user"] as JsonObject);
+            GameDataCeeper.you.fromJSON(progress["user"] as JsonObject);
 
-            if (pp.ContainsKey("action"))
+            if (progress.ContainsKey("action"))
             {
-                JsonObject action = pp["action"] as JsonObject;
+                JsonObject action = progress["action"] as JsonObject;
                 ActionManager.shared.fromJSON(action);
             }
 
-            if (pp.ContainsKey("wintutor"))
+            if (progress.ContainsKey("wintutor"))
             {
-                JsonObject wintutor = pp["wintutor"] as JsonObject;
+                JsonObject wintutor = progress["wintutor"] as JsonObject;
                 WindowTutorial.shared.fromJSON(wintutor);
             }
             
 
-            if (pp.ContainsKey("battlebag"))
+            if (progress.ContainsKey("battlebag"))
             {
-                JsonObject battlebag = pp["battlebag"] as JsonObject;
+                JsonObject battlebag = progress["battlebag"] as JsonObject;
                 BattleBag.shared.fromJSON(battlebag);
             }
 
@@ -914,38 +914,38 @@ public class Net : MonoBehaviour
         else
         {
 
-            JsonObject pp = JsonValue.Parse(msg) as JsonObject;
+            JsonObject progress = JsonValue.Parse(msg) as JsonObject;
 
-            QuestManager.shared.fromJSON(pp["quests"] as JsonObject);
+            QuestManager.shared.fromJSON(progress["quests"] as JsonObject);
 
-            GameDataCeeper.you.inventory.fromJSON(pp["inventory"] as JsonObject);
+            GameDataCeeper.you.inventory.fromJSON(progress["inventory"] as JsonObject);
 
-            GameDataCeeper.you.bag.fromJSON(pp["bag"] as JsonObject);
+            GameDataCeeper.you.bag.fromJSON(progress["bag"] as JsonObject);
 
-            Shop.shared.fromJSON(pp["shop"] as JsonObject);
+            Shop.shared.fromJSON(progress["shop"] as JsonObject);
 
-            if (pp.ContainsKey("promos"))
+            if (progress.ContainsKey("promos"))
             {
-                PromoManager.shared.fromJSON(pp["promos"] as JsonObject);
+                PromoManager.shared.fromJSON(progress["promos"] as JsonObject);
             }
 
-            GameDataCeeper.you.fromJSON(pp["user"] as JsonObject);
+            GameDataCeeper.you.fromJSON(progress["user"] as JsonObject);
 
-            if (pp.ContainsKey("action"))
+            if (progress.ContainsKey("action"))
             {
-                JsonObject action = pp["action"] as JsonObject;
+                JsonObject action = progress["action"] as JsonObject;
                 ActionManager.shared.fromJSON(action);
             }
 
-            if (pp.ContainsKey("wintutor"))
+            if (progress.ContainsKey("wintutor"))
             {
-                JsonObject wintutor = pp["wintutor"] as JsonObject;
+                JsonObject wintutor = progress["wintutor"] as JsonObject;
                 WindowTutorial.shared.fromJSON(wintutor);
             }
 
-            if (pp.ContainsKey("battlebag"))
+            if (progress.ContainsKey("battlebag"))
             {
-                JsonObject battlebag = pp["battlebag"] as JsonObject;
+                JsonObject battlebag = progress["battlebag"] as JsonObject;
                 BattleBag.shared.fromJSON(battlebag);
             }
 
