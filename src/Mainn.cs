@@ -417,18 +417,18 @@ public class Mainn: MonoBehaviour {
 
 	public void OnGetParams(string paramData) 
 	{
-		Dictionary<string, string> d = new Dictionary<string, string> ();
-		string[] tmp = paramData.Split(new char[]{'?', '&'});
-		for (int i = 0; i < tmp.Length; i++) {
-			string[] tmp1 = tmp[i].Split(new char[]{'='});
-			if (tmp1.Length == 2) {
-				d.Add(tmp1[0], tmp1[1]);
+		Dictionary<string, string> parameters = new Dictionary<string, string> ();
+		string[] pairs = paramData.Split(new char[]{'?', '&'});
+		for (int i = 0; i < pairs.Length; i++) {
+			string[] pair = pairs[i].Split(new char[]{'='});
+			if (pair.Length == 2) {
+				parameters.Add(pair[0], pair[1]);
 			}
 		}
 		
-		api_id = d["api_id"];
-		user_id = d["viewer_id"];
-		net.sid = d["sid"];
+		api_id = parameters["api_id"];
+		user_id = parameters["viewer_id"];
+		net.sid = parameters["sid"];
 		_user_name = "-";
         net.vk_id = user_id;
         net.user_name = "first_name";
@@ -499,13 +499,13 @@ public class Mainn: MonoBehaviour {
 		Vector3 tmp_pos = camera2.transform.localPosition;
 		main_camera = camera2;
 		camera2 = tmp_cam;
-		AudioListener list1 = main_camera.GetComponentInParent(typeof(AudioListener)) as AudioListener;
-		AudioListener list2 = camera2.GetComponentInParent(typeof(AudioListener)) as AudioListener;
+		AudioListener mainListener = main_camera.GetComponentInParent(typeof(AudioListener)) as AudioListener;
+		AudioListener otherListener = camera2.GetComponentInParent(typeof(AudioListener)) as AudioListener;
 		camera2.enabled = false;
-		list2.enabled = false;
+		otherListener.enabled = false;
 		
 		main_camera.enabled = true;
-		list1.enabled = true;
+		mainListener.enabled = true;
 
 		Battle.shared.updateLifebars();
 	}
