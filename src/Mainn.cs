@@ -377,17 +377,17 @@ public class Mainn: MonoBehaviour {
 
 	public void onPromoBuy(int id)
 	{
-		int mifril_id = id - 19;
+		int promo_id = id - 19;
 		Mainn.net.send_player(GameDataCeeper.you);
-		PromoManager.shared.getReward(mifril_id);
+		PromoManager.shared.getReward(promo_id);
 		Server.shared.restoreResurses(Server.shared.curId);
-		Loger.shared.addString("GAME: promo " + mifril_id + " buyed");
+		Loger.shared.addString("GAME: promo " + promo_id + " buyed");
 	}
 
 	public void onPromoFail(int id)
 	{
-		int mifril_id = id - 19;
-		PartyWindow.shared.showPromoBtn(mifril_id);
+		int promo_id = id - 19;
+		PartyWindow.shared.showPromoBtn(promo_id);
 	}
 
 	public  void onConfigLoaded()
