@@ -152,8 +152,6 @@ public class Mainn: MonoBehaviour {
 
 		for (int i = 0; i< Camera.allCameras.Length;i++)
 		{
-			float width_ratio = (float)Screen.height*(4f/3f)/Screen.width;
-			Rect myRect = new Rect((1f - width_ratio)/2f, 0f, width_ratio, 1f);
 			if (Camera.allCameras[i].name == "ortocam") orto_camera = Camera.allCameras[i];
 			if (Camera.allCameras[i].name == "3dguicam") cam_3dgui = Camera.allCameras[i];
 			if (Camera.allCameras[i].name == "GlowCam") glow_camera = Camera.allCameras[i];
@@ -288,7 +286,6 @@ public class Mainn: MonoBehaviour {
 
 	public static float getFullScreenX(float x)
 	{
-		float res = x;
 		if (x > 960)
 		{
 			return Screen.currentResolution.width - (1920f - x);
@@ -301,7 +298,6 @@ public class Mainn: MonoBehaviour {
 
 	public static float getFullScreenY(float y)
 	{
-		float res = y;
 		if (y > GameDataCeeper.default_height / 2)
 		{
 			return Screen.currentResolution.height - (GameDataCeeper.default_height - y);
