@@ -18,7 +18,7 @@ namespace AssemblyCSharp
 		private float _end_width;
 		private float _start_height;
 		private ImageBar _progress;
-		private float _mut;
+		private float _loader_progress;
 
 		public BaseGUiContainer container;
 		
@@ -147,10 +147,10 @@ namespace AssemblyCSharp
 					return;
 				}
 				_current_loader.update();
-				_mut = _current_loader._www.progress;
+				_loader_progress = _current_loader._www.progress;
 				// Finished models plus the current fraction, over the total. For example, 2 done
 				// with the current one at 0.5 of 5 models gives 2.5/5 = 0.5.
-				_progress.persent = (_mut+_index)/_mdl_data.Count;
+				_progress.persent = (_loader_progress+_index)/_mdl_data.Count;
 				
 				if(_current_loader.complete){
 					_complete.Add(_current_loader);
@@ -167,8 +167,8 @@ namespace AssemblyCSharp
 			Loger.shared.addString("GAME: ^^^^^^^^^^^^^^^^^^^^^^^^^^"+_www.url);
 			Loger.shared.addString ("GAME: ^^^^^^^^^^^^^^^^^^^^^^^^^^^^"+_www.text);
 			
-			JsonObject obj = JsonValue.Parse (_www.text) as JsonObject;
-			_mdl_data = obj ["models"] as JsonArray;
+			JsonObject modelList = JsonValue.Parse (_www.text) as JsonObject;
+			_mdl_data = modelList ["models"] as JsonArray;
 			
 			loadModel ();
 		}
