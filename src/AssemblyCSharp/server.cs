@@ -68,22 +68,22 @@ namespace AssemblyCSharp
 			jso.Add ("ups",data.upMask);
 			jso.Add ("buys",data.buyMask);
 
-			JsonArray tr = new JsonArray();
+			JsonArray troops = new JsonArray();
 			// Always writes exactly four entries because the restore code reads indexes 0 to 3.
 			// Live troops fill the first slots and raiting_troops supplies the rest.
 			for(int i=0;i<4;i++)
 			{
 				if(Battle.shared.troops.Count-1>=i)
 				{
-					tr.Add (Battle.shared.troops[i].type);
+					troops.Add (Battle.shared.troops[i].type);
 				}
 				else
 				{
-					tr.Add (GameDataCeeper.raiting_troops[i]);
+					troops.Add (GameDataCeeper.raiting_troops[i]);
 				}
 			}
 
-			jso.Add ("troops",tr);
+			jso.Add ("troops",troops);
 			// Milliseconds are stored as whole seconds, truncated: 12345 ms becomes 12, which is
 			// restored as 12000.
 			jso.Add ("time",(int)(GameDataCeeper.time*0.001f));
