@@ -152,8 +152,6 @@ public class Mainn: MonoBehaviour {
 
 		for (int i = 0; i< Camera.allCameras.Length;i++)
 		{
-			float width_ratio = (float)Screen.height*(4f/3f)/Screen.width;
-			Rect myRect = new Rect((1f - width_ratio)/2f, 0f, width_ratio, 1f);
 			if (Camera.allCameras[i].name == "ortocam") orto_camera = Camera.allCameras[i];
 			if (Camera.allCameras[i].name == "3dguicam") cam_3dgui = Camera.allCameras[i];
 			if (Camera.allCameras[i].name == "GlowCam") glow_camera = Camera.allCameras[i];
@@ -288,7 +286,6 @@ public class Mainn: MonoBehaviour {
 
 	public static float getFullScreenX(float x)
 	{
-		float res = x;
 		if (x > 960)
 		{
 			return Screen.currentResolution.width - (1920f - x);
@@ -301,7 +298,6 @@ public class Mainn: MonoBehaviour {
 
 	public static float getFullScreenY(float y)
 	{
-		float res = y;
 		if (y > GameDataCeeper.default_height / 2)
 		{
 			return Screen.currentResolution.height - (GameDataCeeper.default_height - y);
@@ -377,17 +373,17 @@ public class Mainn: MonoBehaviour {
 
 	public void onPromoBuy(int id)
 	{
-		int mifril_id = id - 19;
+		int promo_id = id - 19;
 		Mainn.net.send_player(GameDataCeeper.you);
-		PromoManager.shared.getReward(mifril_id);
+		PromoManager.shared.getReward(promo_id);
 		Server.shared.restoreResurses(Server.shared.curId);
-		Loger.shared.addString("GAME: promo " + mifril_id + " buyed");
+		Loger.shared.addString("GAME: promo " + promo_id + " buyed");
 	}
 
 	public void onPromoFail(int id)
 	{
-		int mifril_id = id - 19;
-		PartyWindow.shared.showPromoBtn(mifril_id);
+		int promo_id = id - 19;
+		PartyWindow.shared.showPromoBtn(promo_id);
 	}
 
 	public  void onConfigLoaded()
@@ -417,18 +413,18 @@ public class Mainn: MonoBehaviour {
 
 	public void OnGetParams(string paramData) 
 	{
-		Dictionary<string, string> d = new Dictionary<string, string> ();
-		string[] tmp = paramData.Split(new char[]{'?', '&'});
-		for (int i = 0; i < tmp.Length; i++) {
-			string[] tmp1 = tmp[i].Split(new char[]{'='});
-			if (tmp1.Length == 2) {
-				d.Add(tmp1[0], tmp1[1]);
+		Dictionary<string, string> parameters = new Dictionary<string, string> ();
+		string[] pairs = paramData.Split(new char[]{'?', '&'});
+		for (int i = 0; i < pairs.Length; i++) {
+			string[] pair = pairs[i].Split(new char[]{'='});
+			if (pair.Length == 2) {
+				parameters.Add(pair[0], pair[1]);
 			}
 		}
 		
-		api_id = d["api_id"];
-		user_id = d["viewer_id"];
-		net.sid = d["sid"];
+		api_id = parameters["api_id"];
+		user_id = parameters["viewer_id"];
+		net.sid = parameters["sid"];
 		_user_name = "-";
         net.vk_id = user_id;
         net.user_name = "first_name";
@@ -499,13 +495,13 @@ public class Mainn: MonoBehaviour {
 		Vector3 tmp_pos = camera2.transform.localPosition;
 		main_camera = camera2;
 		camera2 = tmp_cam;
-		AudioListener list1 = main_camera.GetComponentInParent(typeof(AudioListener)) as AudioListener;
-		AudioListener list2 = camera2.GetComponentInParent(typeof(AudioListener)) as AudioListener;
+		AudioListener mainListener = main_camera.GetComponentInParent(typeof(AudioListener)) as AudioListener;
+		AudioListener otherListener = camera2.GetComponentInParent(typeof(AudioListener)) as AudioListener;
 		camera2.enabled = false;
-		list2.enabled = false;
+		otherListener.enabled = false;
 		
 		main_camera.enabled = true;
-		list1.enabled = true;
+		mainListener.enabled = true;
 
 		Battle.shared.updateLifebars();
 	}

@@ -236,9 +236,9 @@ public class Net : MonoBehaviour
              message.writeInt64(vk_id);
              message.writeString(user_name);
 
-        int V1=1139;
+        int version=1139;
 
-        message.writeInt(V1);
+        message.writeInt(version);
 
         message.writeString(sid);
 
@@ -252,9 +252,9 @@ public class Net : MonoBehaviour
         message.writeString(vk_id);
         message.writeString(user_name);
 
-        int V1 = 1139;
+        int version = 1139;
 
-        message.writeInt(V1);
+        message.writeInt(version);
 
         message.writeString(sid);
 
@@ -262,18 +262,18 @@ public class Net : MonoBehaviour
     }
 
 
-    public void send(byte[] m, byte t){
+    public void send(byte[] payload, byte command){
     }
         
     /// <summary>
     /// Turns a command name into a one-byte type. The if chain after the switch overrides the
     /// switch for the names it covers, and a name that matches nothing is sent as type 0.
     /// </summary>
-    public void send(byte[] m, string t = "update", bool toInternet = false)
+    public void send(byte[] payload, string command = "update", bool toInternet = false)
     {
         byte mtype=0;
 
-        switch (t)
+        switch (command)
         {
             case "player_data":
                 mtype = RMSG_FIRST_BATTLE;
@@ -486,26 +486,26 @@ public class Net : MonoBehaviour
 
         }
 
-        if (t == "insert") mtype = 3;
-        if (t == "update") mtype = 2;
+        if (command == "insert") mtype = 3;
+        if (command == "update") mtype = 2;
 
-        if (t == "connect") mtype = 1;
-        if (t == "send_json") mtype = 125;
-        if (t == "get_json") mtype = 126;
-        if (t == "get_bonus") mtype = 127;
+        if (command == "connect") mtype = 1;
+        if (command == "send_json") mtype = 125;
+        if (command == "get_json") mtype = 126;
+        if (command == "get_bonus") mtype = 127;
 
-        if (t == "login") mtype = RMSG_LOGIN;
-        if (t == "join_game") mtype = RMSG_GAMEUPDATE;
-        if (t == "leave_game") mtype = 7;
-        if (t == "gamelist") mtype = RMSG_GAMELIST;
+        if (command == "login") mtype = RMSG_LOGIN;
+        if (command == "join_game") mtype = RMSG_GAMEUPDATE;
+        if (command == "leave_game") mtype = 7;
+        if (command == "gamelist") mtype = RMSG_GAMELIST;
 
-        if (t == "reg_test") mtype = 201;
+        if (command == "reg_test") mtype = 201;
 
-        if (t == "shoot") mtype = 4;
-        if (t == "select_slot") mtype = 5;
-        if (t == "chat") mtype = 6;
+        if (command == "shoot") mtype = SHOOT;
+        if (command == "select_slot") mtype = 5;
+        if (command == "chat") mtype = 6;
 
-        if (t == "send_referrer") mtype = 152;
+        if (command == "send_referrer") mtype = 152;
 
         // Nothing goes out on the socket unless toInternet is true; every caller in this class
         // uses the default false.
@@ -514,16 +514,16 @@ public class Net : MonoBehaviour
             ByteArray message = new ByteArray(null);
             // The frame is a length that counts the type byte, then the type byte, then the
             // payload: 10 payload bytes give length 11.
-            message.writeInt(m.Length + 1);
+            message.writeInt(payload.Length + 1);
             message.writeByte(mtype);
-            message.writeBytes(m);
+            message.writeBytes(payload);
 
             SocketAsyncEventArgs socketEventArg = new SocketAsyncEventArgs();
             socketEventArg.SetBuffer(message.getArray(), 0, message.length);
             socket.SendAsync(socketEventArg);
         }
 
-        Loger.shared.addString("socket send "+t);
+        Loger.shared.addString("socket send "+command);
     }
 
     // Update is called once per frame
@@ -576,7 +576,7 @@ public class Net : MonoBehaviour
         if (socket.Available>0) {
             // Reads everything available in this frame; partial frames are joined by onSocketData.
             byte[] recBuffer = new byte[socket.Available];
-            int k = socket.Receive(recBuffer);
+            socket.Receive(recBuffer);
             onSocketData(recBuffer);
         }
 
@@ -666,7 +666,7 @@ public class Net : MonoBehaviour
         {
             // Player profile. The fields must be read in exactly this order because the wire
             // format has no field names.
-            case 213:
+            case Net.RMSG_PLAYER_INIT:
                 Loger.shared.addString("Net: user update");
 
                 GameDataCeeper.you.id = msg.getInt();
@@ -745,8 +745,8 @@ public class Net : MonoBehaviour
                 break;
 
             case Net.RMSG_LOGIN:
-                int vio = msg.getInt();
-                if (vio == 1)
+                int loginResult = msg.getInt();
+                if (loginResult == 1)
                 {
                     Mainn.shared.hideLoadingText();
                     int unic_chat = msg.getInt();
@@ -766,7 +766,7 @@ public class Net : MonoBehaviour
                     Loger.shared.addString("name " + user_name);
                     GameDataCeeper.isLogined = true;
                 }
-                else if (vio == 2)
+                else if (loginResult == 2)
                 {
                     Loger.shared.addString("GAME: old version");
                     Mainn.shared.setLoadingText("Произошел сбой в процессе автообновления. \nОбратитесь к администратору игры за помощью \nили напишите в теме \"Ошибки, баги\" в группе игры.");
@@ -797,9 +797,9 @@ public class Net : MonoBehaviour
                 // The server sends milliseconds; they are turned into whole minutes, cut down, so
                 // 150000 ms shows as 2.
                 int timeout = (int)(msg.getInt() / 1000f/60f);
-                MessageWindow rep1 = new MessageWindow();
-                rep1.setText("ТЕХНИЧЕСКИЕ РАБОТЫ","Через "+timeout+" минут игра станет недоступна. \n\nПожалуйста, выйдите из игры до перезапуска, чтобы сохранились ваши достижения.");
-                rep1.open();
+                MessageWindow notice = new MessageWindow();
+                notice.setText("ТЕХНИЧЕСКИЕ РАБОТЫ","Через "+timeout+" минут игра станет недоступна. \n\nПожалуйста, выйдите из игры до перезапуска, чтобы сохранились ваши достижения.");
+                notice.open();
                 break;
 
             // Resource update. The values are read in wire order into named keys, and
@@ -853,45 +853,39 @@ public class Net : MonoBehaviour
 
             // "quests", "inventory", "bag", "shop" and "user" are read without a presence check;
             // "promos", "action", "wintutor" and "battlebag" are optional.
-            JsonObject pp = JsonValue.Parse(res) as JsonObject;
+            JsonObject progress = JsonValue.Parse(res) as JsonObject;
 
-            JsonObject quests = pp["quests"] as JsonObject;
-            QuestManager.shared.fromJSON(pp["quests"] as JsonObject);
+            QuestManager.shared.fromJSON(progress["quests"] as JsonObject);
 
-            JsonObject inventory = pp["inventory"] as JsonObject;
-            GameDataCeeper.you.inventory.fromJSON(pp["inventory"] as JsonObject);
+            GameDataCeeper.you.inventory.fromJSON(progress["inventory"] as JsonObject);
 
-            JsonObject bag = pp["bag"] as JsonObject;
-            GameDataCeeper.you.bag.fromJSON(pp["bag"] as JsonObject);
+            GameDataCeeper.you.bag.fromJSON(progress["bag"] as JsonObject);
 
-            JsonObject shop = pp["shop"] as JsonObject;
-            Shop.shared.fromJSON(pp["shop"] as JsonObject);
+            Shop.shared.fromJSON(progress["shop"] as JsonObject);
 
-            if (pp.ContainsKey("promos"))
+            if (progress.ContainsKey("promos"))
             {
-                JsonObject promos = pp["promos"] as JsonObject;
-                PromoManager.shared.fromJSON(pp["promos"] as JsonObject);
+                PromoManager.shared.fromJSON(progress["promos"] as JsonObject);
             }
 
-            JsonObject userd = pp["user"] as JsonObject;
-            GameDataCeeper.you.fromJSON(pp["user"] as JsonObject);
+            GameDataCeeper.you.fromJSON(progress["user"] as JsonObject);
 
-            if (pp.ContainsKey("action"))
+            if (progress.ContainsKey("action"))
             {
-                JsonObject action = pp["action"] as JsonObject;
+                JsonObject action = progress["action"] as JsonObject;
                 ActionManager.shared.fromJSON(action);
             }
 
-            if (pp.ContainsKey("wintutor"))
+            if (progress.ContainsKey("wintutor"))
             {
-                JsonObject wintutor = pp["wintutor"] as JsonObject;
+                JsonObject wintutor = progress["wintutor"] as JsonObject;
                 WindowTutorial.shared.fromJSON(wintutor);
             }
             
 
-            if (pp.ContainsKey("battlebag"))
+            if (progress.ContainsKey("battlebag"))
             {
-                JsonObject battlebag = pp["battlebag"] as JsonObject;
+                JsonObject battlebag = progress["battlebag"] as JsonObject;
                 BattleBag.shared.fromJSON(battlebag);
             }
 
@@ -905,9 +899,7 @@ public class Net : MonoBehaviour
     /// </summary>
     public void saveJSON(string msg){
 
-        string res = msg;
-
-        if (res.Contains("empty"))
+        if (msg.Contains("empty"))
         {
             emptyJSON();
             GameObject efs = GameObject.Find("load_effects");
@@ -922,44 +914,38 @@ public class Net : MonoBehaviour
         else
         {
 
-            JsonObject pp = JsonValue.Parse(res) as JsonObject;
+            JsonObject progress = JsonValue.Parse(msg) as JsonObject;
 
-            JsonObject quests = pp["quests"] as JsonObject;
-            QuestManager.shared.fromJSON(pp["quests"] as JsonObject);
+            QuestManager.shared.fromJSON(progress["quests"] as JsonObject);
 
-            JsonObject inventory = pp["inventory"] as JsonObject;
-            GameDataCeeper.you.inventory.fromJSON(pp["inventory"] as JsonObject);
+            GameDataCeeper.you.inventory.fromJSON(progress["inventory"] as JsonObject);
 
-            JsonObject bag = pp["bag"] as JsonObject;
-            GameDataCeeper.you.bag.fromJSON(pp["bag"] as JsonObject);
+            GameDataCeeper.you.bag.fromJSON(progress["bag"] as JsonObject);
 
-            JsonObject shop = pp["shop"] as JsonObject;
-            Shop.shared.fromJSON(pp["shop"] as JsonObject);
+            Shop.shared.fromJSON(progress["shop"] as JsonObject);
 
-            if (pp.ContainsKey("promos"))
+            if (progress.ContainsKey("promos"))
             {
-                JsonObject promos = pp["promos"] as JsonObject;
-                PromoManager.shared.fromJSON(pp["promos"] as JsonObject);
+                PromoManager.shared.fromJSON(progress["promos"] as JsonObject);
             }
 
-            JsonObject userd = pp["user"] as JsonObject;
-            GameDataCeeper.you.fromJSON(pp["user"] as JsonObject);
+            GameDataCeeper.you.fromJSON(progress["user"] as JsonObject);
 
-            if (pp.ContainsKey("action"))
+            if (progress.ContainsKey("action"))
             {
-                JsonObject action = pp["action"] as JsonObject;
+                JsonObject action = progress["action"] as JsonObject;
                 ActionManager.shared.fromJSON(action);
             }
 
-            if (pp.ContainsKey("wintutor"))
+            if (progress.ContainsKey("wintutor"))
             {
-                JsonObject wintutor = pp["wintutor"] as JsonObject;
+                JsonObject wintutor = progress["wintutor"] as JsonObject;
                 WindowTutorial.shared.fromJSON(wintutor);
             }
 
-            if (pp.ContainsKey("battlebag"))
+            if (progress.ContainsKey("battlebag"))
             {
-                JsonObject battlebag = pp["battlebag"] as JsonObject;
+                JsonObject battlebag = progress["battlebag"] as JsonObject;
                 BattleBag.shared.fromJSON(battlebag);
             }
 
