@@ -40,7 +40,7 @@ namespace AssemblyCSharp
 		
 		public bool needDestroy;
 		public bool needHide;
-		protected ImageSprite ae;
+		protected ImageSprite _background;
 		
 		public  bool opened;
 		

@@ -20,13 +20,13 @@ namespace AssemblyCSharp
 		{
 			_instance = this;
 
-			ae = ImageSpriteStack.getImageSprite("donatebg");
-			ae.mouseEnabled = true;
-			ae.image.type = Image.Type.Sliced;
-			addChild(ae);
+			_background = ImageSpriteStack.getImageSprite("donatebg");
+			_background.mouseEnabled = true;
+			_background.image.type = Image.Type.Sliced;
+			addChild(_background);
 
-			this.width = ae.width;
-			this.height = ae.height;
+			this.width = _background.width;
+			this.height = _background.height;
 
 			// The number given to each DonateBtn is specific to that button. onDonateBtn forwards
 			// the button's data to the page, so each button must keep its own value.

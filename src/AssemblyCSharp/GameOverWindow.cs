@@ -34,12 +34,12 @@ namespace AssemblyCSharp
 			// This runs on every construction. It resets the life count to 3.
 			GameDataCeeper.lifes_count = 3;
 
-			ae = ImageSpriteStack.getImageSprite ("descr_bg");
-			ae.image.type = Image.Type.Sliced;
-			ae.width = 770;
-			ae.height = 505;
-			ae.mouseEnabled = true;
-			addChild (ae);
+			_background = ImageSpriteStack.getImageSprite ("descr_bg");
+			_background.image.type = Image.Type.Sliced;
+			_background.width = 770;
+			_background.height = 505;
+			_background.mouseEnabled = true;
+			addChild (_background);
 
 			BaseGUiContainer _defeat_container = new BaseGUiContainer (string.Empty);
 			ImageSprite _sprite = ImageSpriteStack.getImageSprite ("defeat_window");
@@ -52,12 +52,12 @@ namespace AssemblyCSharp
 			_title = TextFieldStack.getTextField ();
 			_title.text = Strings.getString ("ИГРА ОКОНЧЕНА");
 			_title.size = 62;
-			_title.x = (ae.width - _title.width) / 2;
+			_title.x = (_background.width - _title.width) / 2;
 			_title.y = 25;
 			addChild (_title);
 
-			this.width = ae.width;
-			this.height = ae.height;
+			this.width = _background.width;
+			this.height = _background.height;
 
 			_level = TextFieldStack.getTextField();
 			// The level shown is currentLevel - 1.
@@ -121,7 +121,7 @@ namespace AssemblyCSharp
 			_go_btn.height = 100f;
 			_go_btn.setText(Strings.getString("ПРОДОЛЖИТЬ"));
 			_go_btn.label.x = (_go_btn.width - _go_btn.label.width)/2;
-			_go_btn.x = (ae.width -  _go_btn.width)/2;
+			_go_btn.x = (_background.width -  _go_btn.width)/2;
 			_go_btn.y = 366;
 			_go_btn.onClick += onGoBtn;
 			addChild (_go_btn);
@@ -322,7 +322,7 @@ namespace AssemblyCSharp
 
 				DateTime d = DateTime.UtcNow;
 				_title.text = Strings.getString ("ИГРА ОКОНЧЕНА");
-				_title.x = (ae.width - _title.width) / 2;
+				_title.x = (_background.width - _title.width) / 2;
 
 				int now = (d.Day + d.Month * 30 + d.Year * 365) * 24 + d.Hour;
 				_need_wall_post = false;
@@ -331,7 +331,7 @@ namespace AssemblyCSharp
 				_go_btn.setText(Strings.getString("ПРОДОЛЖИТЬ"));
 				_restart_btns_container.visible = false;
 
-				height = ae.height;
+				height = _background.height;
 
 				int time = (int)(GameDataCeeper.time*0.001f);
 				int hourse = (time)/60/60;
@@ -397,16 +397,16 @@ namespace AssemblyCSharp
 
 				Mainn.net.send_player (GameDataCeeper.you);
 			}
-			ae.height = 501;
+			_background.height = 501;
 			_restart_btns_container.visible = false;
-			height = ae.height;
+			height = _background.height;
 
 			int time = (int)(GameDataCeeper.time*0.001f);
 			int hourse = (time)/60/60;
 			int minute = (time/60)-(hourse)*60;
 			int sec = time-minute*60-(hourse)*3600;
 			_title.text = Strings.getString ("ИГРА ОКОНЧЕНА");
-			_title.x = (ae.width - _title.width) / 2;
+			_title.x = (_background.width - _title.width) / 2;
 			string mm = minute.ToString ();
 			if (mm.Length <= 1) {
 				mm = "0" + mm;

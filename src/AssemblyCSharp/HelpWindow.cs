@@ -51,14 +51,14 @@ namespace AssemblyCSharp
                     break;
             }
             _lang = lang;
-            ae = ImageSpriteStack.getImageSprite("help_window_bg");
-            ae.mouseEnabled = false;
-            ae.width = 865;
-            ae.height = 1020;
-            addChild(ae);
+            _background = ImageSpriteStack.getImageSprite("help_window_bg");
+            _background.mouseEnabled = false;
+            _background.width = 865;
+            _background.height = 1020;
+            addChild(_background);
 
-            width = ae.width;
-            height = ae.height;
+            width = _background.width;
+            height = _background.height;
 
             // The pictures use the prefix read at construction. Page switches later use _lang,
             // which updateLanguage renews when the language changes.
@@ -95,7 +95,7 @@ namespace AssemblyCSharp
             _forward.image.type = UnityEngine.UI.Image.Type.Sliced;
             // Uses _close.width, which is 427 like this button, so (865 - 427) / 2 = 219 centres
             // it.
-            _forward.x = (ae.width - _close.width) / 2;
+            _forward.x = (_background.width - _close.width) / 2;
             _forward.y = 840;
             _forward.width = 427;
             _forward.height = 127;
@@ -110,7 +110,7 @@ namespace AssemblyCSharp
             _backward.image.type = UnityEngine.UI.Image.Type.Sliced;
             // Centred in the left half of the window. Its width is not set here, so the button's
             // own width is used.
-            _backward.x = (ae.width / 2 - _backward.width) / 2;
+            _backward.x = (_background.width / 2 - _backward.width) / 2;
             _backward.y = 840;
             _backward.height = 127;
             _backward.onClick += onBackwardBtn;
@@ -137,9 +137,9 @@ namespace AssemblyCSharp
             _close.setText(Strings.getString("В БОЙ"));
             _close.x = 365;
             _forward.setText(Strings.getString("ДАЛЕЕ"));
-            _forward.x = (ae.width - _close.width) / 2;
+            _forward.x = (_background.width - _close.width) / 2;
             _backward.setText(Strings.getString("НАЗАД"));
-            _backward.x = (ae.width / 2 - _backward.width) / 2;
+            _backward.x = (_background.width / 2 - _backward.width) / 2;
         }
 
         private void onCloseBtn(object sender)

@@ -40,17 +40,17 @@ namespace AssemblyCSharp
 
         public InventoryWindow()
         {
-            ae = ImageSpriteStack.getImageSprite("inventory_bg");
-            ae.image.type = UnityEngine.UI.Image.Type.Sliced;
-            ae.width = 1535;
-            ae.height = 1050;
-            ae.x = 0;
-            ae.y = 0;
+            _background = ImageSpriteStack.getImageSprite("inventory_bg");
+            _background.image.type = UnityEngine.UI.Image.Type.Sliced;
+            _background.width = 1535;
+            _background.height = 1050;
+            _background.x = 0;
+            _background.y = 0;
 
-            width = ae.width;
-            height = ae.height;
+            width = _background.width;
+            height = _background.height;
 
-            addChild(ae);
+            addChild(_background);
 
             name = "inventory window";
 

@@ -27,15 +27,15 @@ namespace AssemblyCSharp
             needHide = false;
             _upgrade_window_showed = false;
 
-            ae = ImageSpriteStack.getImageSprite("win_bg");
-            ae.image.type = UnityEngine.UI.Image.Type.Sliced;
-            ae.width = 620;
-            ae.height = 120;
-            ae.mouseEnabled = true;
-            addChild(ae);
+            _background = ImageSpriteStack.getImageSprite("win_bg");
+            _background.image.type = UnityEngine.UI.Image.Type.Sliced;
+            _background.width = 620;
+            _background.height = 120;
+            _background.mouseEnabled = true;
+            addChild(_background);
 
-            width = ae.width * ae.scale;
-            height = ae.height * ae.scale;
+            width = _background.width * _background.scale;
+            height = _background.height * _background.scale;
 
             _title = TextFieldStack.getTextField();
             _title.size = 60;

@@ -38,12 +38,12 @@ namespace AssemblyCSharp
             // window.
             _instance = this;
 
-            ae = ImageSpriteStack.getImageSprite("lifebuybg");
+            _background = ImageSpriteStack.getImageSprite("lifebuybg");
 
-            ae.mouseEnabled = true;            
-            width = ae.width;
-            height = ae.height;
-            addChild(ae);
+            _background.mouseEnabled = true;            
+            width = _background.width;
+            height = _background.height;
+            addChild(_background);
 
 
             CustomButton buy = new CustomButton();
@@ -69,7 +69,7 @@ namespace AssemblyCSharp
             sic.y = 11;
             buy.addChild(sic);
 
-            buy.x = (ae.width - buy.width) / 2;
+            buy.x = (_background.width - buy.width) / 2;
             buy.y = 95;
             addChild(buy);
 

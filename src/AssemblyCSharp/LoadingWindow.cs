@@ -16,14 +16,14 @@ namespace AssemblyCSharp
         public LoadingWindow()
         {
             autoclose = true;
-            ae = ImageSpriteStack.getImageSprite();
-            ae.setSprite("blacksprite");
-            ae.width = 1920;
-            ae.height = Mainn.CUR_HEIGHT;
-            addChild(ae);
+            _background = ImageSpriteStack.getImageSprite();
+            _background.setSprite("blacksprite");
+            _background.width = 1920;
+            _background.height = Mainn.CUR_HEIGHT;
+            addChild(_background);
             shared = this;
-            width = ae.width;
-            height = ae.height;
+            width = _background.width;
+            height = _background.height;
 
             _text = TextFieldStack.getTextField();
             _text.size = 64;

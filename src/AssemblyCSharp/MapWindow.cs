@@ -31,19 +31,19 @@ namespace AssemblyCSharp
         {
             mouseEnabled = false;
             mouseChildren = false;
-            ae = ImageSpriteStack.getImageSprite("endless_bg");
-            ae.image.type = UnityEngine.UI.Image.Type.Sliced;
-            ae.width = 875;
-            ae.height = GameDataCeeper.default_height;
-            width = ae.width;
-            height = ae.height;
-            addChild(ae);                        
+            _background = ImageSpriteStack.getImageSprite("endless_bg");
+            _background.image.type = UnityEngine.UI.Image.Type.Sliced;
+            _background.width = 875;
+            _background.height = GameDataCeeper.default_height;
+            width = _background.width;
+            height = _background.height;
+            addChild(_background);                        
 
             _title = TextFieldStack.getTextField();            
             _title.text = String.Empty;
             _title.size = 48;
             _title.fontStyle = FontStyle.Bold;            
-            _title.x = (ae.width - _title.width) / 2;
+            _title.x = (_background.width - _title.width) / 2;
             _title.y = 10;
             _title.outline = true;
             _title.outlineColor = Color.black;
@@ -84,8 +84,8 @@ namespace AssemblyCSharp
 
             // Sprite width doubled for the 2.0 scale, plus 30 px on each side. A 400 px sprite
             // gives 860.
-            ae.width = tmp.image.sprite.rect.width * 2 + 30 + 30;
-            ae.height = GameDataCeeper.default_height;
+            _background.width = tmp.image.sprite.rect.width * 2 + 30 + 30;
+            _background.height = GameDataCeeper.default_height;
 
             // Make sprites           
             _stars = new System.Collections.Generic.List<GameObject>();
@@ -136,8 +136,8 @@ namespace AssemblyCSharp
             shared = this;
             _cross.visible = false;
             _cross.enable = false;
-            width = ae.width;
-            height = ae.height;
+            width = _background.width;
+            height = _background.height;
         }
 
         public override void update()
@@ -230,7 +230,7 @@ namespace AssemblyCSharp
                     _title.text = Strings.getString("АД");
                     break;
             }
-            _title.x = (ae.width - _title.width) / 2;
+            _title.x = (_background.width - _title.width) / 2;
             Mainn.shared.setFog(1.0f);
             _star_num = id - 2;
             if (_starspawn == null)
@@ -266,7 +266,7 @@ namespace AssemblyCSharp
             _elapsed2 = 500;
             _time = 0;
 
-            _title.x = (ae.width - _title.width) / 2;
+            _title.x = (_background.width - _title.width) / 2;
             _title.y = 50;
             addChild(_title);
         }

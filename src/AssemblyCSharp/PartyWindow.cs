@@ -59,14 +59,14 @@ namespace AssemblyCSharp
 			_troop_btns = new TroopButton[COUNT_OF_TROOPS];
 			_buy_btns = new BuyButton[COUNT_OF_TROOPS];
 			_names = new TextField[COUNT_OF_TROOPS];
-			ae = ImageSpriteStack.getImageSprite("party_bg");
-			ae.image.type = Image.Type.Sliced;
-			ae.width = 1875;
-			ae.height = 1040;
-			ae.mouseEnabled = true;
-			width = ae.width;
-			height = ae.height;
-			addChild(ae, false);
+			_background = ImageSpriteStack.getImageSprite("party_bg");
+			_background.image.type = Image.Type.Sliced;
+			_background.width = 1875;
+			_background.height = 1040;
+			_background.mouseEnabled = true;
+			width = _background.width;
+			height = _background.height;
+			addChild(_background, false);
 			
 			ImageSprite mifril_bg = ImageSpriteStack.getImageSprite();
 			mifril_bg.setSprite("mifril_count_bg");
@@ -108,10 +108,10 @@ namespace AssemblyCSharp
 			addChild(_go_btn, false);
 
 			_troopsContainer =  new BaseGUiContainer(string.Empty);
-			_troopsContainer.width = ae.width * 0.8f;
-			_troopsContainer.height = ae.height * 0.7f;
+			_troopsContainer.width = _background.width * 0.8f;
+			_troopsContainer.height = _background.height * 0.7f;
 			_troopsContainer.x = 312;
-			_troopsContainer.y = ae.height * 0.15f;
+			_troopsContainer.y = _background.height * 0.15f;
 			addChild(_troopsContainer, false);
 			setTroopButtons();
 			

@@ -51,20 +51,20 @@ namespace AssemblyCSharp
 			
 			img = new BaseGUiContainer (string.Empty);
 			
-			ae = ImageSpriteStack.getImageSprite("endless_bg2");
-			ae.width = 1242;
-			ae.height = 704;
-			ae.x = 0;
-			ae.y = 0;
-			img.addChild(ae, false);
+			_background = ImageSpriteStack.getImageSprite("endless_bg2");
+			_background.width = 1242;
+			_background.height = 704;
+			_background.x = 0;
+			_background.y = 0;
+			img.addChild(_background, false);
 
 			_pic = ImageSpriteStack.getImageSprite("en_l_0_11");
 			_pic.mouseEnabled = false;
 			_pic.mouseChildren = false;
 			
 			_pic.height = 612;
-			_pic.x = (ae.width - _pic.width) / 2;
-			_pic.y = (ae.height - _pic.height) / 2;
+			_pic.x = (_background.width - _pic.width) / 2;
+			_pic.y = (_background.height - _pic.height) / 2;
 	
 			img.addChild(_pic, false);
 
@@ -130,18 +130,18 @@ namespace AssemblyCSharp
 					_needMin = false;
 					_needFirstMax = true;
 					_pic.image.color = new Color( _pic.image.color.r, _pic.image.color.g, _pic.image.color.b, 1 );
-					ae.image.color  = new Color( ae.image.color.r, ae.image.color.g, ae.image.color.b, 1 );
+					_background.image.color  = new Color( _background.image.color.r, _background.image.color.g, _background.image.color.b, 1 );
 				} else {
 					// Alpha goes from 0 to 1 while scale shrinks from 1.9 to 0.9. At 300 ms, alpha
 					// is 0.5 and scale is 1.4.
 					_alpha= (float)_time / (float)_MIN_TIME;
 					_pic.image.color = new Color( _pic.image.color.r, _pic.image.color.g, _pic.image.color.b, _alpha );
-					ae.image.color = new Color( ae.image.color.r, ae.image.color.g, ae.image.color.b, _alpha );
+					_background.image.color = new Color( _background.image.color.r, _background.image.color.g, _background.image.color.b, _alpha );
 					img.scale = 1.9f - _alpha;
 					// This centres the scaled picture on the smoke. At scale 1.4, x is (1920 -
 					// 1738.8) / 2 = 90.6.
-					img.x = (_smoke.width - (ae.width * img.scale)) / 2;
-					img.y = (_smoke.height - (ae.height * img.scale)) / 2;
+					img.x = (_smoke.width - (_background.width * img.scale)) / 2;
+					img.y = (_smoke.height - (_background.height * img.scale)) / 2;
 				}
 			}
 
@@ -154,14 +154,14 @@ namespace AssemblyCSharp
 					_needFirstMax = false;
 					_needConst = true;
 					_pic.image.color = new Color( _pic.image.color.r, _pic.image.color.g, _pic.image.color.b, 1 );
-					ae.image.color  = new Color( ae.image.color.r, ae.image.color.g, ae.image.color.b, 1 );			
+					_background.image.color  = new Color( _background.image.color.r, _background.image.color.g, _background.image.color.b, 1 );			
 				} else {
 					// Alpha here only reaches 0.1, so the scale grows from 0.9 back toward 1.0
 					// over 60 ms.
 					_alpha = (((float)_time / (float)_FIRST_MAX_TIME) / 10 );
 					img.scale = 0.9f + _alpha;
-					img.x = (_smoke.width - (ae.width * img.scale)) / 2;
-					img.y = (_smoke.height - (ae.height * img.scale)) / 2;
+					img.x = (_smoke.width - (_background.width * img.scale)) / 2;
+					img.y = (_smoke.height - (_background.height * img.scale)) / 2;
 				}
 			}
 
@@ -190,7 +190,7 @@ namespace AssemblyCSharp
 				// The background fades with the picture; the smoke does not.
 				_alpha = 1f - ((float)_time / _MAX_TIME);
 				_pic.image.color = new Color(_pic.image.color.r, _pic.image.color.g, _pic.image.color.b, _alpha );
-				ae.image.color = new Color(ae.image.color.r, ae.image.color.g, ae.image.color.b, _alpha );
+				_background.image.color = new Color(_background.image.color.r, _background.image.color.g, _background.image.color.b, _alpha );
 				_bbg.image.color = new Color(_bbg.image.color.r, _bbg.image.color.g, _bbg.image.color.b, _alpha );
 			}
 		}
@@ -255,7 +255,7 @@ namespace AssemblyCSharp
 			
 			_pic.x = 40;
 			// This centres vertically: (704 - 612) / 2 = 46.
-			_pic.y = (ae.height - _pic.height) / 2;
+			_pic.y = (_background.height - _pic.height) / 2;
 		}
 
 		public void setRankPic(string name){
@@ -279,7 +279,7 @@ namespace AssemblyCSharp
 			_pic.height = 612;
 
 			_pic.x = 40;
-			_pic.y = (ae.height - _pic.height) / 2;
+			_pic.y = (_background.height - _pic.height) / 2;
 		}
 
 		public void setHeroPic(string name){
@@ -303,7 +303,7 @@ namespace AssemblyCSharp
 			_pic.height = 612;
 			
 			_pic.x = 40;
-			_pic.y = (ae.height - _pic.height) / 2;
+			_pic.y = (_background.height - _pic.height) / 2;
 		}
 
 		public void setPic(string name){
@@ -328,7 +328,7 @@ namespace AssemblyCSharp
 			_pic.height = 612;
 		
 			_pic.x = 40;
-			_pic.y = (ae.height - _pic.height) / 2;
+			_pic.y = (_background.height - _pic.height) / 2;
 		}
 	}
 }

@@ -31,19 +31,19 @@ namespace AssemblyCSharp
 			BaseGUiContainer cont = new BaseGUiContainer (string.Empty);
 			cont.scale = 2;
 			
-			ae = ImageSpriteStack.getImageSprite("promo_bg");
-			ae.x = 0;
-			ae.y = 0;
-			ae.height = 470;
-			ae.width = 427;
+			_background = ImageSpriteStack.getImageSprite("promo_bg");
+			_background.x = 0;
+			_background.y = 0;
+			_background.height = 470;
+			_background.width = 427;
 
-			ae.image.type = UnityEngine.UI.Image.Type.Tiled;
+			_background.image.type = UnityEngine.UI.Image.Type.Tiled;
 			
 			// The background is drawn at scale 2, so the window is 854 by 940.
-			width = ae.width * cont.scale;
-			height = ae.height * cont.scale;
+			width = _background.width * cont.scale;
+			height = _background.height * cont.scale;
 			
-			cont.addChild(ae, false);
+			cont.addChild(_background, false);
 
 			addChild (cont, false);
 
@@ -57,7 +57,7 @@ namespace AssemblyCSharp
 			addChild(_title, false);
 
 			_pic = ImageSpriteStack.getImageSprite ( "set_boiler");
-			_pic.x = (ae.width - _pic.width) / 2;
+			_pic.x = (_background.width - _pic.width) / 2;
 			_pic.y = 84;
 			addChild (_pic, false);
 
@@ -106,7 +106,7 @@ namespace AssemblyCSharp
 			_buy.y = 790;
 
 			_back.setText( Strings.getString("НАЗАД"));
-			_back.x = ae.width - _back.width - 40;
+			_back.x = _background.width - _back.width - 40;
 			_back.y = _buy.y;
 			
 			// Russian, and any unlisted language, uses no icon prefix.

@@ -42,15 +42,15 @@ namespace AssemblyCSharp
 		/// </summary>
 		private QuestWindow()
 		{
-			ae = ImageSpriteStack.getImageSprite ("quest_bg");
-			ae.width = 1650;
-			ae.height = 1025;
-			ae.x = 0;
-			ae.y = 0;
-			addChild (ae);
+			_background = ImageSpriteStack.getImageSprite ("quest_bg");
+			_background.width = 1650;
+			_background.height = 1025;
+			_background.x = 0;
+			_background.y = 0;
+			addChild (_background);
 
-			width = ae.width;
-			height = ae.height;
+			width = _background.width;
+			height = _background.height;
 
 			name = "questWindow";
 			

@@ -28,13 +28,13 @@ namespace AssemblyCSharp
 		{
 			raiting_friends = false;
 			ImageSprite header = ImageSpriteStack.getImageSprite ("bestplayers");
-			ae = ImageSpriteStack.getImageSprite ("descr_bg");
-			ae.image.type = UnityEngine.UI.Image.Type.Sliced;
-			ae.width = 894;
-			ae.height = 736;
-			addChild(ae);
-			width = ae.width;
-			height = ae.height;
+			_background = ImageSpriteStack.getImageSprite ("descr_bg");
+			_background.image.type = UnityEngine.UI.Image.Type.Sliced;
+			_background.width = 894;
+			_background.height = 736;
+			addChild(_background);
+			width = _background.width;
+			height = _background.height;
 			_lines = new List<RaitingLine> ();
 			HoveringTextButton back = new HoveringTextButton(Strings.getString("НАЗАД"), "start_btn");
 			back.image.type = UnityEngine.UI.Image.Type.Sliced;

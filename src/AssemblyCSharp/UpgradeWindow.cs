@@ -33,12 +33,12 @@ namespace AssemblyCSharp
 			_btns = new List<UpgradeButton>();
 			_buyed = new List<UpgradeButton>();
 
-			ae = ImageSpriteStack.getImageSprite("endless_bg");
-			ae.mouseEnabled = true;
-			ae.image.type = Image.Type.Sliced;
-			addChild(ae, false);
-			width = ae.width;
-			height = ae.height+200;
+			_background = ImageSpriteStack.getImageSprite("endless_bg");
+			_background.mouseEnabled = true;
+			_background.image.type = Image.Type.Sliced;
+			addChild(_background, false);
+			width = _background.width;
+			height = _background.height+200;
 
 			_descr_bg = ImageSpriteStack.getImageSprite("descr_bg");
 			addChild(_descr_bg, false);
@@ -57,7 +57,7 @@ namespace AssemblyCSharp
 			// Centres the gold text in a 60-pixel slot starting at x 70. setUpgrades later moves
 			// it onto _descr_bg.
 			_gold.x = 70+ (60-_gold.width)/2;
-			_gold.y = ae.height-28-(46-_gold.height)/2-_gold.height;
+			_gold.y = _background.height-28-(46-_gold.height)/2-_gold.height;
 			addChild(_gold, false);
 
 			_go = new HoveringTextButton(string.Empty, "start_btn");
@@ -66,7 +66,7 @@ namespace AssemblyCSharp
 			_go.height = 100;
 			_go.setText(Strings.getString("ГОТОВО"));
 			_go.x = width-_go.width-32;
-			_go.y = ae.height-(101-_go.height)/2-_go.height;
+			_go.y = _background.height-(101-_go.height)/2-_go.height;
 			_go.onClick += onCloseBtn;
 			addChild(_go, false);
 
@@ -84,7 +84,7 @@ namespace AssemblyCSharp
 			_line1.width = 882;
 			_line1.x = 43;
 			_line1.y = 128;
-			ae.addChild(_line1, false);
+			_background.addChild(_line1, false);
 
 			_line2 = ImageSpriteStack.getImageSprite("hor_line");
 			_line2.image.type = Image.Type.Sliced;
@@ -227,25 +227,25 @@ namespace AssemblyCSharp
 			}
 			// The extra 164 leaves room below the grid for _line2 at height-175 and the gold bar
 			// at height-110.
-			ae.height = _upgrades.y+yy+164;
-			ae.width = num+25;
-			height = ae.height+200;
+			_background.height = _upgrades.y+yy+164;
+			_background.width = num+25;
+			height = _background.height+200;
 
-			_gold.y = ae.height-28-(46-_gold.height)/2-_gold.height;
-			_go.y = ae.height-_go.height-30;
+			_gold.y = _background.height-28-(46-_gold.height)/2-_gold.height;
+			_go.y = _background.height-_go.height-30;
 			addChild(_upgrades, false);
 
 			_go.x = width-_go.width-25;
 
 			_title.x = (width-_title.width)/2;
-			width = ae.width;
+			width = _background.width;
 			_line1.width = width-70;
 			_line2.width = _line1.width;
 
 
-			_line2.y = ae.height-175;
+			_line2.y = _background.height-175;
 
-			_descr_bg.y = ae.height-110;
+			_descr_bg.y = _background.height-110;
 			_descr_bg.x = 57;
 
 			_gold.y = _descr_bg.y+14;
@@ -269,7 +269,7 @@ namespace AssemblyCSharp
 			_gold.text = GameDataCeeper.goldCount.ToString();
 			_go.x = width-_go.width-30;
 			_title.x = (width-_title.width)/2;
-			_go.y = ae.height-_go.height-30;
+			_go.y = _background.height-_go.height-30;
 			// A bought button stays disabled even when gold would cover it. The other buttons
 			// follow the current gold.
 			for(int i=0; i < _btns.Count; i++){
@@ -281,7 +281,7 @@ namespace AssemblyCSharp
 				}
 			}
 
-			_descr_bg.y = ae.height-110;
+			_descr_bg.y = _background.height-110;
 			_descr_bg.x = 57;
 
 			_gold.y = _descr_bg.y+14;

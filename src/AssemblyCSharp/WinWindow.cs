@@ -40,12 +40,12 @@ namespace AssemblyCSharp
 		{
 			// Whichever instance is built last becomes shared.
 			_instance = this;
-			ae = ImageSpriteStack.getImageSprite("descr_bg");
-			ae.image.type = Image.Type.Sliced;
-			ae.width = 770;
-			ae.height = 560;
-			ae.mouseEnabled = true;
-			addChild(ae, false);
+			_background = ImageSpriteStack.getImageSprite("descr_bg");
+			_background.image.type = Image.Type.Sliced;
+			_background.width = 770;
+			_background.height = 560;
+			_background.mouseEnabled = true;
+			addChild(_background, false);
 
 
 			container = new BaseGUiContainer(string.Empty);
@@ -61,8 +61,8 @@ namespace AssemblyCSharp
 			addChild(bg, false);
 			container.addChild(bg, false);
 
-			width = ae.width;
-			height = ae.height;
+			width = _background.width;
+			height = _background.height;
 
 			_level = TextFieldStack.getTextField();
 			_level.text = string.Empty;
@@ -75,7 +75,7 @@ namespace AssemblyCSharp
 
 			_label = TextFieldStack.getTextField();
 			_label.multiline = true;
-			_label.width = ae.width-40;
+			_label.width = _background.width-40;
 			_label.uitext.alignment = TextAnchor.UpperCenter;
 			_label.text = Strings.getString("ПОЗДРАВЛЯЕМ!\n\rВЫ ПОБЕДИЛИ!");
 			_label.fontStyle = FontStyle.Bold;
@@ -148,7 +148,7 @@ namespace AssemblyCSharp
 			_cross.enable = false;
 
 			_titles = ImageSpriteStack.getImageSprite("titles");
-			_titles.x = (ae.width-_titles.width)/2;
+			_titles.x = (_background.width-_titles.width)/2;
 			_titles.height*=1.33f;
 			_titles.width*=1.33f;
 			container.addChild(_titles, false);
@@ -209,7 +209,7 @@ namespace AssemblyCSharp
 			_m_count.x = 309-_m_count.width/2;
 			_mifril_container.visible = false;
 
-			height = ae.height;
+			height = _background.height;
 
 
 			_label.text = Strings.getString("ПОЗДРАВЛЯЕМ!\n\rВЫ ПОБЕДИЛИ!");
@@ -313,7 +313,7 @@ namespace AssemblyCSharp
 		}
 
 		public void onNormalScreen(){
-			_titles.x = (ae.width-_titles.width)/2f;
+			_titles.x = (_background.width-_titles.width)/2f;
 			_titles.y = GameDataCeeper.default_height-y-_titles.height;
 		}
 	}
