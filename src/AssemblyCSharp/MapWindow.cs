@@ -18,7 +18,7 @@ namespace AssemblyCSharp
         private int _period;
         private int _time;
         private int _elapsed;
-        private int _elapsed2;
+        private int _starDelay;
 
         private System.Collections.Generic.List<GameObject> _stars;
         private System.Collections.Generic.List<GameObject> _patches;
@@ -78,13 +78,13 @@ namespace AssemblyCSharp
             _map.scale = 2.0f;
             addChild(_map);
 
-            ImageSprite tmp = ImageSpriteStack.getImageSprite();
-            tmp.gameobject = _map.gameobject.transform.GetChild(0).gameObject;
-            tmp.image = tmp.gameobject.GetComponent<UnityEngine.UI.Image>();
+            ImageSprite mapImage = ImageSpriteStack.getImageSprite();
+            mapImage.gameobject = _map.gameobject.transform.GetChild(0).gameObject;
+            mapImage.image = mapImage.gameobject.GetComponent<UnityEngine.UI.Image>();
 
             // Sprite width doubled for the 2.0 scale, plus 30 px on each side. A 400 px sprite
             // gives 860.
-            _background.width = tmp.image.sprite.rect.width * 2 + 30 + 30;
+            _background.width = mapImage.image.sprite.rect.width * 2 + 30 + 30;
             _background.height = GameDataCeeper.default_height;
 
             // Make sprites           
@@ -92,41 +92,41 @@ namespace AssemblyCSharp
 
             // Stars must be named star1, star2 and so on without gaps; collection stops at the
             // first missing number. star1 must exist, or .gameObject on the null result throws.
-            GameObject bufer = _map.gameobject.transform.FindChild("star1").gameObject;
-            _stars.Add(bufer);
+            GameObject star = _map.gameobject.transform.FindChild("star1").gameObject;
+            _stars.Add(star);
 
             int i = 1;
-            while (bufer != null)
+            while (star != null)
             {
                 i++;
-                Transform tmp1 = _map.gameobject.transform.FindChild("star" + i.ToString());
-                if (tmp1 != null)
+                Transform starTransform = _map.gameobject.transform.FindChild("star" + i.ToString());
+                if (starTransform != null)
                 {
-                    bufer = tmp1.gameObject;
-                    _stars.Add(bufer);
+                    star = starTransform.gameObject;
+                    _stars.Add(star);
                 }
                 else
                 {
-                    bufer = null;
+                    star = null;
                 }
             }
 
             _patches = new System.Collections.Generic.List<GameObject>();
-            GameObject bufer3 = _map.gameobject.transform.FindChild("patch1").gameObject;
-            _patches.Add(bufer3);
+            GameObject patch = _map.gameobject.transform.FindChild("patch1").gameObject;
+            _patches.Add(patch);
             // Patches patch1 to patch9. A missing number is skipped rather than ending the scan,
             // which shifts later patches to lower indexes.
             for (int z = 2 ; z < 10 ; z++)
             {
-                Transform tmp2 = _map.gameobject.transform.FindChild("patch" + z.ToString());
-                if (tmp2 != null)
+                Transform patchTransform = _map.gameobject.transform.FindChild("patch" + z.ToString());
+                if (patchTransform != null)
                 {
-                    bufer3 = tmp2.gameObject;
-                    _patches.Add(bufer3);
+                    patch = patchTransform.gameObject;
+                    _patches.Add(patch);
                 }
                 else
                 {
-                    bufer3 = null;
+                    patch = null;
                 }
             }
 
@@ -170,10 +170,10 @@ namespace AssemblyCSharp
             }
 
             // The star animation stays hidden for the first 500 ms and only advances after that.
-            if (_elapsed2 > 0)
+            if (_starDelay > 0)
             {
-                _elapsed2 -= Mainn.delta;
-                if (_elapsed2 <= 0)
+                _starDelay -= Mainn.delta;
+                if (_starDelay <= 0)
                 {
                     _starspawn.visible = true;
                 }
@@ -263,7 +263,7 @@ namespace AssemblyCSharp
             _showed_patch = _patches[id - 2] as GameObject;
 
             _elapsed = 7000;
-            _elapsed2 = 500;
+            _starDelay = 500;
             _time = 0;
 
             _title.x = (_background.width - _title.width) / 2;
