@@ -67,7 +67,7 @@ namespace AssemblyCSharp
 			// div 23.5.
 			float dist = width - 56 * ratio;
 			float dist2 = dist - (_btns [2].width + _btns [1].width + _btns [0].width);
-			float div = (float)dist2 / 4;
+			float div = dist2 / 4;
 			_btns [0].x = 28 * ratio + div;
 			_btns [1].x = _btns [0].x + _btns [0].width + div;
 			_btns [2].x = _btns [1].x + _btns [1].width + div; 

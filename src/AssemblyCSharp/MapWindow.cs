@@ -260,7 +260,7 @@ namespace AssemblyCSharp
             {
                 _patches[i].SetActive(true);
             }
-            _showed_patch = _patches[id - 2] as GameObject;
+            _showed_patch = _patches[id - 2];
 
             _elapsed = 7000;
             _starDelay = 500;

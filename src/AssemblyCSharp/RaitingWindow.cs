@@ -276,11 +276,11 @@ namespace AssemblyCSharp
 				{
 					RaitingLine line = _lines[i];
 					JsonObject user = users[j] as JsonObject;
-					long id = (long)((JsonObject)_lines[i].data)["vk_id"];
+					long id = (long)_lines[i].data["vk_id"];
 					Loger.shared.addString("GAME: set photos. vk_id = " + id);
 					string name = "id";
 
-					long vk_id2 = (long)((JsonObject)user)[name];
+					long vk_id2 = (long)user[name];
 
 					Loger.shared.addString("GAME: set photos. vk_id2 = " + vk_id2);
 					Loger.shared.addString("GAME: set photos OK/VK.");
@@ -288,8 +288,8 @@ namespace AssemblyCSharp
 					{
 						string p = "photo_50";
 
-						Loger.shared.addString("GAME: set photos. user photo =  = " + (string)((JsonObject)user)[p]);
-						line.setAvatar((string)((JsonObject)user)[p]);
+						Loger.shared.addString("GAME: set photos. user photo =  = " + (string)user[p]);
+						line.setAvatar((string)user[p]);
 					}
 				}
 			}

@@ -491,7 +491,7 @@ namespace AssemblyCSharp
 					Battle.shared.gameOver();
 				}
 			
-				int ttamount = (int)curAction["troops"].Count;
+				int ttamount = curAction["troops"].Count;
 			
 				if(ttamount >0)
 				{

@@ -56,7 +56,7 @@ namespace AssemblyCSharp
 			
 			addChild(_bg, false);
 			
-			_bgColor = (_bg.image as UnityEngine.UI.Image).color;
+			_bgColor = _bg.image.color;
 			
 			_text = TextFieldStack.getTextField();
 			_text.width = 200;
