@@ -30,8 +30,8 @@ namespace AssemblyCSharp
       this.name = "GameInfo";
       this.width = this._version.width;
       this.height = this._version.height;
-      this.x = (GameDataCeeper.current_width - 3 - this.width);
-      this.y = (GameDataCeeper.current_height - 3 - this.height);
+      this.x = (GameDataCeeper.current_width - _margin - this.width);
+      this.y = (GameDataCeeper.current_height - _margin - this.height);
     }
 
     public static GameInfo shared
@@ -53,8 +53,8 @@ namespace AssemblyCSharp
 
     public void updatePos()
     {
-      this.x = (GameDataCeeper.current_width - 3 - this.width);
-      this.y = (GameDataCeeper.current_height - 3 - this.height);
+      this.x = (GameDataCeeper.current_width - _margin - this.width);
+      this.y = (GameDataCeeper.current_height - _margin - this.height);
     }
 
     public void show()

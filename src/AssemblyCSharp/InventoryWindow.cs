@@ -150,7 +150,7 @@ namespace AssemblyCSharp
         {
             int startX = 14;
             int startY = 205;
-            int slotsInRow = 4;
+            int slotsInRow = _btnsInRow;
             int count = 0;
 
             _iCont.width = startX;
@@ -202,7 +202,7 @@ namespace AssemblyCSharp
         {
             int startX = 14;
             int startY = 205;
-            int slotsInRow = 2;
+            int slotsInRow = _bag_btnsInRow;
 
             _bCont.width = startX;
 

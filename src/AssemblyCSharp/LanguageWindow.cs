@@ -113,17 +113,17 @@ namespace AssemblyCSharp
             _title.x = (width - _title.width) / 2;
                 
             _langRu.setText(Strings.getString("РУССКИЙ"));
-            _langRu.width = 550;
+            _langRu.width = _btnWidth;
             _langRu.label.x = (int)(_langRu.width - _langRu.label.width) / 2;
             _langRu.label.y = (int)(_langRu.height - _langDe.label.height) / 2;
 
             _langEn.setText(Strings.getString("АНГЛИЙСКИЙ"));
-            _langEn.width = 550;
+            _langEn.width = _btnWidth;
             _langEn.label.x = (int)(_langEn.width - _langEn.label.width) / 2;
             _langEn.label.y = (int)(_langEn.height - _langDe.label.height) / 2;
            
             _langDe.setText(Strings.getString("НЕМЕЦКИЙ"));
-            _langDe.width = 550;
+            _langDe.width = _btnWidth;
             _langDe.label.x = (int)(_langDe.width - _langDe.label.width) / 2;
             _langDe.label.y = (int)(_langDe.height - _langDe.label.height) / 2;
 

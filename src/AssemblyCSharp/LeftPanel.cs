@@ -251,10 +251,10 @@ namespace AssemblyCSharp
 					float kalpha = 1;
 					_info.image.color = new Color(_infoColor.r, _infoColor.g, _infoColor.b, kalpha);
 			    } else if(_time <= SEC) { 
-					float kalpha =  (1000.0f - (float)_time) / 1000.0f;
+					float kalpha =  (SEC - (float)_time) / SEC;
 			    	_info.image.color = new Color(_infoColor.r, _infoColor.g, _infoColor.b, kalpha);
 				} else if(_time > SEC) {
-					float kalpha =  ((float)_time - SEC) / 1000.0f;
+					float kalpha =  ((float)_time - SEC) / SEC;
 			    	_info.image.color = new Color(_infoColor.r, _infoColor.g, _infoColor.b, kalpha);
 				}
 			}

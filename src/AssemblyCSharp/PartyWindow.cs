@@ -485,7 +485,7 @@ namespace AssemblyCSharp
 			}
 			
 			// Checked on every rebuild; granted only when all eight slots are owned.
-			if (countBuyed == 8)
+			if (countBuyed == COUNT_OF_TROOPS)
 			{
 				SteamAchievements.shared.setAchievement(Achievement.Types.ACH_OPEN_ALL_HEROES);
 			}

@@ -106,7 +106,7 @@ namespace AssemblyCSharp
 			_buy.y = 790;
 
 			_back.setText( Strings.getString("НАЗАД"));
-			_back.x = _background.width - _back.width - 40;
+			_back.x = _background.width - _back.width - _margin;
 			_back.y = _buy.y;
 			
 			// Russian, and any unlisted language, uses no icon prefix.

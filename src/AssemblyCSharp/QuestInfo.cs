@@ -164,12 +164,12 @@ namespace AssemblyCSharp
         }
         else if (this._time <= SEC)
         {
-          float f1 = 1f - (this._time / (float)1000);
+          float f1 = 1f - (this._time / (float)SEC);
           this._info.image.color = new Color(this._infoColor.r, this._infoColor.g, this._infoColor.b, f1);
         }
         else if (this._time > SEC)
         {
-          float f1 = (this._time - SEC) / (float)1000;
+          float f1 = (this._time - SEC) / (float)SEC;
           this._info.image.color = new Color(this._infoColor.r, this._infoColor.g, this._infoColor.b, f1);
         }
       }

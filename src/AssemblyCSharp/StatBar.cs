@@ -185,13 +185,13 @@ namespace AssemblyCSharp
       if (this._h_Container.visible && Tutorial.shared.enable)
       {
         Tutorial.shared.message1.hide();
-        if (Tutorial.shared.message1.y + Tutorial.shared.message1.height + 20 > 80)
+        if (Tutorial.shared.message1.y + Tutorial.shared.message1.height + 20 > Tutorial.MESSAGE2_Y)
         {
           Tutorial.shared.message2.y = Tutorial.shared.message1.y + Tutorial.shared.message1.height + 20;
         }
         else
         {
-          Tutorial.shared.message2.y = 80;
+          Tutorial.shared.message2.y = Tutorial.MESSAGE2_Y;
         }
       }
     }
