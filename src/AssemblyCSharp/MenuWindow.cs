@@ -97,14 +97,14 @@ namespace AssemblyCSharp
 			addChild(_cancel);
 			
 			// Go is right-aligned 38 from the background edge, and exit is centred in the gap
-			// between surrender's right edge and go. With go 400 and surrender 400 wide, llx =
+			// between surrender's right edge and go. With go 400 and surrender 400 wide, loseRight =
 			// 474, go.x = 1873 - 400 - 38 = 1435, and a 300-wide exit gets x = 474 + (961 - 300) /
 			// 2 = 804.
 			_go_btn.x = bg.width - _go_btn.width - 38;
-			int llx = (int)(_lose_btn.x + _lose_btn.width);
-            int ll = (int)_go_btn.x - llx;	
-			int llll = ((int)(ll - _cancel.width)) / 2;
-			_cancel.x = llx + llll;
+			int loseRight = (int)(_lose_btn.x + _lose_btn.width);
+            int gapWidth = (int)_go_btn.x - loseRight;	
+			int cancelOffset = ((int)(gapWidth - _cancel.width)) / 2;
+			_cancel.x = loseRight + cancelOffset;
 
 			width = bg.width;
 			height = bg.height;
@@ -415,10 +415,10 @@ namespace AssemblyCSharp
 				_lose_btn.enable = true;
 				
 				_go_btn.x = bg.width - _go_btn.width - 38;
-				int llx = (int)(_lose_btn.x + _lose_btn.width);
-               	int ll = (int)_go_btn.x - llx;	
-				int llll = ((int)(ll - _cancel.width))/2;
-				_cancel.x = llx + llll;
+				int loseRight = (int)(_lose_btn.x + _lose_btn.width);
+               	int gapWidth = (int)_go_btn.x - loseRight;	
+				int cancelOffset = ((int)(gapWidth - _cancel.width))/2;
+				_cancel.x = loseRight + cancelOffset;
 				
 				_cancel.visible = false;
 				_cancel.enable = false;
@@ -441,10 +441,10 @@ namespace AssemblyCSharp
 			_cancel.x = 0;
 			
 			_go_btn.x = bg.width - _go_btn.width - 38;
-			int llx = (int)(_lose_btn.x + _lose_btn.width);
-            int ll = (int)_go_btn.x - llx;
-			int llll = ((int)(ll - _cancel.width)) / 2;
-			_cancel.x = llx + llll;
+			int loseRight = (int)(_lose_btn.x + _lose_btn.width);
+            int gapWidth = (int)_go_btn.x - loseRight;
+			int cancelOffset = ((int)(gapWidth - _cancel.width)) / 2;
+			_cancel.x = loseRight + cancelOffset;
 			
 			width = bg.width;
 			height = bg.height;
