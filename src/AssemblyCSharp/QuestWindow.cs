@@ -242,7 +242,7 @@ namespace AssemblyCSharp
 			if( QuestManager.shared.activeQuests.Count <= itemsPerColumn )
 			{
 				_rbtn.enable = false;
-				float marginffff = 165;
+				float btnStep = 165;
 				_btnsCont = new BaseGUiContainer(string.Empty);
 				_btnsCont.width = 371;
 				_btnsCont.height = 341;
@@ -254,7 +254,7 @@ namespace AssemblyCSharp
 					QuestButton btn = new QuestButton( quest );
 					btn.x = 85;
 					if( QuestManager.shared.activeQuests.Count > 1 )
-						btn.y = 178 + marginffff * i;
+						btn.y = 178 + btnStep * i;
 					else
 						btn.y = 178;
 						
@@ -283,7 +283,7 @@ namespace AssemblyCSharp
 				{
 					int start = i * itemsPerColumn;
 					
-					float marginffff = 165;
+					float btnStep = 165;
 					_btnsCont = new BaseGUiContainer(string.Empty);
 					_btnsCont.width = 371;
 					_btnsCont.height = 341;
@@ -295,7 +295,7 @@ namespace AssemblyCSharp
 						QuestButton btn = new QuestButton( quest );
 						btn.x = 85;
 						if( QuestManager.shared.activeQuests.Count > 1 )
-							btn.y = 178 + marginffff * (start % itemsPerColumn);
+							btn.y = 178 + btnStep * (start % itemsPerColumn);
 						else
 							btn.y = 178;
 						btn.onClick+=onQBtn;
@@ -401,7 +401,7 @@ namespace AssemblyCSharp
 		/// </summary>
 		public void setReward( int stars, int mifril, List< Item> items ){
 			_rewardCont.removeAllChildren();
-			int hitems = 0;
+			int slotCount = 0;
 			int imageOffset = 20;
 			
 			BaseGUiContainer starCont = new BaseGUiContainer(string.Empty);
@@ -428,7 +428,7 @@ namespace AssemblyCSharp
 				starCont.addChild( num );
 				starCont.height = imageOffset + num.height;
 				
-				hitems ++;
+				slotCount ++;
 			}
 			
 			BaseGUiContainer mifrilCont = new BaseGUiContainer(string.Empty);
@@ -453,25 +453,25 @@ namespace AssemblyCSharp
 				mifrilCont.addChild( num );
 				mifrilCont.height = imageOffset + num.height;
 				
-				hitems ++;
+				slotCount ++;
 			}
 			
-			// The slot count must be final before marginl is computed. mg counts how many slots
+			// The slot count must be final before slotWidth is computed. usedSlots counts how many slots
 			// are already used, so the next reward's x lands in the following slot.
-			hitems += items.Count;
-			float marginl = _rewardCont.width / hitems;
-			int mg = 0;
+			slotCount += items.Count;
+			float slotWidth = _rewardCont.width / slotCount;
+			int usedSlots = 0;
 			if( stars > 0 )
 			{
 				_rewardCont.addChild( starCont );
-				starCont.x = (marginl - starCont.width) / 2;
-				mg ++;
+				starCont.x = (slotWidth - starCont.width) / 2;
+				usedSlots ++;
 			}
 			if( mifril > 0 )
 			{
 				_rewardCont.addChild( mifrilCont );
-				mifrilCont.x = mg * marginl + (marginl - mifrilCont.width) / 2;
-				mg ++;
+				mifrilCont.x = usedSlots * slotWidth + (slotWidth - mifrilCont.width) / 2;
+				usedSlots ++;
 			}
 			
 			if( items.Count > 0 )
@@ -500,11 +500,11 @@ namespace AssemblyCSharp
 					itemCont.addChild( num );
 					itemCont.height = imageOffset + num.height;
 					
-					hitems ++;
+					slotCount ++;
 					
 					_rewardCont.addChild( itemCont );
-					itemCont.x = mg * marginl + (marginl - itemCont.width) / 2;
-					mg ++;
+					itemCont.x = usedSlots * slotWidth + (slotWidth - itemCont.width) / 2;
+					usedSlots ++;
 				}
 			}
 			
