@@ -158,27 +158,27 @@ namespace AssemblyCSharp
 				int type = UnityEngine.Random.Range(0, 3);
 				int trooppos = UnityEngine.Random.Range(0, Battle.shared.troops.Count);
 				Troop trp = Battle.shared.troops[trooppos];
-				bool okaei = true;
+				bool unique = true;
 				int iters = 0;
 				// Redraws only while an offer unlike the earlier ones is left: with no fixed offers
 				// each earlier offer takes up a troop, otherwise one of the troops' three types.
 				do{
-					okaei = true;
+					unique = true;
 					for(int j=0; j < i; j++){
 						Upgrade up = _ups[j];
 						// With no fixed offers, a new offer must differ from every earlier one in
 						// both type and troop. Otherwise only the type and troop pair must be new.
 						if(rand==0){
 							if((up.upgradeType == type)||(up.troop.Equals(trp))){
-								okaei = false;
+								unique = false;
 							}
 						}else{
 							if((up.upgradeType == type)&&(up.troop.Equals(trp))){
-								okaei = false;
+								unique = false;
 							}
 						}
 					}
-					if(!okaei){
+					if(!unique){
 						trooppos = UnityEngine.Random.Range(0, Battle.shared.troops.Count);
 						trp = Battle.shared.troops[trooppos];
 						iters++;
@@ -188,12 +188,12 @@ namespace AssemblyCSharp
 							type = UnityEngine.Random.Range(0, 3);
 						}
 					}
-				}while(!okaei && i < (rand==0 ? 1 : 3)*Battle.shared.troops.Count);
+				}while(!unique && i < (rand==0 ? 1 : 3)*Battle.shared.troops.Count);
 				_ups[i] = new Upgrade(type, trp);
 			}
 
-			float yy = 0;
-			float num = 0;
+			float gridBottom = 0;
+			float maxRight = 0;
 			float bgy = 0;
 			int j0;
 			for(j0=0; j0 < _ups.Length; j0++){
@@ -203,10 +203,10 @@ namespace AssemblyCSharp
 				up.x = (up.width+35)*(j0%columns);
 				up.y = (j0<columns)?0:(up.height+30)*Mathf.FloorToInt((float)j0/(float)columns);
 				_upgrades.addChild(up, false);
-				yy = up.y+up.height;
+				gridBottom = up.y+up.height;
 
-				if(num < up.x+up.width+_upgrades.x)
-					num = up.x+up.width+_upgrades.x;
+				if(maxRight < up.x+up.width+_upgrades.x)
+					maxRight = up.x+up.width+_upgrades.x;
 				bgy = up.y;
 			}
 			// Fills the empty last cell when the offers leave a row short. For example, 3 offers
@@ -218,17 +218,17 @@ namespace AssemblyCSharp
 				dummy.x = (dummy.width+30)*(j0%columns);
 				dummy.y = (j0<columns)?0:(dummy.height+41+30)*Mathf.FloorToInt((float)j0/(float)columns);
 				_upgrades.addChild(dummy, false);
-				yy = dummy.y+dummy.height+41;
+				gridBottom = dummy.y+dummy.height+41;
 
-				if(num < dummy.x+dummy.width+_upgrades.x)
-					num = dummy.x+dummy.width+_upgrades.x;
+				if(maxRight < dummy.x+dummy.width+_upgrades.x)
+					maxRight = dummy.x+dummy.width+_upgrades.x;
 
 				j0++;
 			}
 			// The extra 164 leaves room below the grid for _line2 at height-175 and the gold bar
 			// at height-110.
-			_background.height = _upgrades.y+yy+164;
-			_background.width = num+25;
+			_background.height = _upgrades.y+gridBottom+164;
+			_background.width = maxRight+25;
 			height = _background.height+200;
 
 			_gold.y = _background.height-28-(46-_gold.height)/2-_gold.height;
