@@ -164,13 +164,13 @@ namespace AssemblyCSharp
         }
         else if (this._time <= SEC)
         {
-          float f1 = 1f - (this._time / (float)SEC);
-          this._info.image.color = new Color(this._infoColor.r, this._infoColor.g, this._infoColor.b, f1);
+          float alpha = 1f - (this._time / (float)SEC);
+          this._info.image.color = new Color(this._infoColor.r, this._infoColor.g, this._infoColor.b, alpha);
         }
         else if (this._time > SEC)
         {
-          float f1 = (this._time - SEC) / (float)SEC;
-          this._info.image.color = new Color(this._infoColor.r, this._infoColor.g, this._infoColor.b, f1);
+          float alpha = (this._time - SEC) / (float)SEC;
+          this._info.image.color = new Color(this._infoColor.r, this._infoColor.g, this._infoColor.b, alpha);
         }
       }
     }

@@ -240,9 +240,9 @@ namespace AssemblyCSharp
                 if (_ftime > 0)
                 {
                     // Alpha rises from 0 to 1 over 1300 ms: with 650 ms left it is 0.5.
-                    var zalfa = 1 - (float)_ftime / _fadeTime;
-                    _bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, zalfa);
-                    _text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, zalfa);
+                    var alpha = 1 - (float)_ftime / _fadeTime;
+                    _bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, alpha);
+                    _text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, alpha);
                 }
                 else
                 {
@@ -274,9 +274,9 @@ namespace AssemblyCSharp
 				if (_ftime >= 0)
 				{
 					// Alpha falls from 1 to 0 as _ftime runs down.
-					var zalfa = (float)_ftime / _fadeTime;
-					_bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, zalfa);
-					_text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, zalfa);
+					var alpha = (float)_ftime / _fadeTime;
+					_bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, alpha);
+					_text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, alpha);
 				}
 				else
 				{

@@ -275,10 +275,10 @@ namespace AssemblyCSharp
 				_ftime -= Mainn.delta;				
 
 				if(_ftime > 0) {
-					float f = 1f - (float)_ftime/(float)_fadeTime;					
-					_bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, f);
+					float alpha = 1f - (float)_ftime/(float)_fadeTime;					
+					_bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, alpha);
 					
-					_text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, f);
+					_text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, alpha);
 				} else {
 					_fadeOn = false;
 					showed = true;
@@ -315,10 +315,10 @@ namespace AssemblyCSharp
 			if(_fadeOff) {
 				_ftime -= Mainn.delta;				
 				if(_ftime >= 0) {
-					float f = (float)_ftime/(float)_fadeTime;
-					_bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, f);
+					float alpha = (float)_ftime/(float)_fadeTime;
+					_bg.image.color = new Color(_bgColor.r, _bgColor.g, _bgColor.b, alpha);
 					
-					_text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, f);
+					_text.uitext.color = new Color(_text.uitext.color.r, _text.uitext.color.g, _text.uitext.color.b, alpha);
 				} else {
 					_fadeOff = false;
 					hide();
