@@ -304,10 +304,10 @@ namespace AssemblyCSharp
 				// pairing relies on the list position matching the skill index.
 				if (SkillShop.shared.skills[i] == null) continue;
 				SkillShopButton sb =  new SkillShopButton(SkillShop.shared.skills[i]);
-				int offX = i % 3;
-				int offY = Mathf.FloorToInt(i / 3);
-				sb.x = 150 + offY * 205;
-				sb.y = 207 + offX * 205;
+				int row = i % 3;
+				int column = Mathf.FloorToInt(i / 3);
+				sb.x = 150 + column * 205;
+				sb.y = 207 + row * 205;
 				sb.onClick += onSkillBtn;
 				_btnsCont.addChild(sb);
 				
@@ -341,12 +341,12 @@ namespace AssemblyCSharp
 			{
 				
 				SoundManager.playSound("learn_skill");
-				int lv = _selectedBtn.skill.level;
-				int ti = (int)_selectedBtn.skill.type;
+				int level = _selectedBtn.skill.level;
+				int type = (int)_selectedBtn.skill.type;
 				
 				// Same index scheme as the button grid. For example, type 2 at level 3 gives 2 * 3
 				// + 3 - 1 = 8.
-				SkillShop.shared.knowSkill(ti * 3 + lv - 1);
+				SkillShop.shared.knowSkill(type * 3 + level - 1);
 				_infoBtn.known = true;
 				// The screen is refreshed before the player data is pushed through Mainn.net.
 				updateState();
