@@ -200,8 +200,8 @@ namespace AssemblyCSharp
 			
 			if (System.IO.File.Exists(Application.persistentDataPath + "/Saves/battledata.txt"))
 			{
-				string last_id = Server.shared.getData("battledata.txt");
-				_load_data = JsonValue.Parse(last_id) as JsonObject;
+				string battleData = Server.shared.getData("battledata.txt");
+				_load_data = JsonValue.Parse(battleData) as JsonObject;
 				
 				// Without the saved flag the menu simply stays up.
 				if (!(bool)_load_data["saved"]) return;
