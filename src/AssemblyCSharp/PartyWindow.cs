@@ -259,7 +259,7 @@ namespace AssemblyCSharp
 			
 			int j = 0;
 			int range = -1;
-			int fl = GameDataCeeper.you.buyMask;
+			int mask = GameDataCeeper.you.buyMask;
 			// A type of exactly 10 matches no branch, so range stays -1, the loop is skipped and
 			// digit 0 is read.
 			if ((troopType > 10) && (troopType < 100))
@@ -276,10 +276,10 @@ namespace AssemblyCSharp
 			}
 			for(; j < range; j++)
 			{
-				fl /= 10;
+				mask /= 10;
 			}
 			
-			if (fl % 2 == 1)
+			if (mask % 2 == 1)
 			{
 				buyed = true;
 			}
@@ -301,24 +301,24 @@ namespace AssemblyCSharp
 		{
 			int result = 0;
 			int j = 0;			
-			int fl = GameDataCeeper.you.upMask;
+			int mask = GameDataCeeper.you.upMask;
 			for(; j < pos; j++)
 			{
-				fl /= 10;
+				mask /= 10;
 			}
-			int root = fl % 10;
-			int max = 0;
+			int level = mask % 10;
+			int baseType = 0;
 			if (j > 0)
 			{
-				max = j*10;
+				baseType = j*10;
 			}
 			else
 			{
-				max = 100;
+				baseType = 100;
 			}
-			if (root > 0)
+			if (level > 0)
 			{
-				result = (max + root);
+				result = (baseType + level);
 			}
 			else
 			{
@@ -462,13 +462,13 @@ namespace AssemblyCSharp
 				// Upgrade level of the shown type. Base types count as 0, and upgraded types such
 				// as 32 or 104 use their last digit. Levels 4 and up need openDifficult of at
 				// least 1, and levels 8 and up need at least 2.
-				int tp = (type < 10) ? (0) : (type % 10);
+				int level = (type < 10) ? (0) : (type % 10);
 
-				if (tp >= 4 && GameDataCeeper.openDifficult < 1)
+				if (level >= 4 && GameDataCeeper.openDifficult < 1)
 				{
 					buyBtn.is_locked = true;
 				}
-				if (tp >= 8 && GameDataCeeper.openDifficult < 2)
+				if (level >= 8 && GameDataCeeper.openDifficult < 2)
 				{
 					buyBtn.is_locked = true;
 				}
@@ -785,21 +785,21 @@ namespace AssemblyCSharp
 		{
 			int result = 0;
 			int range = -1;
-			int fl = -1;
+			int level = -1;
 			if ((type > 10) && (type < 100))
 			{
 				range = type / 10;
-				fl = type % 10;
+				level = type % 10;
 			}			
 			else if (type < 10)
 			{
 				range = type;
-				fl = 1;
+				level = 1;
 			}
 			else if (type > 100)
 			{
 				range = 0;
-				fl = type % 10;
+				level = type % 10;
 			}
 			
 			int k = 1;
@@ -814,8 +814,8 @@ namespace AssemblyCSharp
 
 		private void onBuyBtn(object sender)
 		{
-			BuyButton o = sender as BuyButton;
-			if (_selected_buy_btn != null && o != _selected_buy_btn)
+			BuyButton buyBtn = sender as BuyButton;
+			if (_selected_buy_btn != null && buyBtn != _selected_buy_btn)
 			{
 				_selected_buy_btn.deselect();
 			}
@@ -823,19 +823,19 @@ namespace AssemblyCSharp
 			{
 				_last_select_btn.hint.hide();
 			}
-			_selected_buy_btn = o;
+			_selected_buy_btn = buyBtn;
 			_start_hint.visible = false;
 			// A purchase takes two clicks. The first click only selects the button and returns. A
 			// second click on the half-selected button deselects it, gives the last picked hero
 			// its hint back, and then buys.
-			if (!o.half_select)
+			if (!buyBtn.half_select)
 			{
-				o.select();
+				buyBtn.select();
 				return;
 			}
 			else
 			{
-				o.deselect();
+				buyBtn.deselect();
 				if (_selectedButtons.Count == 0)
 				{
 					_start_hint.visible = true;
@@ -849,12 +849,12 @@ namespace AssemblyCSharp
 					_last_select_btn = t;
 				}
 			}
-			if (o.cost <= GameDataCeeper.you.mifril && o.enable)
+			if (buyBtn.cost <= GameDataCeeper.you.mifril && buyBtn.enable)
 			{
 				int index = -1;
 				for(int j = 0; j < _buy_btns.Length; j++)
 				{
-					if (_buy_btns[j].Equals(o))
+					if (_buy_btns[j].Equals(buyBtn))
 					{
 						index = j;
 					}
@@ -868,7 +868,7 @@ namespace AssemblyCSharp
 						// The mask and mifril change before send_player, so the sent player
 						// already holds both.
 						GameDataCeeper.you.upMask = upgrade(_pre_troops[index]);
-						GameDataCeeper.you.mifril -= o.cost;
+						GameDataCeeper.you.mifril -= buyBtn.cost;
 						Mainn.net.send_player(GameDataCeeper.you);
 						// Rebuild before reading _troop_btns[index].type, so the rank picture and
 						// the quest event get the upgraded type. The rebuild also replaces every
@@ -887,7 +887,7 @@ namespace AssemblyCSharp
 						// Nothing is rebuilt in this branch until updateState, so the type read
 						// below is still the base type.
 						GameDataCeeper.you.buyMask = buy(_pre_troops[index]);
-						GameDataCeeper.you.mifril -= o.cost;
+						GameDataCeeper.you.mifril -= buyBtn.cost;
 						Mainn.net.send_player(GameDataCeeper.you);
 						if (_troop_btns[index].type != 3)
 						{
