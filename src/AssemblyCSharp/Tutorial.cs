@@ -663,7 +663,7 @@ namespace AssemblyCSharp
 				break;
 			}
 			
-			string str = (string)bubbleData[appendString+"message"];
+			string message = (string)bubbleData[appendString+"message"];
 			
 			float curWidth = Mainn.CUR_WIDTH;
 			float curHeight = Mainn.CUR_HEIGHT;
@@ -672,7 +672,7 @@ namespace AssemblyCSharp
 			
 			
 			// Each call replaces the previous bubble object.
-			this.bubble = new TutorBubble2(str);
+			this.bubble = new TutorBubble2(message);
 			this.bubble.btype = bubbleType;
 			switch(bubbleType)
 			{
@@ -998,7 +998,7 @@ namespace AssemblyCSharp
 			JsonArray enemies = tutorTurn["enemies"] as JsonArray;
 			
 			int event_type = (int)tutorTurn["event"];
-			bool gtc = false;
+			bool generateNormal = false;
 			for(int i=0;i<enemies.Count;i++)
 			{
 				JsonObject enemy = enemies[i] as JsonObject;
@@ -1020,11 +1020,11 @@ namespace AssemblyCSharp
 				}
 				else
 				{
-					gtc = true;
+					generateNormal = true;
 				}
 				
 			}
-			if(gtc)
+			if(generateNormal)
 			{
 				
 				if(event_type==EVENT_START_LEVEL)
