@@ -180,8 +180,8 @@ namespace AssemblyCSharp
 			_icons.Clear();
 			
 			int count = 0;
-			int tp = -1;
-			float p = 0;
+			int bubbleType = -1;
+			float bubbleX = 0;
 			// Выводим предметы
 			for (int i = 0; i < GameDataCeeper.you.bag.count; i++) {
 				Item item = GameDataCeeper.you.bag.getItem(i);
@@ -199,7 +199,7 @@ namespace AssemblyCSharp
 				_iCont.addChild(btn);
 			
 				// Each phase flag enables its own item group and disables the rest. If several
-				// flags are set, the last one checked (troopDead) decides. tp and p keep the last
+				// flags are set, the last one checked (troopDead) decides. bubbleType and bubbleX keep the last
 				// enabled button for placing the tutorial bubble.
 				if(battleStarted)
 				{
@@ -211,8 +211,8 @@ namespace AssemblyCSharp
 					    item.type == Item.Types.neh2)
 					{
 						btn.enable = true;
-						p = btn.x + btn.width / 2;
-						tp = 0;
+						bubbleX = btn.x + btn.width / 2;
+						bubbleType = 0;
 					}
 					else
 					{
@@ -226,8 +226,8 @@ namespace AssemblyCSharp
 						item.type == Item.Types.gold250)
 						{
 							btn.enable = true;
-							p = btn.x + btn.width / 2;
-							tp = 1;
+							bubbleX = btn.x + btn.width / 2;
+							bubbleType = 1;
 						}
 						else
 						{
@@ -242,8 +242,8 @@ namespace AssemblyCSharp
 							item.type == Item.Types.undo)
 						{
 							btn.enable = true;
-							p = btn.x + btn.width / 2;
-							tp = 2;
+							bubbleX = btn.x + btn.width / 2;
+							bubbleType = 2;
 						}
 						else
 						{
@@ -285,23 +285,23 @@ namespace AssemblyCSharp
 			y = GameDataCeeper.current_height - height - 50;
 
 
-			// tp stays -1 when nothing was enabled, and then no bubble is shown. Each tutorial
+			// bubbleType stays -1 when nothing was enabled, and then no bubble is shown. Each tutorial
 			// bubble appears only once.
 			if (bvisible) {
-				if(tp == 0)
+				if(bubbleType == 0)
 		        {
 					if(!_startShown)
-						showBubble(0, x + _iCont.x + p, y);
+						showBubble(0, x + _iCont.x + bubbleX, y);
 			    }
-			    if(tp == 1)
+			    if(bubbleType == 1)
 			    {
 					if(!_shopShown)
-					 	showBubble(1, x + _iCont.x + p, y);
+					 	showBubble(1, x + _iCont.x + bubbleX, y);
 			    }
-			    if(tp == 2)
+			    if(bubbleType == 2)
 			    {
 					if(!_deadShown)
-					   showBubble(2, x + _iCont.x + p, y);
+					   showBubble(2, x + _iCont.x + bubbleX, y);
 			    }
 			}
 		}
