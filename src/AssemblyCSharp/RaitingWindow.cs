@@ -146,7 +146,7 @@ namespace AssemblyCSharp
 				if (_lines[i] != _you)
 					_lines[i].destroy ();
 			}
-			JsonArray qarr = new JsonArray ();
+			JsonArray ids = new JsonArray ();
 			RaitingLine li = null;
 			_lines = new List<RaitingLine>();
 			int last = (_page + 1) * 10;
@@ -154,9 +154,9 @@ namespace AssemblyCSharp
 				last = _raitingData.Count;
 			for (int i = _page * 10; i < last; i++)
 			{
-				qarr.Add(_raitingData[i]["vk_id"]);
-				JsonObject ralpr = _raitingData[i] as JsonObject;
-				li = new RaitingLine(ralpr, i + 1,-1);
+				ids.Add(_raitingData[i]["vk_id"]);
+				JsonObject entry = _raitingData[i] as JsonObject;
+				li = new RaitingLine(entry, i + 1,-1);
 				li.y = 106 + 51 * (i % 10);
 				li.x = 25;
 				addChild (li);
@@ -164,7 +164,7 @@ namespace AssemblyCSharp
 			}
 
 			// Requests avatars for the shown ids. setPhotos matches them back by id.
-			Mainn.shared.getUsersPhotos (qarr);
+			Mainn.shared.getUsersPhotos (ids);
 		}
 
 		/// <summary>
@@ -280,11 +280,11 @@ namespace AssemblyCSharp
 					Loger.shared.addString("GAME: set photos. vk_id = " + id);
 					string name = "id";
 
-					long vk_id2 = (long)user[name];
+					long userId = (long)user[name];
 
-					Loger.shared.addString("GAME: set photos. vk_id2 = " + vk_id2);
+					Loger.shared.addString("GAME: set photos. vk_id2 = " + userId);
 					Loger.shared.addString("GAME: set photos OK/VK.");
-					if (id == vk_id2)
+					if (id == userId)
 					{
 						string p = "photo_50";
 
