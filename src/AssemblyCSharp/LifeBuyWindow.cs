@@ -53,16 +53,16 @@ namespace AssemblyCSharp
             buy.image.type = UnityEngine.UI.Image.Type.Sliced;
             buy.width = 330;            
 
-            TextField tmp1 = TextFieldStack.getTextField();
-            tmp1.font = TextField.ratingFontBold;
-            tmp1.size = 22;
-            tmp1.color = TextField.GREY;
-            tmp1.fontStyle = FontStyle.Bold;
+            TextField label = TextFieldStack.getTextField();
+            label.font = TextField.ratingFontBold;
+            label.size = 22;
+            label.color = TextField.GREY;
+            label.fontStyle = FontStyle.Bold;
             // Label text and price are read once here, when the window is built.
-            tmp1.text = Strings.getString("НАЧАТЬ ЗАНОВО") + " " + Strings.getString("ЗА") + " " + GameDataCeeper.getPrice(2);
-            buy.addChild(tmp1);
-            tmp1.y = (buy.height - tmp1.height) / 2;
-            tmp1.x = 23;
+            label.text = Strings.getString("НАЧАТЬ ЗАНОВО") + " " + Strings.getString("ЗА") + " " + GameDataCeeper.getPrice(2);
+            buy.addChild(label);
+            label.y = (buy.height - label.height) / 2;
+            label.x = 23;
 
             ImageSprite sic = ImageSpriteStack.getImageSprite(GameDataCeeper.socIcoBig);
             sic.x = 280;
