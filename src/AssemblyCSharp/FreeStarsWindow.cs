@@ -63,10 +63,10 @@ namespace AssemblyCSharp
 			addChild (btn);
 			_btns [1] = btn;
 
-			string bu = string.Empty;
-			bu = "Добавить в закладки";
+			string label = string.Empty;
+			label = "Добавить в закладки";
 
-			btn = new CheckableTextButton (bu, "freeBtn");
+			btn = new CheckableTextButton (label, "freeBtn");
 			btn.enable = true;
 			btn.x = (bg.width - btn.width)/2;
 			btn.y = 213;
