@@ -253,14 +253,14 @@ namespace AssemblyCSharp
 				if (_need_wall_post) {
 					GameDataCeeper.haveRecord = false;
 
-					int diff = GameDataCeeper.currentLevel - 1;
+					int level = GameDataCeeper.currentLevel - 1;
 
 					// A level of 0 or below selects picture 11.
-					if (diff <= 0) {
-						diff = 11;
+					if (level <= 0) {
+						level = 11;
 					}
 
-					PostingWindow.shared.setLevelPic ("/levels/" + PostingWindow.getDifficalt (GameDataCeeper.you.difficult) + "/", "_l_" + (GameDataCeeper.you.difficult < 0 ? 0 : GameDataCeeper.you.difficult) + "_" + diff);
+					PostingWindow.shared.setLevelPic ("/levels/" + PostingWindow.getDifficalt (GameDataCeeper.you.difficult) + "/", "_l_" + (GameDataCeeper.you.difficult < 0 ? 0 : GameDataCeeper.you.difficult) + "_" + level);
 					PostingWindow.shared.open ();
 				
 				} else {
