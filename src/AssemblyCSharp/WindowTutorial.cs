@@ -153,9 +153,9 @@ namespace AssemblyCSharp
 			int next = _completedActions[window]+1;
 			if(next < actions.Count){
 				JsonObject action = actions[next] as JsonObject;
-				int actWindow = (int) action["event"];
+				int actEvent = (int) action["event"];
 				int session = (int) action["session"];
-				if(curEvent == actWindow){
+				if(curEvent == actEvent){
 					// A session of -1 fires in any session. Any other value fires only when it
 					// equals GameDataCeeper.session.
 					if(session > -1){
@@ -248,21 +248,21 @@ namespace AssemblyCSharp
 		}
 
 		public void useAction(JsonObject action, int window){
-			string s = string.Empty;
+			string prefix = string.Empty;
 			// Picks the localized key, such as "en_message" or "de_message". Russian, and any
 			// language not listed, reads the bare "message" key.
 			switch (Strings.language) {
 			case "english":
-				s = "en_";
+				prefix = "en_";
 				break;
 			case "german":
-				s = "de_";
+				prefix = "de_";
 				break;
 			case "russian":
-				s = string.Empty;
+				prefix = string.Empty;
 				break;
 			}
-			string mess = (string) action[s+"message"];
+			string mess = (string) action[prefix+"message"];
 			// An empty message skips the banner, but the bubble below is still processed.
 			if(mess.Length > 0){
 				_message.setText(mess);
@@ -283,7 +283,7 @@ namespace AssemblyCSharp
 			}
 
 			JsonObject bubInfo = action["bubble"] as JsonObject;
-			string bubblemsg = (string) bubInfo[s+"message"];
+			string bubblemsg = (string) bubInfo[prefix+"message"];
 			int x = (int) bubInfo["x"];
 			int y = (int) bubInfo["y"];
 			int delay = (int) bubInfo["delay"];
