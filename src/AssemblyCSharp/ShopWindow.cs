@@ -250,12 +250,12 @@ namespace AssemblyCSharp
 			int i = 0;
 			const int delta_y = 250;
 
-            List<int> ar = new List<int>();
+            List<int> onSaleTypes = new List<int>();
 
 			for (i = 0; i < Shop.shared.count; i++) {
 				var item = Shop.shared.getItem(i);
                 var cont = createShopItemContainer(item, true);
-                ar.Add((int)item.type);
+                onSaleTypes.Add((int)item.type);
                 cont.name += "" + i;
                 // With one button per row, i % 1 is always 0, so every row sits at x = padding.
                 // Rows are spaced 250 apart, starting at 16.
@@ -266,20 +266,20 @@ namespace AssemblyCSharp
 
             // This counts shop entries, not distinct types, so duplicate types on sale also count
             // toward the 12.
-            if (ar.Count >= 12) {
+            if (onSaleTypes.Count >= 12) {
                 SteamAchievements.shared.setAchievement(Achievement.Types.ACH_OPEN_ALL_ITEMS);
             }
             // Numbering continues from the shop count, so goods not on sale stack directly below
             // those on sale.
-            int c = Shop.shared.count;
+            int rowCount = Shop.shared.count;
 
             var other_items = new List<Item>();
             // Only types 0 to 11 are scanned. A type already on sale is skipped, and so is one for
             // which getItem returns null.
             for (int t = 0; t < 12; t++) {
                 bool is_exist = false;
-                for (int j = 0; j < ar.Count; j++) {
-                    if (t == ar[j]) {
+                for (int j = 0; j < onSaleTypes.Count; j++) {
+                    if (t == onSaleTypes[j]) {
                         is_exist = true;
                     }
                 }
@@ -309,16 +309,16 @@ namespace AssemblyCSharp
             });
             foreach (var it in other_items) {
                 var cont = createShopItemContainer(it, false);
-                cont.name += "" + c;
-                cont.x = padding + c % 1 * (cont.width + padding);
-                cont.y = vertical_offset + delta_y * c;
+                cont.name += "" + rowCount;
+                cont.x = padding + rowCount % 1 * (cont.width + padding);
+                cont.y = vertical_offset + delta_y * rowCount;
                 _container.addChild(cont, false);
-                c++;
+                rowCount++;
             }
             // The scroll area and its background grow to fit the rows. For example, 5 goods on
-            // sale plus 7 others give c = 12, so the height is 16 + 250 * 12 = 3016.
-            _container.setContainerSize(505, vertical_offset + delta_y*c);
-            _bg3.height = vertical_offset + delta_y * c;
+            // sale plus 7 others give rowCount = 12, so the height is 16 + 250 * 12 = 3016.
+            _container.setContainerSize(505, vertical_offset + delta_y*rowCount);
+            _bg3.height = vertical_offset + delta_y * rowCount;
 		}
 
         BaseGUiContainer createShopItemContainer(Item item, bool enable) {
