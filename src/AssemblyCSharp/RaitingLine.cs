@@ -26,23 +26,23 @@ namespace AssemblyCSharp
 				bg.image.type = Image.Type.Sliced;					
 				addChild(bg);
 				if (n == 101) {
-					TextField desrp = TextFieldStack.getTextField ();
-					desrp.font = TextField.ratingFontBold;
-					desrp.size = 24;
-					desrp.fontStyle = FontStyle.Bold;
-					desrp.y = BASE;
-					addChild(desrp);
+					TextField placeText = TextFieldStack.getTextField ();
+					placeText.font = TextField.ratingFontBold;
+					placeText.size = 24;
+					placeText.fontStyle = FontStyle.Bold;
+					placeText.y = BASE;
+					addChild(placeText);
 
 					if (tpos != -1) {
-						desrp.text = tpos.ToString();
+						placeText.text = tpos.ToString();
 						bg.width = 655;	
 						bg.x = 188;
 					} else {
-						desrp.text = "--";
+						placeText.text = "--";
 						bg.width = 655;	
 						bg.x = 188;
 					}
-					desrp.x = bg.x + 10;
+					placeText.x = bg.x + 10;
 				} else {
 					bg.width = 789;	
 					bg.x = 48;
@@ -232,7 +232,7 @@ namespace AssemblyCSharp
 			if (_www != null) {
 				if (!_avater_loaded&& _www.isDone) {
 					_avater_loaded = true;
-					Texture2D bb = _www.texture;
+					Texture2D avatarTexture = _www.texture;
 					BaseGUiContainer _picture = new BaseGUiContainer(string.Empty);	
 					Mainn.shared.removeGameObject(_picture.gameobject);
 					_picture.gameobject = Mainn.shared.addGameObject("ui/avamask");				
@@ -241,10 +241,10 @@ namespace AssemblyCSharp
 					this.addChild(_picture);
 					_picture.x = 100;
 					_picture.y =4;
-					Sprite texture_spr = Sprite.Create(bb, new Rect(0, 0, bb.width, bb.height), new Vector2(0, 0), 1f);			
+					Sprite texture_spr = Sprite.Create(avatarTexture, new Rect(0, 0, avatarTexture.width, avatarTexture.height), new Vector2(0, 0), 1f);			
 					// Fits the avatar to 42 units wide but never enlarges it: an 84-wide texture
 					// gets 0.5, and a 32-wide one stays at 1.
-					float need_scale = 42f / (float)bb.width;
+					float need_scale = 42f / (float)avatarTexture.width;
 					if (need_scale >1f) {
 						need_scale = 1f;
 					}
