@@ -38,19 +38,19 @@ namespace AssemblyCSharp
 			addChild( btn );
 
 
-			string str = "vk_btn";
+			string groupBtnSprite = "vk_btn";
 			#if UNITY_EDITOR
-			  str = "vk_btn";
+			  groupBtnSprite = "vk_btn";
 			#else
 			if(Mainn.PLATFORM.Equals("MM")) {
-			 str = "mm_btn";
+			 groupBtnSprite = "mm_btn";
 			} else {
-				str = "vk_btn";
+				groupBtnSprite = "vk_btn";
 			}
 			#endif
 
 			btn = new CustomButton();
-			btn.init( str, string.Empty );
+			btn.init( groupBtnSprite, string.Empty );
 			btn.sound = "button_normal";
 			btn.onClick += new BaseGUiContainer.MethodContainer(onGroupBtn);
 			btn.scale = 0.95f;
