@@ -213,7 +213,6 @@ namespace AssemblyCSharp
 					break;
 				}
 				if (t_id==4) {
-					//hot fix
 					return;
 				}
 				ImageSprite ch = ImageSpriteStack.getImageSprite (spriteID);
